@@ -1,0 +1,4 @@
+using Xunit;
+
+// The tests share one database: run them one after another.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
