@@ -853,6 +853,11 @@ namespace Framework.Utils
             get { return ReadString("TaklUrl", "TaklUrl", ""); }
             set { WriteString("TaklUrl", "TaklUrl", value); }
         }
+        public static string ConnectionString//升级脚本工具-数据库连接
+        {
+            get { return ReadString("ConnectionString", "ConnectionString", ""); }
+            set { WriteString("ConnectionString", "ConnectionString", value); }
+        }
         #endregion
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Windows;
 using Common.Core;
+using Framework.Utils;
 
 namespace DBUpdataTool
 {

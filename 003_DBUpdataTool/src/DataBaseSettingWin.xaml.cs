@@ -3,7 +3,8 @@ using System.Data.Common;
 using System.Windows;
 using System.Windows.Controls;
 using Common.Core;
-using Common.Core.Extensions;
+using Framework.Utils;
+using Framework.Utils.Helpers;
 using MySql.Data.MySqlClient;
 
 namespace DBUpdataTool
@@ -20,6 +21,7 @@ namespace DBUpdataTool
             var connectionString = App.ConnectionString;
             this.txtIP.Text = GetConnectionStringItem(connectionString, "server");
             this.txtDB.Text = GetConnectionStringItem(connectionString, "database");
+            this.txtPort.Text = GetConnectionStringItem(connectionString, "port");
             this.txtDBuser.Text = GetConnectionStringItem(connectionString, "User Id");
             // Falls back to the "UserId" spelling when "User Id" finds nothing.
             if (string.IsNullOrEmpty(this.txtDBuser.Text)) {

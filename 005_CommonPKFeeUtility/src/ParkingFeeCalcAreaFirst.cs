@@ -36,6 +36,7 @@ namespace Common.PKFeeUtility
             }
             //计费的范围
             DateTimeRange dateRange = ParkingFeeHelper.GetDuringDateTimeRange(record);
+            retPFResult.CalcDateTimeRange = dateRange;
             if (dateRange == null || dateRange.Duration.TotalSeconds <= 0)
             {
                 return retPFResult;
