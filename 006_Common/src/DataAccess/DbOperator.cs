@@ -14,7 +14,7 @@ namespace Common.DataAccess
         private readonly MySqlConnection _Connection;
         private readonly MySqlCommand _Command;
 
-        public DbOperator(string connectionString)
+        internal DbOperator(string connectionString)
         {
             _Connection = new MySqlConnection(connectionString);
             _Connection.Open();
