@@ -20,7 +20,7 @@ namespace Common.Utilities.Helpers
             return GetContexts(enumType, true);
         }
 
-        public static string GetDescription(Enum value)
+        public static string GetDescription(this Enum value)
         {
             if (value == null) return "";
             FieldInfo field = value.GetType().GetField(value.ToString());

@@ -1,0 +1,10 @@
+namespace Common.Entities.Door
+{
+    /// <summary>
+    /// 门禁设备参数
+    /// </summary>
+    public class DoorDeviceParam : SyncEntity
+    {
+        public int DataStatus { get; set; }
+    }
+}

@@ -1,0 +1,70 @@
+using System.ComponentModel;
+
+namespace Common.Entities.Parking
+{
+    /// <summary>
+    /// 设备（相机、控制器）品牌型号
+    /// </summary>
+    public enum DeviceType
+    {
+        ankuaiface = 0,
+        aobo = 1,
+        Baolan = 2,
+        baolan_http = 3,
+        chuwei = 4,
+        chuwei_usb = 5,
+        dahao = 6,
+        dh = 7,
+        dhheibaibing = 8,
+        dhheitian = 9,
+        diyi = 10,
+        DSS入车抓拍 = 11,
+        emt = 12,
+        feishen = 13,
+        fldz = 14,
+        gardeto = 15,
+        gengchen = 16,
+        hanbangqiqiao = 17,
+        hanglv = 18,
+        hangyang = 19,
+        hbdq = 20,
+        heiying = 21,
+        hiklatch = 22,
+        hk = 23,
+        huaehao = 24,
+        huanling = 25,
+        huanling_wifi = 26,
+        hx = 27,
+        hy = 28,
+        jiayan = 29,
+        jiewei = 30,
+        jingli = 31,
+        juanzi = 32,
+        juanzi_usb = 33,
+        keya = 34,
+        keyadc = 35,
+        lianrui = 36,
+        lianrui_rtsp = 37,
+        lingpai = 38,
+        llvision = 39,
+        lxc = 40,
+        taipan = 41,
+        tianhua = 42,
+        tianhuaconvenient = 43,
+        wangchu_rtsp = 44,
+        WDQRCode = 45,
+        WDQRCodeSheShi = 46,
+        weigeng = 47,
+        winjoin = 48,
+        xindalu = 49,
+        xinlinchuang = 50,
+        xinlu = 51,
+        yeto = 52,
+        yingshi = 53,
+        yingshijingjian = 54,
+        yisui = 55,
+        ytsl = 56,
+        [Description("宗化车牌摄像机")]
+        zh_car = 57
+    }
+}

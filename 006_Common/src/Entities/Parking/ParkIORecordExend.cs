@@ -1,0 +1,31 @@
+using System;
+
+namespace Common.Entities.Parking
+{
+    /// <summary>
+    /// 出入场扩展（身份证、测温、核酸）；NucleicAcidRemark 为健康信息 JSON
+    /// </summary>
+    public class ParkIORecordExend : SyncEntity
+    {
+        public string IORecordID { get; set; }
+        public string PlateNumber { get; set; }
+        public string EntranceGateID { get; set; }
+        public string ExitGateID { get; set; }
+        public string InGateName { get; set; }
+        public string OutGateName { get; set; }
+        public string EntranceImage { get; set; }
+        public string EntranceCertName { get; set; }
+        public string EntranceCertificateNo { get; set; }
+        public string EntranceNation { get; set; }
+        public string EntranceAddress { get; set; }
+        public string EntranceIDCardPhoto { get; set; }
+        public string NucleicAcidRemark { get; set; }
+        public DateTime EntranceTime { get; set; }
+        public bool IsExit { get; set; }
+        public decimal Temperature { get; set; }
+        public int TemperatureAlarm { get; set; }
+        public int NucleicAcidTime { get; set; }
+        public int DataStatus { get; set; }
+        public ParkIORecordExendHealthInfo HealthInfo { get; set; }
+    }
+}
