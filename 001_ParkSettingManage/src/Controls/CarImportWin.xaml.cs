@@ -1,14 +1,8 @@
-using Common.CarInOutValidation;
 using Common.Core;
-using Common.Core.Mks;
-using Common.DataAccess.Port;
 using Common.Entities;
-using Common.Entities.Park;
 using Common.Services;
 using Common.Services.Park;
-using Common.Services.Tools;
 using Common.Utilities;
-using Common.Utilities.Extension;
 using Common.Utilities.Helpers;
 using Framework.Controls;
 using Framework.Utils.Enums;
@@ -519,7 +513,7 @@ namespace ParkSettingManage.Controls
 
             // The gate list is offered only for temporary car types. Other types save an empty
             // GateID.
-            if (item.BaseTypeID == BaseCarType.Temp)
+            if (item.BaseTypeID == BaseCarType.Temporary)
             {
                 spGate.Visibility = System.Windows.Visibility.Visible;
             }

@@ -13,16 +13,12 @@ using Framework.Controls;
 using System.IO;
 using Framework.Utils.Helpers;
 using Common.Services.Park;
-using Common.Utilities.Extensions;
 using ParkSettingManage.Windows;
 using Framework.Utils.Enums;
 using Common.Utilities;
 using Common.Core;
 using Microsoft.Win32;
-using ParkSettingManage.UserControls;
-using Framework.Utils.Extentions;
 using System.Collections.ObjectModel;
-using Framework.Controls.Model;
 namespace ParkSettingManage.Controls
 {
     /// <summary>
@@ -222,7 +218,7 @@ namespace ParkSettingManage.Controls
             lbplateinfo.Text = LanguagerManager.GetLngValue("ln_main_carinfomag", lbplateinfo.Text);
             lbGatepurview.Text = LanguagerManager.GetLngValue("ln_ctr_Channelpermissions", lbGatepurview.Text);
             //隐藏
-            if (LanguagerManager.LangType != Common.Utilities.LanguagerType.Chinese)
+            if (LanguagerManager.LangType != Common.Core.Enums.LanguageType.CN)
             {
                 tiExpandInfo.Visibility = Visibility.Collapsed;
                 spAutoDerate.Visibility = Visibility.Collapsed;
@@ -461,7 +457,7 @@ namespace ParkSettingManage.Controls
                 else
                 {
                     //添加操作日志
-                    OperateLogServices.AddOperateLog("车辆管理", "修改车辆", OperateType.修改, string.Format("修改车辆:{0},修改为:{1},有效期:{2}至{3},原车辆类型:{4},修改新类型:{5}", _EmployeePlate.PlateNo, _oldPlatenumber, _model.BeginDate.ToString("yyyy-MM-dd"), _model.EndDate.ToString("yyyy-MM-dd"), _oldCarType == null ? "" : _oldCarType.CarTypeName, (cbCarType.SelectedItem as ParkCarType).CarTypeName));
+                    OperateLogServices.AddOperateLog("车辆管理", "修改车辆", OperateType.Update, string.Format("修改车辆:{0},修改为:{1},有效期:{2}至{3},原车辆类型:{4},修改新类型:{5}", _EmployeePlate.PlateNo, _oldPlatenumber, _model.BeginDate.ToString("yyyy-MM-dd"), _model.EndDate.ToString("yyyy-MM-dd"), _oldCarType == null ? "" : _oldCarType.CarTypeName, (cbCarType.SelectedItem as ParkCarType).CarTypeName));
                     // The extension record and the shared-lot plates are saved after the grant
                     // succeeds; their failures do not undo the grant.
                     UpdateParkPlateExpand(_EmployeePlate);
@@ -730,7 +726,7 @@ namespace ParkSettingManage.Controls
             string msg = "";
             // On the add path _EmployeePlate was just created with a new GUID, so any existing
             // record with this number has a different PlateID and goes through the grant check.
-            var _plate = EmployeePlateServices.GetEmployeePlateNumberByPlateNumber(_EmployeePlate.PlateNo, out msg);
+            var _plate = EmployeePlateServices.GetEmployeePlateNumberByPlateNumber(_EmployeePlate.PlateNo, ref msg);
             if (_plate != null)
             {
                 // A plate record with the same number but a different ID counts as taken only
@@ -832,7 +828,7 @@ namespace ParkSettingManage.Controls
             model.AreaIDS = "";
             model.GateID = "";
             //模型= 临时车，还是月租车
-            if ((bool)chkSetGateAuth.IsChecked && (carType.BaseTypeID == BaseCarType.Temporary || carType.BaseTypeID == BaseCarType.monthly))
+            if ((bool)chkSetGateAuth.IsChecked && (carType.BaseTypeID == BaseCarType.Temporary || carType.BaseTypeID == BaseCarType.Month))
             {
                 string gateids = "";
                 foreach (var item in _ParkGates)
@@ -917,7 +913,7 @@ namespace ParkSettingManage.Controls
                 this.spPklot.Visibility = Visibility.Visible;//显示车位
                 this.spSetGatepruview.Visibility = Visibility.Visible;
             }
-            else if (type.BaseTypeID == BaseCarType.monthly)
+            else if (type.BaseTypeID == BaseCarType.Month)
             {//包月车
                 this.spPklot.Visibility = Visibility.Collapsed;//隐藏车位
                 this.spSetGatepruview.Visibility = Visibility.Visible;
@@ -1232,7 +1228,7 @@ namespace ParkSettingManage.Controls
                 }
 
                 string msg = "";
-                var item = EmployeePlateServices.GetEmployeePlateNumberByPlateNumber(win.Platenumber, out msg);
+                var item = EmployeePlateServices.GetEmployeePlateNumberByPlateNumber(win.Platenumber, ref msg);
                 if (item != null)
                 {//判断该车牌归属的车主是否有授权
                     var grants = ParkGrantServices.GetParkGrantByPlateNumberID(ShareData.Parkinfo.PKID, item.PlateID, out msg);

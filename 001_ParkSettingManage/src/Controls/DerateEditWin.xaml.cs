@@ -1,5 +1,6 @@
 using System.Collections.ObjectModel;
 using System.Windows;
+using Framework.Utils.Helpers;
 using System.Windows.Controls;
 
 namespace ParkSettingManage.Controls

@@ -1,4 +1,5 @@
 using Common.Core;
+using Common.Core.Enums;
 using Common.DataAccess;
 using Common.Entities;
 using Common.Entities.Parking;
@@ -19,7 +20,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using Framework.Utils.Helpers;
-using Framework.Common.Helpers;
 
 namespace ParkSettingManage.Controls
 {
@@ -129,7 +129,7 @@ namespace ParkSettingManage.Controls
             // For any language other than Simplified Chinese, the advanced options and the
             // camera-tool button are hidden. Hidden, unlike Collapsed, keeps their space in the
             // layout. Their values are still read and saved.
-            if (LanguagerManager.LangType != LanguagerType.简体中文)
+            if (LanguagerManager.LangType != LanguageType.CN)
             {
                 this.wpgaoji.Visibility = Visibility.Hidden;
                 this.btnSetupCameraTool.Visibility = Visibility.Hidden;

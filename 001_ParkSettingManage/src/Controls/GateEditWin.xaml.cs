@@ -1,4 +1,5 @@
 using Common.Core;
+using Common.Core.Enums;
 using Common.Entities;
 using Common.Entities.Parking;
 using Common.Services;
@@ -49,7 +50,7 @@ namespace ParkSettingManage.Controls
                 // Setting SelectedIndex above raises CbIoState_SelectionChanged first, which may
                 // make chkAutoConfirmrelease visible; this block must run afterwards so an
                 // entrance lane ends up with both exit-only options hidden.
-                if (model.IoState == IoState.Enter)
+                if (model.IoState == IoState.In)
                 {
                     spLastExitSpanAutoOut.Visibility = Visibility.Collapsed;
                     chkAutoConfirmrelease.Visibility = Visibility.Collapsed;
@@ -96,7 +97,7 @@ namespace ParkSettingManage.Controls
             chkTempInout.Content= LanguagerManager.GetLngValue("ln_ctr_tempinout",chkTempInout.Content.ToString());
             // Only the Chinese layout shows these options; spTalkIP also holds the
             // advanced-settings button, so that is hidden too.
-            if (LanguagerManager.LangType!=ELanguageType.ZH)
+            if (LanguagerManager.LangType!=LanguageType.CN)
             {
                 chkAuthID.Visibility = Visibility.Collapsed;
                 chkAutoConfirm.Visibility = Visibility.Collapsed;
@@ -172,7 +173,7 @@ namespace ParkSettingManage.Controls
             model.TalkbackName = txttalkName.Text;
             // Index 0 is Enter; any other index, including -1 with nothing selected, is saved as
             // Exit.
-            model.IoState = cbIoState.SelectedIndex == 0 ? IoState.Enter : IoState.Exit;
+            model.IoState = cbIoState.SelectedIndex == 0 ? IoState.In : IoState.Out;
             model.IsTempInOut = chkTempInout.IsChecked.Value ? YesOrNo.Y : YesOrNo.N;
             model.IsNeedCapturePaper = chkAuthID.IsChecked.Value;
             model.IsEnterConfirm = chkAutoConfirm.IsChecked.Value ? YesOrNo.Y : YesOrNo.N;

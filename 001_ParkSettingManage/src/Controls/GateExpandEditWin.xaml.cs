@@ -3,7 +3,6 @@ using Common.Entities.Parking;
 using Common.Services;
 using Framework.Controls;
 using Framework.Utils.Enums;
-using Framework.Utils.Extensions;
 using Framework.Utils.Helpers;
 using ParkSetting.Common;
 using System.Windows;

@@ -98,7 +98,7 @@ namespace ParkSettingManage.Controls
             lbAmount.Text = LanguagerManager.GetLngValue("ln_ctr_orderamount", lbAmount.Text);
             lbRemark.Text = LanguagerManager.GetLngValue("ln_ctr_remark", lbRemark.Text);
             lbMonth.Text = LanguagerManager.GetLngValue("ln_ctr_backupmonth", lbMonth.Text);
-            if (LanguagerManager.LangType != Common.Core.enuLanguageWay.Chinese)
+            if (LanguagerManager.LangType != Common.Core.Enums.LanguageType.CN)
             {
                 chkAutoPrint.Visibility = Visibility.Hidden;
                 bdShouldpayfee.Visibility = Visibility.Hidden;
@@ -172,15 +172,15 @@ namespace ParkSettingManage.Controls
             // Amounts above 100000 are refused before anything is saved.
             if (amount > 100000)
             {
-                MessageHelper.Show(LanguagerManager.GetLngValue("ln_ctr_operationfailed", "续期失败,充值金额过大"), Framework.Utils.Enums.MessageType.Information, 5);
+                MessageHelper.Show(LanguagerManager.GetLngValue("ln_ctr_operationfailed", "续期失败,充值金额过大"), Framework.Utils.Enums.MessageType.Info, 5);
                 return;
             }
             bool result = ParkGrantServices.RenewalsOrRecharge(gid,  month, amount, ShareData.LoginUser.RecordID, startdate, enddate, remark);
             if (!result)
-                MessageHelper.Show(LanguagerManager.GetLngValue("ln_ctr_operationfailed", "续期失败"), Framework.Utils.Enums.MessageType.Information, 5);
+                MessageHelper.Show(LanguagerManager.GetLngValue("ln_ctr_operationfailed", "续期失败"), Framework.Utils.Enums.MessageType.Info, 5);
             else
             {
-                MessageHelper.Show(LanguagerManager.GetLngValue("ln_ctr_operationsuccess", "续期成功"), Framework.Utils.Enums.MessageType.Information, 5);
+                MessageHelper.Show(LanguagerManager.GetLngValue("ln_ctr_operationsuccess", "续期成功"), Framework.Utils.Enums.MessageType.Info, 5);
                 
                 // The receipt is built from the on-screen values, so it shows the displayed plate
                 // text and amount.
@@ -246,12 +246,12 @@ namespace ParkSettingManage.Controls
         {
             if (_currResultAgs == null)
             {
-                MessageHelper.Show(LanguagerManager.GetLngValue("ln_ctr_operationfailed", "结算费用失败。"), Framework.Utils.Enums.MessageType.Information);
+                MessageHelper.Show(LanguagerManager.GetLngValue("ln_ctr_operationfailed", "结算费用失败。"), Framework.Utils.Enums.MessageType.Info);
                 return;
             }
             if (_parkIORecord == null)
             {
-                MessageHelper.Show(LanguagerManager.GetLngValue("ln_ctr_operationfailed", "结算费用失败。"), Framework.Utils.Enums.MessageType.Information);
+                MessageHelper.Show(LanguagerManager.GetLngValue("ln_ctr_operationfailed", "结算费用失败。"), Framework.Utils.Enums.MessageType.Info);
                 return;
             }
 
@@ -277,22 +277,22 @@ namespace ParkSettingManage.Controls
             orderObj.RecordID = Common.Utilities.GuidGenerator.GetGuidString();
             orderObj.OrderNo = Common.Utilities.GuidGenerator.GetGuidString();
             orderObj.TagID = _parkIORecord.RecordID;
-            orderObj.PayWay =  OrderPayWay.CASH;
+            orderObj.PayWay =  OrderPayWay.PayCash;
             orderObj.Amount = _currResultAgs.Rate.Amount - _currResultAgs.Rate.CardTransactionsAmount;//订单金额 等于收费金额  - 卡类别消费
             orderObj.DiscountAmount = _currResultAgs.Rate.DiscountAmount;//优惠总金额
             orderObj.PayAmount = (_currResultAgs.Rate.Amount - _currResultAgs.Rate.DiscountAmount - _currResultAgs.Rate.CardTransactionsAmount);//实付款=收费金额-优惠金额-卡类别消费
             // The order is written as fully paid in cash, so nothing is left outstanding on it.
             orderObj.UnPayAmount =0;//未支付金额
-            orderObj.Status = (int)OrderStatus.PayDone;
+            orderObj.Status = (int)OrderStatus.PayCompleted;
             orderObj.OrderSource = OrderSource.PaidFeeOut;
             orderObj.OrderTime = DateTime.Now;
             orderObj.PayTime = DateTime.Now;
             orderObj.Remark = "续期时补足待缴费用";
             orderObj.LastUpdateTime = DateTime.Now;
-            orderObj.HaveUpdate = (int)YesOrNo.YES;
+            orderObj.HaveUpdate = (int)YesOrNo.Y;
             orderObj.OrderType = OrderType.Temporary;
             orderObj.PKID = ShareData.Parkinfo.PKID;
-            orderObj.DataStatus = DataStatus.All;
+            orderObj.DataStatus = DataStatus.正常;
             orderObj.CarderateID = DerateIDs;
             orderObj.UserID = ShareData.LoginUser.RecordID;
             orderObj.CashTime = _currResultAgs.Rate.CashTime;
@@ -300,8 +300,8 @@ namespace ParkSettingManage.Controls
             ParkOrder resultOrder = null;
             string errorMsg = "";
             if (ParkOrderServices.QueryByOrderNo(orderObj.OrderNo) == null)
-                resultOrder = ParkOrderServices.AddOrder(orderObj, _parkIORecord.PlateNumber, out errorMsg);
-            else if (ParkOrderServices.ModifyOrder(orderObj, out errorMsg))
+                resultOrder = ParkOrderServices.AddOrder(orderObj, _parkIORecord.PlateNumber, ref errorMsg);
+            else if (ParkOrderServices.ModifyOrder(orderObj, ref errorMsg))
                 resultOrder = orderObj;
             // Reloading refreshes the panel. If the settlement cleared the fee, the border is
             // hidden and Save no longer asks for confirmation.

@@ -120,7 +120,7 @@ namespace ParkSettingManage.Controls
                 return;
             }
             // The log entry is written only after the update succeeds.
-            OperateLogServices.AddOperateLog("车辆管理", "自定义续期", OperateType.修改, string.Format("自定义续期,没有订单信息,有效期:{0}",dtNewdateEnd.Value.Value.ToString("yyyy-MM-dd")));
+            OperateLogServices.AddOperateLog("车辆管理", "自定义续期", OperateType.Update, string.Format("自定义续期,没有订单信息,有效期:{0}",dtNewdateEnd.Value.Value.ToString("yyyy-MM-dd")));
            
 
             MessageHelper.Show("续期成功");

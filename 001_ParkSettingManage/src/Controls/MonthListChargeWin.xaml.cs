@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using ParkSetting.Common;
 using Common.DataAccess;
 using Common.Entities;
-using Common.Entities.Park;
 using Common.Services.Park;
 using Common.Services;
 using Common.Core;
@@ -53,7 +52,7 @@ namespace ParkSettingManage.Controls
                 {
                     // Other month-card grants on the same space in this car park are extended to
                     // the same date; the current GID is passed to the query.
-                    var list = ParkGrantServices.QueryByParkingAndCarbitAndCarType(ShareData.Parkinfo.PKID, carbit, BaseCarType.MonthCard,model.GID);
+                    var list = ParkGrantServices.QueryByParkingAndCarbitAndCarType(ShareData.Parkinfo.PKID, carbit, BaseCarType.Month,model.GID);
                     foreach (var item in list)
                     {
                         ParkGrant grate = new ParkGrant();

@@ -2,7 +2,6 @@ using Common.Entities;
 using Common.Services;
 using Framework.Controls;
 using Framework.Utils.Enums;
-using Framework.Utils.Extensions;
 using Framework.Utils.Helpers;
 using ParkSetting.Common;
 using System.Windows;

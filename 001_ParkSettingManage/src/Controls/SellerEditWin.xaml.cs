@@ -1,4 +1,5 @@
 using System.Windows;
+using Framework.Utils.Helpers;
 using System.Windows.Controls;
 
 namespace ParkSettingManage.Controls

@@ -1,6 +1,5 @@
 using Common.Entities;
 using Common.Services.Park;
-using Framework.Utils.Common;
 using Framework.Utils.Helpers;
 using System;
 using System.Windows;

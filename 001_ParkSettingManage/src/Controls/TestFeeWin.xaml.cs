@@ -2,7 +2,6 @@ using Common.CarInOutValidation;
 using Common.Core;
 using Common.Entities;
 using Common.Services.Park;
-using Framework.Utils.Common;
 using Framework.Utils.Helpers;
 using ParkSetting.Common;
 using System;

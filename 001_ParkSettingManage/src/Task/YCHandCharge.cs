@@ -7,6 +7,7 @@ using Common.Entities;
 using Common.Entities.Enum;
 using Common.Services;
 using Common.Utilities.Helpers;
+using Framework.Utils.Helpers;
 
 namespace ParkSettingManage.Task
 {

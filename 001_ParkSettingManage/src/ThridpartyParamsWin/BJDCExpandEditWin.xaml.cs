@@ -7,6 +7,7 @@ using Common.Utilities.Helpers;
 using Framework.Common;
 using Framework.Common.Thirdpart;
 using Framework.Controls;
+using Framework.Utils.Helpers;
 
 namespace ParkSettingManage.ThridpartyParamsWin
 {

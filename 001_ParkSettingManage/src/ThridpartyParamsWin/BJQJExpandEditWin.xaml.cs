@@ -1,6 +1,7 @@
 using Common.Utilities.Helpers;
 using Framework.Common.Thirdpart;
 using Framework.Controls;
+using Framework.Utils.Helpers;
 using ParkSetting.Common;
 using System.Windows;
 using System.Windows.Controls;

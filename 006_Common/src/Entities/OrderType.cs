@@ -14,6 +14,7 @@ namespace Common.Entities
         CouponRepay = 6, // 优惠券补缴
         VIPCardDeposit = 7, // VIP卡押金
         车费单 = 8,
-        缴费 = 9
+        缴费 = 9,
+        商家充值 = 10
     }
 }

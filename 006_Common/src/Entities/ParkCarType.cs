@@ -13,6 +13,7 @@ namespace Common.Entities
         public string OverdueTurnCarModel { get; set; }
         public string AffirmBegin { get; set; }
         public string AffirmEnd { get; set; }
+        public string AffirmSpanTime { get; set; }
         public BaseCarType BaseTypeID { get; set; }
         public decimal Amount { get; set; }
         public decimal NoIORecordCharge { get; set; }

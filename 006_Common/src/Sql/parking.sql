@@ -58,6 +58,7 @@ CREATE TABLE IF NOT EXISTS `BaseDept` (
   `DeptNo` varchar(100) NULL,
   `MasterID` varchar(64) NULL,
   `Remark` varchar(500) NULL,
+  `SurplusQuantity` int NULL DEFAULT 0,
   PRIMARY KEY (`ID`),
   KEY `IX_BaseDept_DeptID` (`DeptID`)
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
@@ -441,31 +442,32 @@ CREATE TABLE IF NOT EXISTS `ParkHolidayDate` (
   KEY `IX_ParkHolidayDate_RecordID` (`RecordID`)
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
 
--- State (ParkGrantState) and GrantTime back ParkGrantView.
+-- State (ParkGrantState) and GrantTime (set on insert) back ParkGrantView; GateID/AreaIDS are comma-separated id lists.
 CREATE TABLE IF NOT EXISTS `ParkGrant` (
   `ID` bigint NOT NULL AUTO_INCREMENT,
   `HaveUpdate` int NOT NULL DEFAULT 0,
   `LastUpdateTime` datetime NULL DEFAULT CURRENT_TIMESTAMP,
   `DataStatus` int NOT NULL DEFAULT 0,
   `GID` varchar(64) NULL,
-  `AreaIDS` varchar(64) NULL,
+  `AreaIDS` varchar(1000) NULL,
   `CarbitID` varchar(64) NULL,
   `CarModelID` varchar(64) NULL,
   `CarTypeID` varchar(64) NULL,
   `DeptID` varchar(64) NULL,
   `DerateID` varchar(64) NULL,
-  `GateID` varchar(64) NULL,
+  `GateID` varchar(1000) NULL,
   `PKID` varchar(64) NULL,
   `PKLot` varchar(100) NULL,
   `PlateID` varchar(64) NULL,
   `PlateNo` varchar(100) NULL,
   `SellerID` varchar(64) NULL,
+  `UserDisplay` varchar(255) NULL,
   `BeginDate` datetime NULL,
   `EndDate` datetime NULL,
   `UseSameSellerCharge` tinyint(1) NULL DEFAULT 0,
   `PKLotNum` int NULL DEFAULT 0,
   `State` int NULL DEFAULT 0,
-  `GrantTime` datetime NULL,
+  `GrantTime` datetime NULL DEFAULT CURRENT_TIMESTAMP,
   PRIMARY KEY (`ID`),
   KEY `IX_ParkGrant_GID` (`GID`)
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
@@ -578,7 +580,7 @@ CREATE TABLE IF NOT EXISTS `ParkSeller` (
   `PKID` varchar(64) NULL,
   `SellerName` varchar(100) NULL,
   `VID` varchar(64) NULL,
-  `Balance` int NULL DEFAULT 0,
+  `Balance` decimal(18,2) NULL DEFAULT 0.00,
   `Creditline` int NULL DEFAULT 0,
   `IsSystemSeller` tinyint(1) NULL DEFAULT 0,
   `Addr` varchar(255) NULL,
@@ -667,7 +669,7 @@ CREATE TABLE IF NOT EXISTS `ParkCarDerate` (
   KEY `IX_ParkCarDerate_CarDerateID` (`CarDerateID`)
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
 
--- IsUploadIn/IsUploadOut: upload flags set by SystemSettingWin; ReleaseType: release type of the passage.
+-- IsUploadIn/IsUploadOut: upload flags set by SystemSettingWin; ReleaseType: release type of the passage; OldPlateNumber: the plate as read before a booth corrected it.
 CREATE TABLE IF NOT EXISTS `ParkIORecord` (
   `ID` bigint NOT NULL AUTO_INCREMENT,
   `HaveUpdate` int NOT NULL DEFAULT 0,
@@ -709,6 +711,7 @@ CREATE TABLE IF NOT EXISTS `ParkIORecord` (
   `InOperatorName` varchar(100) NULL,
   `OutOperatorName` varchar(100) NULL,
   `ReleaseType` int NULL DEFAULT 0,
+  `OldPlateNumber` varchar(100) NULL,
   `IsUploadIn` int NULL DEFAULT 0,
   `IsUploadOut` int NULL DEFAULT 0,
   PRIMARY KEY (`ID`),
@@ -831,7 +834,7 @@ CREATE TABLE IF NOT EXISTS `ParkOrder` (
   `OrderSource` int NULL DEFAULT 0,
   `OrderType` int NULL DEFAULT 0,
   `CashMoney` decimal(18,2) NULL DEFAULT 0.00,
-  `CashTime` datetime NULL,
+  `CashTime` int NULL DEFAULT 0,
   `NewUsefulDate` datetime NULL,
   `NewUserBegin` datetime NULL,
   `NewMoney` decimal(18,2) NULL DEFAULT 0.00,
@@ -1320,12 +1323,13 @@ CREATE TABLE IF NOT EXISTS `ParkGateExpand` (
   KEY `IX_ParkGateExpand_GateID` (`GateID`)
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
 
+-- StartTime/EndTime are times of day as HH:mm:ss text (GateInOutRuleWin).
 CREATE TABLE IF NOT EXISTS `ParkGateIOTime` (
   `ID` bigint NOT NULL AUTO_INCREMENT,
   `GateID` varchar(64) NULL,
-  `EndTime` datetime NULL,
+  `EndTime` varchar(8) NULL,
   `RuleDate` datetime NULL,
-  `StartTime` datetime NULL,
+  `StartTime` varchar(8) NULL,
   `InOutState` int NULL DEFAULT 0,
   `RuleType` int NULL DEFAULT 0,
   `WeekIndex` int NULL DEFAULT 0,

@@ -3,7 +3,6 @@ using System.Windows.Controls;
 
 using Common.Services;
 
-using Framework.Controls.Communal;
 
 using ParkSetting.Common;
 
@@ -15,7 +14,6 @@ using System.Windows.Markup;
 
 
 using Framework.Utils.Enums;
-using Framework.Utils.Extends;
 using Framework.Utils.Helpers;
 
 namespace ParkSettingManage.Controls.BaseInfoSetting

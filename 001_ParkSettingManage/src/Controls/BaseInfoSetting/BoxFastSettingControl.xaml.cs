@@ -4,11 +4,9 @@ using Common.Entities.Parking;
 using Common.Services;
 using Common.Utilities;
 using Common.Utilities.Helpers;
-using Framework.Controls.Dialog;
 using Framework.Utils.Enums;
 using Framework.Utils.Helpers;
 using ParkSetting.Common;
-using ParkSettingManage.ViewModels.BaseInfoSetting;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -154,9 +152,9 @@ namespace ParkSettingManage.Controls.BaseInfoSetting
             txtEnterGateNo.Text = _EnterGate.GateNo;
             txtEnterCamaraIP.Text = _EnterDevice.IpAddr;
             txtEnterTalkIP.Text = _EnterGate.TalkbackName;
-            chkEnterAutoConfirm.IsChecked = _EnterGate.IsEnterConfirm == YesOrNo.Yes ? true : false;
-            chkEnterTempInout.IsChecked = _EnterGate.IsTempInOut == YesOrNo.Yes ? true : false;
-            chkEntermohushib.IsChecked = _EnterGate.OpenPlateBlurryMatch == YesOrNo.Yes ? true : false;
+            chkEnterAutoConfirm.IsChecked = _EnterGate.IsEnterConfirm == YesOrNo.Y ? true : false;
+            chkEnterTempInout.IsChecked = _EnterGate.IsTempInOut == YesOrNo.Y ? true : false;
+            chkEntermohushib.IsChecked = _EnterGate.OpenPlateBlurryMatch == YesOrNo.Y ? true : false;
             chkEnterYellowNoallow.IsChecked = _EnterGate.YelowIsInOut;
             chkEnterBlueNoallow.IsChecked = _EnterGate.BlueIsInOut;
             chkEnterSmartVoice.IsChecked = _EnterDevice.IsSVoice;
@@ -168,9 +166,9 @@ namespace ParkSettingManage.Controls.BaseInfoSetting
             txtOutGateNo.Text = _OutGate.GateNo;
             txtOutCamaraIP.Text = _OutDevice.IpAddr;
             txtOutTalkIP.Text = _OutGate.TalkbackName;
-            chkOutAutoConfirm.IsChecked = _OutGate.IsEnterConfirm == YesOrNo.Yes ? true : false;
-            chkOutTempInout.IsChecked = _OutGate.IsTempInOut == YesOrNo.Yes ? true : false;
-            chkOutmohushib.IsChecked = _OutGate.OpenPlateBlurryMatch == YesOrNo.Yes ? true : false;
+            chkOutAutoConfirm.IsChecked = _OutGate.IsEnterConfirm == YesOrNo.Y ? true : false;
+            chkOutTempInout.IsChecked = _OutGate.IsTempInOut == YesOrNo.Y ? true : false;
+            chkOutmohushib.IsChecked = _OutGate.OpenPlateBlurryMatch == YesOrNo.Y ? true : false;
             chkOutYellowNoallow.IsChecked = _OutGate.YelowIsInOut;
             chkOutBlueNoallow.IsChecked = _OutGate.BlueIsInOut;
             chkOutSmartVoice.IsChecked = _OutDevice.IsSVoice;
@@ -279,8 +277,8 @@ namespace ParkSettingManage.Controls.BaseInfoSetting
             _EnterGate.GateName = txtEnterGateName.Text;
             _EnterGate.GateNo = txtEnterGateNo.Text;
             _EnterGate.TalkbackName = txtEnterTalkIP.Text;
-            _EnterGate.IsTempInOut = chkEnterTempInout.IsChecked.Value ? YesOrNo.Yes : YesOrNo.No;
-            _EnterGate.OpenPlateBlurryMatch = chkEntermohushib.IsChecked.Value ? YesOrNo.Yes : YesOrNo.No;
+            _EnterGate.IsTempInOut = chkEnterTempInout.IsChecked.Value ? YesOrNo.Y : YesOrNo.N;
+            _EnterGate.OpenPlateBlurryMatch = chkEntermohushib.IsChecked.Value ? YesOrNo.Y : YesOrNo.N;
             _EnterGate.YelowIsInOut = chkEnterYellowNoallow.IsChecked.Value;
             _EnterGate.BlueIsInOut = chkEnterBlueNoallow.IsChecked.Value;
             _EnterDevice.IpAddr = txtEnterCamaraIP.Text;
@@ -289,20 +287,20 @@ namespace ParkSettingManage.Controls.BaseInfoSetting
             // earlier fields were already copied onto the objects.
             _EnterDevice.DeviceType = (DeviceType)(cbEnterDeviceType.SelectedItem as EnumContext).EnumValue;
             _EnterDevice.ControllerType = (DeviceTypeBK)(cbEnterBkType.SelectedItem as EnumContext).EnumValue;
-            _EnterGate.IsEnterConfirm = chkEnterAutoConfirm.IsChecked.Value ? YesOrNo.Yes : YesOrNo.No;
+            _EnterGate.IsEnterConfirm = chkEnterAutoConfirm.IsChecked.Value ? YesOrNo.Y : YesOrNo.N;
 
             _OutGate.GateName = txtOutGateName.Text;
             _OutGate.GateNo = txtOutGateNo.Text;
             _OutGate.TalkbackName = txtOutTalkIP.Text;
-            _OutGate.IsTempInOut = chkOutTempInout.IsChecked.Value ? YesOrNo.Yes : YesOrNo.No;
-            _OutGate.OpenPlateBlurryMatch = chkOutmohushib.IsChecked.Value ? YesOrNo.Yes : YesOrNo.No;
+            _OutGate.IsTempInOut = chkOutTempInout.IsChecked.Value ? YesOrNo.Y : YesOrNo.N;
+            _OutGate.OpenPlateBlurryMatch = chkOutmohushib.IsChecked.Value ? YesOrNo.Y : YesOrNo.N;
             _OutGate.YelowIsInOut = chkOutYellowNoallow.IsChecked.Value;
             _OutGate.BlueIsInOut = chkOutBlueNoallow.IsChecked.Value;
             _OutDevice.IpAddr = txtOutCamaraIP.Text;
             _OutDevice.IsSVoice = chkOutSmartVoice.IsChecked.Value;
             _OutDevice.DeviceType = (DeviceType)(cbOutDeviceType.SelectedItem as EnumContext).EnumValue;
             _OutDevice.ControllerType = (DeviceTypeBK)(cbOutBkType.SelectedItem as EnumContext).EnumValue;
-            _OutGate.IsEnterConfirm = chkOutAutoConfirm.IsChecked.Value ? YesOrNo.Yes : YesOrNo.No;
+            _OutGate.IsEnterConfirm = chkOutAutoConfirm.IsChecked.Value ? YesOrNo.Y : YesOrNo.N;
             // The five updates run independently, so one failure does not stop the others and a
             // partial save is possible; every failure message is joined into one string.
             string ErrorMsg = "";

@@ -91,7 +91,7 @@ namespace ParkSettingManage.Controls.BaseInfoSetting
             foreach (var model in datas.Values)
             {
                 model.Areas.Clear();
-                model.Parent = null;
+                model.ParentArea = null;
             }
             // Areas with an empty MasterID become roots. An area whose MasterID is not in the
             // dictionary also becomes a root, so it still appears instead of being dropped.

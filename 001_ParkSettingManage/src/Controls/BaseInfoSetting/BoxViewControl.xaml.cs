@@ -1,4 +1,6 @@
 using Common.Core;
+using Common.Core.Enums;
+using Framework.Utils.Helpers;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
@@ -35,7 +37,7 @@ namespace ParkSettingManage.Controls.BaseInfoSetting
         private void InitLan()
         { 
             LanguageType lan = LanguagerManager.LangType;
-            if (lan != LanguageType.Simplified)
+            if (lan != LanguageType.CN)
             {
                 toggleSwitchDisplayMode.Visibility = Visibility.Collapsed;
             }
@@ -47,7 +49,7 @@ namespace ParkSettingManage.Controls.BaseInfoSetting
         /// </summary>
         private bool CanFastSetting()
         {
-            if (LanguagerManager.LangType != LanguageType.Simplified)
+            if (LanguagerManager.LangType != LanguageType.CN)
             {
                 return false;
             }

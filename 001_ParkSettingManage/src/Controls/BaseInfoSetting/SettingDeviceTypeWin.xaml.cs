@@ -49,21 +49,21 @@ namespace ParkSettingManage.Controls.BaseInfoSetting
             if (r != MessageBoxResult.Yes) return;
 
             // These defaults apply only if no brand button is checked.
-            DeviceType dt = DeviceType.海康威视;
+            DeviceType dt = DeviceType.yisui;
             DeviceTypeBK bk = DeviceTypeBK.东方德安;
             int port = 80;
             string user = "admin";
             string pwd = "admin";
             if (this.rdTQY.IsChecked.Value)
             {
-                dt = DeviceType.海康威视;
+                dt = DeviceType.yisui;
                 port = 30000;
                 user = "admin";
                 pwd = "admin";
             }
             else if (this.rdThx.IsChecked.Value)
             {
-                dt = DeviceType.汉邦高科;
+                dt = DeviceType.hx;
                 // 汉邦高科 devices get port 0 and an empty user name and password.
                 port = 0;
                 user = "";
@@ -71,7 +71,7 @@ namespace ParkSettingManage.Controls.BaseInfoSetting
             }
             else if (this.rdThy.IsChecked.Value)
             {
-                dt = DeviceType.大华;
+                dt = DeviceType.hy;
                 port = 80;
                 user = "admin";
                 pwd = "admin";

@@ -32,7 +32,7 @@ namespace ParkSettingManage.Controls.CarManageSetting
             dcEndtime.Header = Common.Core.LanguagerManager.GetLngValue("ln_ctr_endtime", dcEndtime.Header.ToString());
             dcPlatenumber.Header = Common.Core.LanguagerManager.GetLngValue("ln_ctr_Platenumber", dcPlatenumber.Header.ToString());
             dcReason.Header = Common.Core.LanguagerManager.GetLngValue("ln_ctr_reason", dcReason.Header.ToString());
-            if (Common.Core.LanguagerManager.LangType != Common.Core.LangEnum.ZH_CN)
+            if (Common.Core.LanguagerManager.LangType != Common.Core.Enums.LanguageType.CN)
             {
                 tihistory.Visibility = Visibility.Collapsed;
                 dcStatus.Visibility = Visibility.Collapsed;
@@ -138,10 +138,10 @@ namespace ParkSettingManage.Controls.CarManageSetting
         private void btnDownImport_Click(object sender, RoutedEventArgs e)
         {
             Microsoft.Win32.SaveFileDialog dialog = new Microsoft.Win32.SaveFileDialog();
-            dialog.FileName = "车辆导入模板.rar";
+            dialog.FileName = "黑名单导入模板.xls";
             if (dialog.ShowDialog().Value)
             {
-                byte[] content = File.ReadAllBytes(AppDomain.CurrentDomain.SetupInformation.ApplicationBase + "//导入模板//车辆导入模板.rar");
+                byte[] content = File.ReadAllBytes(AppDomain.CurrentDomain.SetupInformation.ApplicationBase + "//导入模板//黑名单导入模板.xls");
                 System.IO.File.WriteAllBytes(dialog.FileName, content);
                 MessageBox.Show(Common.Core.LanguagerManager.GetLngValue("ln_ctr_operationsuccess", "下载模板成功!"));
             }

@@ -1,27 +1,17 @@
 using Common.Core;
-using Common.DataAccess.OperateLog;
 using Common.Entities;
 using Common.Entities.Condition;
-using Common.Entities.MessageBoard;
 using Common.Entities.Parking;
-using Common.Entities.Record;
 using Common.Services;
-using Common.Services.Interfaces;
-using Common.Services.MessageLayer;
-using Common.Services.Other;
 using Common.Services.Park;
-using Common.Services.Record;
 using Common.Utilities;
 using Common.Utilities.Helpers;
 using Framework.Controls;
-using Framework.Utils.Common;
 using Framework.Utils.Enums;
-using Framework.Utils.Extension;
 using Framework.Utils.Helpers;
 using Microsoft.Win32;
 using ParkSetting.Common;
 using ParkSettingManage.Controls.BaseInfoSetting;
-using ParkSettingManage.TemplateClasses;
 using ParkSettingManage.Windows;
 using System;
 using System.Collections.Generic;
@@ -91,7 +81,7 @@ namespace ParkSettingManage.Controls.CarManageSetting
             this.dcRemark.Header = LanguagerManager.GetLngValue("ln_ctr_remark", dcRemark.Header.ToString());
             // Outside Chinese, the department, state, grant time, custom validity, entry-state
             // panel, register export and car bit filter are all hidden.
-            if (LanguagerManager.LangType != LangType.Chinese)
+            if (LanguagerManager.LangType != Common.Core.Enums.LanguageType.CN)
             {
                 this.dcState.Visibility = Visibility.Collapsed;
                 this.dcDeptName.Visibility = Visibility.Collapsed;
@@ -787,12 +777,12 @@ namespace ParkSettingManage.Controls.CarManageSetting
         private void btnDownImport_Click(object sender, RoutedEventArgs e)
         {
             SaveFileDialog fileDialog = new SaveFileDialog();
-            fileDialog.FileName = "车辆导入模板.rar";
+            fileDialog.FileName = "车辆导入模板.xls";
             if (fileDialog.ShowDialog().Value)
             {
                 // The template is read from the folder "导入模板" under the application base directory
                 // and copied to the chosen path unchanged.
-                var bytes = System.IO.File.ReadAllBytes(AppDomain.CurrentDomain.SetupInformation.ApplicationBase + "//导入模板//车辆导入模板.rar");
+                var bytes = System.IO.File.ReadAllBytes(AppDomain.CurrentDomain.SetupInformation.ApplicationBase + "//导入模板//车辆导入模板.xls");
                 System.IO.File.WriteAllBytes(fileDialog.FileName, bytes);
                 MessageBox.Show(LanguagerManager.GetLngValue("ln_ctr_operationfailed", "下载模板成功!"));
             }

@@ -20,7 +20,7 @@ namespace ParkSettingManage.Controls.CarManageSetting
         private void InitLan()
         {
             tiCarinfo.Text = Common.Core.LanguagerManager.GetLngValue("ln_view_carinfomag", tiCarinfo.Text);
-            if (Common.Core.LanguagerManager.LangType != Common.Core.LangEnum.ZH_CN)
+            if (Common.Core.LanguagerManager.LangType != Common.Core.Enums.LanguageType.CN)
             {
                 tiDeptinfo.Visibility = Visibility.Collapsed;
                 tiTurntemp.Visibility = Visibility.Collapsed;

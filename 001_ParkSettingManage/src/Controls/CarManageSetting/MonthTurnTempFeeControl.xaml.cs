@@ -2,7 +2,7 @@ using Common.Entities;
 using Common.Entities.Enum;
 using Common.Entities.Parking;
 using Common.Entities.Statistics;
-using Common.Entities.Transitionals;
+using Common.Utilities;
 using Common.Services.Park;
 using Common.Services.Statistics;
 using Common.Utilities.Helpers;

@@ -125,7 +125,7 @@ namespace ParkSettingManage.Controls.UserSetting
                 MessageHelper.Show("请选择要删除的用户信息",  Framework.Utils.Enums.MessageType.Tip,5);
                 return;
             }
-            if (m.IsDefaultUser == YesOrNo.是)
+            if (m.IsDefaultUser == YesOrNo.Y)
             {
                 MessageHelper.Show("不能删除默认账户信息", Framework.Utils.Enums.MessageType.Tip, 5);
                 return;

@@ -1,4 +1,5 @@
 using Common.Core;
+using Common.Core.Enums;
 using Common.Entities;
 using Common.Services;
 using Framework.Utils.Helpers;
@@ -71,7 +72,7 @@ namespace ParkSettingManage.Controls.UserSetting
             this.lbUserAccount.Text = LanguagerManager.GetLngValue("ln_ctr_Account", this.lbUserAccount.Text.ToString());
             this.lbPassowrd.Text = LanguagerManager.GetLngValue("ln_login_pwd", this.lbPassowrd.Text.ToString());
 
-            if (LanguagerManager.LangType != LangType.CHINESE)
+            if (LanguagerManager.LangType != LanguageType.CN)
             {
                 this.spDisPlayfee.Visibility = System.Windows.Visibility.Collapsed;
                 this.spEditVisitor.Visibility = System.Windows.Visibility.Collapsed;

@@ -1,4 +1,5 @@
 using Common.Core;
+using Common.Core.Enums;
 using Common.Entities;
 using Common.Utilities;
 using Framework.Utils.Enums;
@@ -83,7 +84,7 @@ namespace ParkSettingManage.Controls.UserSetting
                 // With any language but CH_N, modules under PK0107, PK0103 and VR0101 and four
                 // single IDs are left out of the dictionary, so they appear nowhere in the tree
                 // and stored grants for them are skipped on selection.
-                if (LanguagerManager.LangType != LanguagerType.CH_N)
+                if (LanguagerManager.LangType != LanguageType.CN)
                 {
                     if (
                           !(ModuleID.StartsWith("PK0107")) &&

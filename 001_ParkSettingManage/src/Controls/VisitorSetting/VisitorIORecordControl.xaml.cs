@@ -1,6 +1,4 @@
 using Common.Entities;
-using Common.Entities.Enums;
-using Common.Entities.Vip;
 using Common.Entities.WX;
 using Common.Services.Park;
 using Common.Utilities;

@@ -3,18 +3,18 @@ using System.ComponentModel;
 namespace Common.Entities.Parking
 {
     /// <summary>
-    /// 设备（相机、控制器）品牌型号
+    /// 设备（相机、控制器）品牌型号。hy = 2、hx = 3、yisui = 7 是快速设置（BoxFastSettingControl）按值给网络默认值的三种相机
     /// </summary>
     public enum DeviceType
     {
         ankuaiface = 0,
         aobo = 1,
-        Baolan = 2,
-        baolan_http = 3,
+        Baolan = 28,
+        baolan_http = 27,
         chuwei = 4,
         chuwei_usb = 5,
         dahao = 6,
-        dh = 7,
+        dh = 55,
         dhheibaibing = 8,
         dhheitian = 9,
         diyi = 10,
@@ -34,8 +34,8 @@ namespace Common.Entities.Parking
         huaehao = 24,
         huanling = 25,
         huanling_wifi = 26,
-        hx = 27,
-        hy = 28,
+        hx = 3,
+        hy = 2,
         jiayan = 29,
         jiewei = 30,
         jingli = 31,
@@ -62,7 +62,7 @@ namespace Common.Entities.Parking
         yeto = 52,
         yingshi = 53,
         yingshijingjian = 54,
-        yisui = 55,
+        yisui = 7,
         ytsl = 56,
         [Description("宗化车牌摄像机")]
         zh_car = 57

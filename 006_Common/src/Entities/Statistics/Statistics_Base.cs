@@ -3,9 +3,8 @@ namespace Common.Entities.Statistics
     /// <summary>
     /// 收费统计的计数与金额（交接班与日/月报表共用）
     /// </summary>
-    public class Statistics_Base
+    public abstract class Statistics_Base
     {
-
         // 进出场次数
         public int Entrance_Count { get; set; }
         public int Exit_Count { get; set; }

@@ -1,0 +1,59 @@
+using Common.Entities;
+using Common.Utilities;
+using Framework.Utils.Helpers;
+
+namespace Common.Services.Park
+{
+    /// <summary>
+    /// 车牌与车牌扩展信息（删除为标记删除 DataStatus=1，待上传）
+    /// </summary>
+    public static class EmployeePlateServices
+    {
+        private const string ExpandColumns = "PlateID,PlateRemark,ProduceDate,VehicleiIDnumber,Enginenumber,DrivingPermit,EmissionStage,FuelType,ECOCode,GreenRegNo,"
+            + "MechanicalType,MechanicalprotectionCode,AssignmentContent,CarlineName,GoodsName,GoodsType,SendUnit,TakeUnit,TransUnit,ImagePath,PlatePath,EnginePath,"
+            + "ECOCodePath,DeviceImagePath,GoodsImagePath,RegTime,Deadweight,TrafficVolume,IsHaveOBD,IsInside";
+
+        /// <summary>The plate with this id, or null.</summary>
+        public static EmployeePlate Query(string plateId)
+        {
+            return EntitySql.QueryFirst<EmployeePlate>("select * from EmployeePlate where PlateID=@PlateID", "PlateID", plateId);
+        }
+
+        /// <summary>The registered (not deleted) plate with this number, or null; a failure is told in errormsg.</summary>
+        public static EmployeePlate GetEmployeePlateNumberByPlateNumber(string plateNumber, ref string errormsg)
+        {
+            try
+            {
+                return EntitySql.QueryFirst<EmployeePlate>("select * from EmployeePlate where PlateNo=@PlateNo and DataStatus=0 order by ID desc", "PlateNo", plateNumber);
+            }
+            catch (System.Exception ex)
+            {
+                errormsg = ex.Message;
+                return null;
+            }
+        }
+
+        public static void Delete(string plateId)
+        {
+            EntitySql.Execute("update EmployeePlate set DataStatus=1,HaveUpdate=1,LastUpdateTime=now() where PlateID=@PlateID", "PlateID", plateId);
+        }
+
+        /// <summary>The extension of a plate, or null.</summary>
+        public static ParkPlateExpand QueryPlateExpand(string plateId)
+        {
+            return EntitySql.QueryFirst<ParkPlateExpand>("select * from ParkPlateExpand where PlateID=@PlateID and DataStatus=0 order by ID desc", "PlateID", plateId);
+        }
+
+        /// <summary>Inserts the extension; a new RecordID is given when it has none.</summary>
+        public static void AddPlateExpand(ParkPlateExpand expand)
+        {
+            if (expand.RecordID.IsEmpty()) expand.RecordID = GuidGenerator.GetGuidString();
+            EntitySql.Insert(expand, "RecordID," + ExpandColumns);
+        }
+
+        public static void UpdatePlateExpand(ParkPlateExpand expand)
+        {
+            EntitySql.Update(expand, "RecordID", ExpandColumns);
+        }
+    }
+}
