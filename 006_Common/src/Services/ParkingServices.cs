@@ -22,6 +22,14 @@ LastUpdateTime=now(),HaveUpdate=if(@NeedUpload,1,HaveUpdate) where PKID=@PKID", 
                 "PlatformIP", model.PlatformIP, "NewFeeUnit", model.NewFeeUnit, "NeedUpload", needUpload, "PKID", model.PKID) > 0;
         }
 
+        /// <summary>The car park this program manages (the first one), with its village; null when there is none.</summary>
+        public static BaseParkinfo QueryParkinfo()
+        {
+            BaseParkinfo park = EntitySql.QueryFirst<BaseParkinfo>("select * from BaseParkinfo where DataStatus=0 order by ID");
+            if (park != null) park.Village = EntitySql.QueryFirst<BaseVillage>("select * from BaseVillage where VID=@VID order by ID", "VID", park.VID);
+            return park;
+        }
+
         /// <summary>
         /// Sets the car park's total berths (BaseParkinfoExpand.TotalBerthNum) to the car bits of
         /// its top-level areas; sub-areas lie inside them and are not counted again.

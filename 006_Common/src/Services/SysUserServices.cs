@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using Common.Core.Security;
 using Common.Entities;
 using Framework.Utils.Helpers;
 
@@ -48,6 +50,27 @@ update SysUser set DataStatus=1,HaveUpdate=1,LastUpdateTime=now() where RecordID
         public static SysUser QuerySysUserByRecordId(string recordId)
         {
             return EntitySql.QueryFirst<SysUser>("select * from SysUser where RecordID=@RecordID", "RecordID", recordId);
+        }
+
+        /// <summary>
+        /// The login check: the user with this account whose stored password is the MD5 of the
+        /// password given; null with the reason in message otherwise.
+        /// </summary>
+        public static SysUser CheckLogin(string userAccount, string password, out string message)
+        {
+            message = "";
+            if (userAccount.IsEmpty())
+            {
+                message = "请输入账号";
+                return null;
+            }
+            SysUser user = QuerySysUserByUserAccount(userAccount.Trim());
+            if (user == null || !string.Equals(user.Password, MD5.Encrypt(password), StringComparison.OrdinalIgnoreCase))
+            {
+                message = "账号或密码错误";
+                return null;
+            }
+            return user;
         }
 
         /// <summary>The user with this account, null when there is none.</summary>
