@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using Framework.Utils.Helpers;
-using Common.Utilities.Extension;
 using Framework.Utils;
 
 namespace ParkSettingManage
@@ -60,7 +59,7 @@ namespace ParkSettingManage
 
         void InitData()
         {
-            if (LanguagerManager.LangType != LangType.CH)
+            if (LanguagerManager.LangType != Common.Core.Enums.LanguageType.CN)
             {
                 btnCheck.Content = IsolatedStorageHelper.ReadString("DefaultProvinces",
                     "DefaultProvince", "");
@@ -114,7 +113,7 @@ namespace ParkSettingManage
 
         private void txtContent_TextChanged(object sender, TextChangedEventArgs e)
         {
-            if (LanguagerManager.LangType != LangType.CH)
+            if (LanguagerManager.LangType != Common.Core.Enums.LanguageType.CN)
             {
             }
             else

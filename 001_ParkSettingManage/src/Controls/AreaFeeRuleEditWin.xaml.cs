@@ -271,7 +271,7 @@ namespace ParkSettingManage.Controls
             model.MaxFee = txtMaxFee.Text.ToDecimal();
             model.FreeTime = txtFreeTime.Text.ToInt();
             // Index 0 maps to No, and every other index maps to Yes.
-            model.CrossTimePeriodFillTime = cbCrossBbushi.SelectedIndex == 0 ? YesOrNo.No : YesOrNo.Yes;
+            model.CrossTimePeriodFillTime = cbCrossBbushi.SelectedIndex == 0 ? YesOrNo.N : YesOrNo.Y;
             model.CrossPhaseRegionalRule = (CalculateParkingFeeRule)(cbCrossChargeType.SelectedItem as EnumContext).EnumValue;
             model.FeeType = cbRuleType.SelectedIndex;
             model.FeeRuleText = txtRuleText.Text;

@@ -58,7 +58,7 @@ namespace ParkSettingManage.Controls
                 dtDayEnd.Value = _model.DayEndTime; 
                 dtNightStart.Value = _model.NightStartTime; 
                 dtNightEnd.Value = _model.NightEndTime; 
-                chkIsdefault.IsChecked = _model.IsDefault == YesOrNo.是;
+                chkIsdefault.IsChecked = _model.IsDefault == YesOrNo.Y;
                 chkHasOrderNoFee.IsChecked = _model.HasOrderNoFee;
                 // The index is taken as-is, so NaturalTime must be 0 or 1 to match the two items
                 // in cbSelectTime.
@@ -150,7 +150,7 @@ namespace ParkSettingManage.Controls
 
             // Outside Chinese mode these controls are only hidden. Their values are still read and
             // saved by UpdateModel.
-            if (LanguagerManager.LangType != LangType.CN)
+            if (LanguagerManager.LangType != Common.Core.Enums.LanguageType.CN)
             {
                 cbautoCarModel.Visibility = Visibility.Collapsed;
                 spPlateColor.Visibility = Visibility.Collapsed;
@@ -230,7 +230,7 @@ namespace ParkSettingManage.Controls
             model.DayEndTime = (DateTime)dtDayEnd.Value;
             model.NightStartTime = (DateTime)dtNightStart.Value;
             model.NightEndTime = (DateTime)dtNightEnd.Value;
-            model.IsDefault =  chkIsdefault.IsChecked == true ? YesOrNo.是 : YesOrNo.否;
+            model.IsDefault =  chkIsdefault.IsChecked == true ? YesOrNo.Y : YesOrNo.N;
             model.NaturalTime = cbSelectTime.SelectedIndex;
             model.HasOrderNoFee = (bool)chkHasOrderNoFee.IsChecked;
 

@@ -244,7 +244,7 @@ namespace ParkSettingManage.Controls
 
             // Languages other than Chinese only hide these options. Their current values are still
             // written by UpdateModel on save.
-            if (Common.Core.LanguagerManager.LangType != Common.Entities.LanguageType.Ch)
+            if (Common.Core.LanguagerManager.LangType != Common.Core.Enums.LanguageType.CN)
             {
                 this.lbCarbitRemark.Visibility = Visibility.Collapsed;
                 this.chkMonthNeedFeeBantoNest.Visibility = Visibility.Collapsed;

@@ -2,6 +2,7 @@ namespace ParkSettingManage.Controls
 {
     using Common.Core;
     using Common.Entities;
+    using Common.Services;
     using Common.Services.Park;
     using Framework.Controls;
     using Framework.Utils.Enums;
@@ -45,13 +46,13 @@ namespace ParkSettingManage.Controls
             // Only these base types may carry a fee rule. Model02 qualifies only when it bills as
             // a monthly card.
             this.cbCarType.ItemsSource = ShareData.CarTypes.Values.FindCollection(c =>
-                c.BaseTypeID == BaseCarType.Model01 ||
-               c.BaseTypeID == BaseCarType.Model03 ||
-               (c.BaseTypeID == BaseCarType.Model02 && c.IsBillingmonthlycard));
+                c.BaseTypeID == BaseCarType.Temporary ||
+               c.BaseTypeID == BaseCarType.Value ||
+               (c.BaseTypeID == BaseCarType.Month && c.IsBillingmonthlycard));
             this.cbArea.ItemsSource = ShareData.Areas.Values;
             // A new rule starts on the car model flagged as default. If none is flagged, Find
             // gives null and the selection stays empty until the user picks one.
-            this.cbCarModel.SelectedItem = ShareData.CarModels.Values.Find(c => c.IsDefault == YesOrNo.Yes);
+            this.cbCarModel.SelectedItem = ShareData.CarModels.Values.Find(c => c.IsDefault == YesOrNo.Y);
             // The defaults give a 08:00–20:00 day and 20:00–08:00 night. Only the time of day
             // matters, because saving keeps just "HH:mm".
             this.dtTimeStart.Value = DateTime.Now.Date.AddHours(8);
@@ -209,7 +210,7 @@ namespace ParkSettingManage.Controls
             this.chkNightIsBushi.Content = this.chkIsBushi.Content = LanguagerManager.GetLngValue("ln_ctr_Crosssupplement", this.chkIsBushi.Content.ToString());
             // The help document opened by btnSettingInfo_Click is available only for Chinese, so
             // the button is hidden in every other language.
-            if (LanguagerManager.LangType != LanguageType.CN)
+            if (LanguagerManager.LangType != Common.Core.Enums.LanguageType.CN)
             {
                 btnSettingInfo.Visibility = System.Windows.Visibility.Collapsed;
             }

@@ -70,7 +70,7 @@ namespace ParkSettingManage.Controls
                 // Only temporary and discount types, plus monthly types flagged as billed, are
                 // offered. No other vehicle type can receive an extended fee rule from this
                 // dialog.
-                if(item.BaseTypeID == BaseCarType.Temporary || item.BaseTypeID == BaseCarType.Discount || (item.BaseTypeID == BaseCarType.Monthly && item.IsBillingmonthlycard))
+                if(item.BaseTypeID == BaseCarType.Temporary || item.BaseTypeID == BaseCarType.Value || (item.BaseTypeID == BaseCarType.Month && item.IsBillingmonthlycard))
                 {
                     _CarTypes.Add(item);
                 }
@@ -220,7 +220,7 @@ namespace ParkSettingManage.Controls
             model.CrossRegionalRule = (CalculateParkingFeeRule)(cbCrossAreeChType.SelectedItem as EnumContext).EnumValue;
             model.CrossUnitDayRule = (CalculateParkingFeeRule)(cbCrossUtilDayChType.SelectedItem as EnumContext).EnumValue;
             // Index 0 (否) maps to no, and any other index maps to yes.
-            model.CrossUnitDayFillTime = cbCrossUtilDayBushi.SelectedIndex == 0 ? YesOrNo.no : YesOrNo.yes;
+            model.CrossUnitDayFillTime = cbCrossUtilDayBushi.SelectedIndex == 0 ? YesOrNo.N : YesOrNo.Y;
         }
 
         private void btnCancel_Click(object sender, RoutedEventArgs e)

@@ -3,7 +3,6 @@ using System.Globalization;
 using System.IO;
 using System.Windows.Data;
 using System.Windows.Media.Imaging;
-using Common.Entities.ViewModel;
 using Framework.Utils.Helpers;
 using ParkSetting.Common;
 

@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Data;
 using Common.Entities;
 using Common.Entities.Enum;
-using Common.Entities.ViewModel;
 using Common.Utilities.Helpers;
 using Framework.Utils;
 using ParkSetting.Common;

@@ -8,6 +8,7 @@ using Framework.Utils.Helpers;
 using ParkSetting.Common;
 using Common.Entities;
 using Common.Services.Park;
+using Framework.Controls;
 using Framework.Common;
 using Common.Entities.Parking;
 using System.Linq;

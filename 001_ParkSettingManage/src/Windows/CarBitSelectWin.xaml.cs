@@ -55,7 +55,7 @@ namespace ParkSettingManage.Windows
         {
             if (this.lbIPs.SelectedItem == null)
             {
-                MessageHelper.Show("未选中任何车位", Framework.Utils.Enums.MessageType.Warnning);
+                MessageHelper.Show("未选中任何车位", Framework.Utils.Enums.MessageType.Warning);
                 return;
             }
             foreach (var item in this.lbIPs.SelectedItems)

@@ -79,19 +79,19 @@ namespace ParkSettingManage.Windows
             //名称
             if (carBitName.IsEmpty())
             {
-                MessageHelper.Show("请输入车位组号码", Framework.Utils.Enums.MessageType.Warnning);
+                MessageHelper.Show("请输入车位组号码", Framework.Utils.Enums.MessageType.Warning);
                 return;  
             }
             //关联车位小于10个
             if (_ParkCarBitList.Count > 10)
             {
-                MessageHelper.Show("最多关联10个车位", Framework.Utils.Enums.MessageType.Warnning);
+                MessageHelper.Show("最多关联10个车位", Framework.Utils.Enums.MessageType.Warning);
                 return;
             }
             //关联车辆数不能为0
             if (txtNum.Text.ToInt() <= 0)
             {
-                MessageHelper.Show("请关联车位或者输入车位数量", Framework.Utils.Enums.MessageType.Warnning);
+                MessageHelper.Show("请关联车位或者输入车位数量", Framework.Utils.Enums.MessageType.Warning);
                 return;
             }
             //如果重名了，不添加
@@ -102,14 +102,14 @@ namespace ParkSettingManage.Windows
             {
                 if (_Model == null)
                 {
-                    MessageHelper.Show("添加车位组失败，请检查车位是否存在", Framework.Utils.Enums.MessageType.Warnning);
+                    MessageHelper.Show("添加车位组失败，请检查车位是否存在", Framework.Utils.Enums.MessageType.Warning);
                     return;
                 }
                 else
                 {
                     if (_Model.RecordID != exitCarBitGroup.RecordID)
                     {
-                        MessageHelper.Show("添加车位组失败，请检查车位是否存在", Framework.Utils.Enums.MessageType.Warnning);
+                        MessageHelper.Show("添加车位组失败，请检查车位是否存在", Framework.Utils.Enums.MessageType.Warning);
                         return;
                     }
                 }
@@ -127,7 +127,7 @@ namespace ParkSettingManage.Windows
                 this.UpdateModel(carBitGroup);
                 if(!ParkGrantServices.AddBitGroup(carBitGroup))
                 {
-                    MessageHelper.Show("添加车位组失败，请检查车位是否存在", Framework.Utils.Enums.MessageType.Warnning);
+                    MessageHelper.Show("添加车位组失败，请检查车位是否存在", Framework.Utils.Enums.MessageType.Warning);
                     return;
                 }
 
@@ -170,7 +170,7 @@ namespace ParkSettingManage.Windows
                 this.UpdateModel(_Model);
                 if (!ParkGrantServices.UpdateCarBitGroup(_Model))
                 {
-                    MessageHelper.Show("编辑车位组失败", Framework.Utils.Enums.MessageType.Warnning);
+                    MessageHelper.Show("编辑车位组失败", Framework.Utils.Enums.MessageType.Warning);
                     return;
                 }
      

@@ -53,7 +53,7 @@ namespace ParkSettingManage.Windows
         {
             if (this.txtCarbitNo.Text.Trim().IsEmpty())
             {
-                MessageHelper.Show("请输入车位号码", Framework.Utils.Enums.MessageType.Warnning);
+                MessageHelper.Show("请输入车位号码", Framework.Utils.Enums.MessageType.Warning);
                 return;
             }
             var txt = "";
@@ -63,7 +63,7 @@ namespace ParkSettingManage.Windows
                 this.UpdateModel(parkCarBit);
                 if (!ParkGrantServices.AddParkCarBit(parkCarBit, ref txt))
                 {
-                    MessageHelper.Show(txt, Framework.Utils.Enums.MessageType.Warnning);
+                    MessageHelper.Show(txt, Framework.Utils.Enums.MessageType.Warning);
                     return;
                 }
             }
@@ -72,7 +72,7 @@ namespace ParkSettingManage.Windows
                 this.UpdateModel(_ParkCarBit);
                 if (!ParkGrantServices.UpdateParkCarBit(_ParkCarBit, ref txt))
                 {
-                    MessageHelper.Show(txt, Framework.Utils.Enums.MessageType.Warnning);
+                    MessageHelper.Show(txt, Framework.Utils.Enums.MessageType.Warning);
                     return;
                 }
             }

@@ -1,12 +1,7 @@
 using Common.CarInOutValidation;
-using Common.DataAccess.Park;
-using Common.DataAccess.SystemMgr;
 using Common.Entities;
-using Common.Entities.FinancialsManager;
 using Common.Entities.Parking;
-using Common.Entities.Report;
 using Common.Services;
-using Common.Services.OperatingReport;
 using Common.Services.Park;
 using Common.Utilities;
 using Framework.Controls;

@@ -695,7 +695,7 @@ CREATE TABLE IF NOT EXISTS `ParkIORecord` (
   `OrderNo` varchar(100) NULL,
   `OutGateName` varchar(100) NULL,
   `ParkingID` varchar(64) NULL,
-  `PlateColor` varchar(100) NULL,
+  `PlateColor` int NULL DEFAULT 0,
   `PlateNumber` varchar(100) NULL,
   `Remark` varchar(500) NULL,
   `EntranceTime` datetime NULL,
@@ -724,7 +724,6 @@ CREATE TABLE IF NOT EXISTS `ParkIORecordExend` (
   `HaveUpdate` int NOT NULL DEFAULT 0,
   `LastUpdateTime` datetime NULL DEFAULT CURRENT_TIMESTAMP,
   `DataStatus` int NOT NULL DEFAULT 0,
-  `RecordID` varchar(64) NULL,
   `EntranceAddress` varchar(100) NULL,
   `EntranceCertificateNo` varchar(100) NULL,
   `EntranceCertName` varchar(100) NULL,
@@ -739,12 +738,13 @@ CREATE TABLE IF NOT EXISTS `ParkIORecordExend` (
   `NucleicAcidTime` int NULL DEFAULT 0,
   `TemperatureAlarm` int NULL DEFAULT 0,
   `EntranceTime` datetime NULL,
+  `ExitTime` datetime NULL,
   `IsExit` tinyint(1) NULL DEFAULT 0,
   `EntranceIDCardPhoto` varchar(255) NULL,
   `Temperature` decimal(18,2) NULL DEFAULT 0.00,
   `IORecordID` varchar(64) NULL,
   PRIMARY KEY (`ID`),
-  KEY `IX_ParkIORecordExend_RecordID` (`RecordID`)
+  KEY `IX_ParkIORecordExend_IORecordID` (`IORecordID`)
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
 
 CREATE TABLE IF NOT EXISTS `ParkIORecordManagebook` (
@@ -752,7 +752,6 @@ CREATE TABLE IF NOT EXISTS `ParkIORecordManagebook` (
   `HaveUpdate` int NOT NULL DEFAULT 0,
   `LastUpdateTime` datetime NULL DEFAULT CURRENT_TIMESTAMP,
   `DataStatus` int NOT NULL DEFAULT 0,
-  `RecordID` varchar(64) NULL,
   `CartypeName` varchar(100) NULL,
   `EntranceImage` varchar(255) NULL,
   `EntranceTime` datetime NULL,
@@ -766,6 +765,8 @@ CREATE TABLE IF NOT EXISTS `ParkIORecordManagebook` (
   `Remark` varchar(500) NULL,
   `TrafficVolume` decimal(18,2) NULL DEFAULT 0.00,
   `DrivingPermitImagePath` varchar(255) NULL,
+  `SceneImagePath` varchar(255) NULL,
+  `ThirdECOListImagePath` varchar(255) NULL,
   `EmissionStage` varchar(100) NULL,
   `GoodsName` varchar(100) NULL,
   `GoodsType` varchar(100) NULL,
@@ -775,7 +776,7 @@ CREATE TABLE IF NOT EXISTS `ParkIORecordManagebook` (
   `FleetName` varchar(100) NULL,
   `Netweight` decimal(18,2) NULL DEFAULT 0.00,
   PRIMARY KEY (`ID`),
-  KEY `IX_ParkIORecordManagebook_RecordID` (`RecordID`)
+  KEY `IX_ParkIORecordManagebook_IORecordID` (`IORecordID`)
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
 
 CREATE TABLE IF NOT EXISTS `ParkTimeseries` (
@@ -897,9 +898,7 @@ CREATE TABLE IF NOT EXISTS `ParkOutetcInfo` (
   `HaveUpdate` int NOT NULL DEFAULT 0,
   `LastUpdateTime` datetime NULL DEFAULT CURRENT_TIMESTAMP,
   `DataStatus` int NOT NULL DEFAULT 0,
-  `RecordID` varchar(64) NULL,
-  PRIMARY KEY (`ID`),
-  KEY `IX_ParkOutetcInfo_RecordID` (`RecordID`)
+  PRIMARY KEY (`ID`)
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
 
 CREATE TABLE IF NOT EXISTS `OnlineNoticeFailOrder` (
@@ -907,9 +906,7 @@ CREATE TABLE IF NOT EXISTS `OnlineNoticeFailOrder` (
   `HaveUpdate` int NOT NULL DEFAULT 0,
   `LastUpdateTime` datetime NULL DEFAULT CURRENT_TIMESTAMP,
   `DataStatus` int NOT NULL DEFAULT 0,
-  `RecordID` varchar(64) NULL,
-  PRIMARY KEY (`ID`),
-  KEY `IX_OnlineNoticeFailOrder_RecordID` (`RecordID`)
+  PRIMARY KEY (`ID`)
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
 
 CREATE TABLE IF NOT EXISTS `ParkBoxDetection` (
@@ -917,9 +914,7 @@ CREATE TABLE IF NOT EXISTS `ParkBoxDetection` (
   `HaveUpdate` int NOT NULL DEFAULT 0,
   `LastUpdateTime` datetime NULL DEFAULT CURRENT_TIMESTAMP,
   `DataStatus` int NOT NULL DEFAULT 0,
-  `RecordID` varchar(64) NULL,
-  PRIMARY KEY (`ID`),
-  KEY `IX_ParkBoxDetection_RecordID` (`RecordID`)
+  PRIMARY KEY (`ID`)
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
 
 CREATE TABLE IF NOT EXISTS `ParkDeviceDetection` (
@@ -927,9 +922,7 @@ CREATE TABLE IF NOT EXISTS `ParkDeviceDetection` (
   `HaveUpdate` int NOT NULL DEFAULT 0,
   `LastUpdateTime` datetime NULL DEFAULT CURRENT_TIMESTAMP,
   `DataStatus` int NOT NULL DEFAULT 0,
-  `RecordID` varchar(64) NULL,
-  PRIMARY KEY (`ID`),
-  KEY `IX_ParkDeviceDetection_RecordID` (`RecordID`)
+  PRIMARY KEY (`ID`)
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
 
 CREATE TABLE IF NOT EXISTS `WX_LockCar` (
@@ -937,9 +930,7 @@ CREATE TABLE IF NOT EXISTS `WX_LockCar` (
   `HaveUpdate` int NOT NULL DEFAULT 0,
   `LastUpdateTime` datetime NULL DEFAULT CURRENT_TIMESTAMP,
   `DataStatus` int NOT NULL DEFAULT 0,
-  `RecordID` varchar(64) NULL,
-  PRIMARY KEY (`ID`),
-  KEY `IX_WX_LockCar_RecordID` (`RecordID`)
+  PRIMARY KEY (`ID`)
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
 
 CREATE TABLE IF NOT EXISTS `SysUser` (
@@ -1090,9 +1081,7 @@ CREATE TABLE IF NOT EXISTS `VisitorDevGrant` (
   `HaveUpdate` int NOT NULL DEFAULT 0,
   `LastUpdateTime` datetime NULL DEFAULT CURRENT_TIMESTAMP,
   `DataStatus` int NOT NULL DEFAULT 0,
-  `RecordID` varchar(64) NULL,
-  PRIMARY KEY (`ID`),
-  KEY `IX_VisitorDevGrant_RecordID` (`RecordID`)
+  PRIMARY KEY (`ID`)
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
 
 CREATE TABLE IF NOT EXISTS `DoorArea` (
@@ -1130,9 +1119,7 @@ CREATE TABLE IF NOT EXISTS `DoorDeviceParam` (
   `HaveUpdate` int NOT NULL DEFAULT 0,
   `LastUpdateTime` datetime NULL DEFAULT CURRENT_TIMESTAMP,
   `DataStatus` int NOT NULL DEFAULT 0,
-  `RecordID` varchar(64) NULL,
-  PRIMARY KEY (`ID`),
-  KEY `IX_DoorDeviceParam_RecordID` (`RecordID`)
+  PRIMARY KEY (`ID`)
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
 
 CREATE TABLE IF NOT EXISTS `DoorDevGrant` (
@@ -1183,9 +1170,7 @@ CREATE TABLE IF NOT EXISTS `DoorEvent` (
   `HaveUpdate` int NOT NULL DEFAULT 0,
   `LastUpdateTime` datetime NULL DEFAULT CURRENT_TIMESTAMP,
   `DataStatus` int NOT NULL DEFAULT 0,
-  `RecordID` varchar(64) NULL,
-  PRIMARY KEY (`ID`),
-  KEY `IX_DoorEvent_RecordID` (`RecordID`)
+  PRIMARY KEY (`ID`)
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
 
 CREATE TABLE IF NOT EXISTS `DoorTimePeriod` (
@@ -1235,7 +1220,7 @@ CREATE TABLE IF NOT EXISTS `DmWeekLmt3` (
   `DataStatus` int NOT NULL DEFAULT 0,
   `RecordID` varchar(64) NULL,
   `DeviceID` varchar(64) NULL,
-  `ChildID` varchar(64) NULL,
+  `ChildID` int NULL DEFAULT 0,
   `LmtIndex1` int NULL DEFAULT 0,
   `LmtIndex2` int NULL DEFAULT 0,
   `LmtIndex3` int NULL DEFAULT 0,

@@ -1,4 +1,4 @@
-using Common.Utilities.Helpers;
+using Framework.Utils.Helpers;
 using System.Windows;
 using System.Windows.Controls;
 

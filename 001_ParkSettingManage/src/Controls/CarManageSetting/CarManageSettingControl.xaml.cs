@@ -31,7 +31,7 @@ namespace ParkSettingManage.Controls.CarManageSetting
             btnFeerule.Text = Common.Core.LanguagerManager.GetLngValue("ln_view_feerulemag", btnFeerule.Text);
             btnCarManage.Text = Common.Core.LanguagerManager.GetLngValue("ln_view_carinfomag", btnCarManage.Text);
             btnBlackList.Text = Common.Core.LanguagerManager.GetLngValue("ln_view_blacklistmag", btnBlackList.Text);
-            if (Common.Core.LanguagerManager.LangType != Common.Core.LangEnum.ZH_CN)
+            if (Common.Core.LanguagerManager.LangType != Common.Core.Enums.LanguageType.CN)
             {
                 btnCarBitManage.Visibility = Visibility.Collapsed;
             }

@@ -29,7 +29,7 @@ namespace ParkSettingManage.Controls.CarManageSetting
             dcisdefault.Header = Common.Core.LanguagerManager.GetLngValue("ln_ctr_isdefault", dcisdefault.Header.ToString());
             dcisnaturaday.Header = Common.Core.LanguagerManager.GetLngValue("ln_ctr_isnaturaday", dcisnaturaday.Header.ToString());
             dcmaxchargefee.Header = Common.Core.LanguagerManager.GetLngValue("ln_ctr_maxchargefee", dcmaxchargefee.Header.ToString());
-            if (Common.Core.LanguagerManager.LangType != Common.Core.LangEnum.ZH_CN)
+            if (Common.Core.LanguagerManager.LangType != Common.Core.Enums.LanguageType.CN)
             {
                 lbremark.Visibility = Visibility.Collapsed;
             }

@@ -26,7 +26,7 @@ namespace ParkSettingManage.Controls.CarManageSetting
 
             // Shows the editor that matches the stored NewFeeUnit. Nothing is saved here, because
             // SwitchFeeRule writes only when the flag differs.
-            if (ShareData.Parkinfo.NewFeeUnit == Common.Entities.YesOrNo.Yes)
+            if (ShareData.Parkinfo.NewFeeUnit == Common.Entities.YesOrNo.Y)
             {
                 SwitchFeeRule(true);
             }
@@ -70,7 +70,7 @@ namespace ParkSettingManage.Controls.CarManageSetting
         /// </summary>
         private void FeeRuleManageControl_Loaded(object sender, RoutedEventArgs e)
         {
-            if (ShareData.Parkinfo.NewFeeUnit == Common.Entities.YesOrNo.Yes)
+            if (ShareData.Parkinfo.NewFeeUnit == Common.Entities.YesOrNo.Y)
             {
                 SwitchFeeRule(true);
 
@@ -139,9 +139,9 @@ namespace ParkSettingManage.Controls.CarManageSetting
                 gdContent.Children.Add(_FeeRuleExSettingControl);
 
 
-                if (ShareData.Parkinfo.NewFeeUnit != Common.Entities.YesOrNo.Yes)
+                if (ShareData.Parkinfo.NewFeeUnit != Common.Entities.YesOrNo.Y)
                 {
-                    ShareData.Parkinfo.NewFeeUnit = Common.Entities.YesOrNo.Yes;
+                    ShareData.Parkinfo.NewFeeUnit = Common.Entities.YesOrNo.Y;
                     ParkingServices.Update(ShareData.Parkinfo, true);
                 }
 
@@ -155,9 +155,9 @@ namespace ParkSettingManage.Controls.CarManageSetting
                 }
                 gdContent.Children.Add(_FeeRuleSettingControl);
 
-                if (ShareData.Parkinfo.NewFeeUnit == Common.Entities.YesOrNo.Yes)
+                if (ShareData.Parkinfo.NewFeeUnit == Common.Entities.YesOrNo.Y)
                 {
-                    ShareData.Parkinfo.NewFeeUnit = Common.Entities.YesOrNo.No;
+                    ShareData.Parkinfo.NewFeeUnit = Common.Entities.YesOrNo.N;
                     ParkingServices.Update(ShareData.Parkinfo, true);
                 }
             }

@@ -1,21 +1,12 @@
-using Common.Core.Entities;
 using Common.Entities;
-using Common.Entities.CarInOutValidation;
-using Common.Entities.Figure;
 using Common.Entities.Parking;
 using Common.Services;
-using Common.Services.CarInOutValidation;
-using Common.Services.Config;
 using Common.Services.Park;
 using Common.Utilities;
-using Common.Utilities.FtpHelpers;
 using Common.Utilities.Helpers;
 using Framework.Controls;
 using MySql.Data.MySqlClient;
 using ParkSetting.Common;
-using Framework.Utils.SDK;
-using ParkSetting.Control;
-using ParkSettingManage.Controls.OrderControl;
 using ParkSettingManage.Windows;
 using System;
 using System.Collections.Generic;
@@ -27,17 +18,9 @@ using System.Windows.Media;
 using System.Collections.ObjectModel;
 using Framework.Utils.Helpers;
 using Framework.Utils.Enums;
-using Framework.Controls.Modal;
-using Common.Core.Entities.Mail;
 using System.Threading;
-using ParkSetting.Controls;
-using ParkSetting.Controls.RecordSetting;
 using System.Windows.Threading;
 using System.IO.Ports;
-using Common.Utilities.Serialization;
-using Common.Core.ApiModels.DTO;
-using HttpMethod = Common.Core.ApiModels.DTO.HttpMethod;
-using Common.Entities.Monthly;
 
 namespace ParkSettingManage.Controls.RecordSetting
 {

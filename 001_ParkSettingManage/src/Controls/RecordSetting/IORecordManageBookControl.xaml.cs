@@ -11,17 +11,11 @@ using Common.Entities;
 using Common.Core;
 using Framework.Controls;
 using Common.Services;
-using Common.Core.Event;
-using Common.Services.AllocPort;
 using ParkSetting.Common;
-using Common.Core.Processor;
-using Common.Entities.Report;
-using ParkSetting.Common.Printer;
 using Common.Utilities;
 using Common.Utilities.Helpers;
 using Common.Services.Park;
 using Common.Entities.Parking;
-using Common.Entities.BarrierGate;
 namespace ParkSettingManage.Controls.RecordSetting
 {
     /// <summary>

@@ -1,10 +1,8 @@
 using Common.Entities;
 using Common.Entities.Parking;
-using Common.Entities.Payment;
 using Common.Services.Park;
 using Framework.Controls;
 using Framework.Utils;
-using Framework.Utils.Algorithm;
 using Framework.Utils.Enums;
 using Framework.Utils.Helpers;
 using ParkSetting.Common;

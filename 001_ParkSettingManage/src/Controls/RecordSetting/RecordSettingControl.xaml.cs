@@ -13,7 +13,6 @@ using Framework.Utils.Helpers;
 using Framework.Utils.Enums;
 using Common.Utilities;
 using ParkSetting.Common;
-using Common.Entities.UICustomEvent;
 
 namespace ParkSettingManage.Controls.RecordSetting
 {

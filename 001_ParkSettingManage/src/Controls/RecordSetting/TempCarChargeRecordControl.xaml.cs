@@ -1,16 +1,11 @@
 using Common.Core;
 using Common.Entities;
-using Common.Entities.Cameras;
 using Common.Entities.Enum;
 using Common.Entities.Other;
-using Common.Entities.Park;
 using Common.Entities.Parking;
-using Common.Entities.Print;
 using Common.Entities.Statistics;
 using Common.Services;
 using Common.Services.Park;
-using Common.Services.Parking.VIP;
-using Common.Services.Print;
 using Common.Services.Statistics;
 using Common.Utilities;
 using Common.Utilities.Helpers;

@@ -6,19 +6,13 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
 using Framework.Controls;
-using Common.Entities.UICustomEvent;
 using ParkSetting.Common;
 using Common.Services;
 using Common.Services.Park;
-using Framework.Utils.Logger;
 using Framework.Utils.Helpers;
-using Common.Entities.Park;
-using Common.Entities.Park.DataRelations;
-using Common.Entities.Record;
 using ParkSettingManage.Windows;
 using Common.Entities;
 using Common.Entities.Validation;
-using Common.DataSyncService.Common;
 using Common.Entities.Parking;
 
 namespace ParkSettingManage.Controls.RecordSetting

@@ -1,9 +1,7 @@
 using Common.Core;
 using Common.Entities;
-using Common.Entities.Inout;
 using Common.Entities.Parking;
 using Common.Entities.Statistics;
-using Common.Services.BaseInfoServices;
 using Framework.Utils.Helpers;
 using ParkSetting.Common;
 using System;

@@ -100,6 +100,130 @@ d.DeptName,g.CarTypeID,g.CarModelID,g.GateID,g.PKLot,g.PKLotNum,g.CarbitID,g.Beg
             return EntitySql.Query<ParkGrant>("select * from ParkGrant where DataStatus=0 and " + where + " order by ID", parameters);
         }
 
+        #region 车位与车位组
+        /// <summary>The grants (not deleted) on a car bit in a park; a failure is told in errormsg.</summary>
+        public static List<ParkGrant> GetCardgrantsByCarbit(string pkid, string carbitId, ref string errormsg)
+        {
+            try
+            {
+                return QueryGrants("PKID=@PKID and CarbitID=@CarbitID", "PKID", pkid, "CarbitID", carbitId);
+            }
+            catch (Exception ex)
+            {
+                errormsg = ex.Message;
+                return null;
+            }
+        }
+
+        /// <summary>Saves every column of the grant by GID.</summary>
+        public static void Update(ParkGrant grant)
+        {
+            EntitySql.Update(grant, "GID", GrantColumns);
+        }
+
+        /// <summary>Adds a car bit, refused when its number is taken in the park; a new RecordID is given when it has none.</summary>
+        public static bool AddParkCarBit(ParkCarBit carbit, ref string err)
+        {
+            if (carbit.RecordID.IsEmpty()) carbit.RecordID = GuidGenerator.GetGuidString();
+            if (!CheckCarBitNo(carbit, ref err)) return false;
+            return EntitySql.Insert(carbit, "RecordID,PKID,CarBitNo,GroupID,Address,Remark,CarBitType,CarBitLocation") || Failed("添加车位失败", ref err);
+        }
+
+        /// <summary>Saves a car bit by RecordID, refused when another car bit of the park has its number.</summary>
+        public static bool UpdateParkCarBit(ParkCarBit carbit, ref string err)
+        {
+            if (!CheckCarBitNo(carbit, ref err)) return false;
+            return EntitySql.Update(carbit, "RecordID", "PKID,CarBitNo,GroupID,Address,Remark,CarBitType,CarBitLocation") || Failed("修改车位失败", ref err);
+        }
+
+        private static bool CheckCarBitNo(ParkCarBit carbit, ref string err)
+        {
+            if (EntitySql.Count("select count(1) from ParkCarBit where PKID=@PKID and CarBitNo=@CarBitNo and RecordID<>@RecordID",
+                "PKID", carbit.PKID, "CarBitNo", carbit.CarBitNo, "RecordID", carbit.RecordID) == 0) return true;
+            err = "车位号码" + carbit.CarBitNo + "已存在";
+            return false;
+        }
+
+        private static bool Failed(string message, ref string err)
+        {
+            err = message;
+            return false;
+        }
+
+        public static bool DeleteParkCarBit(string recordId)
+        {
+            return EntitySql.Execute("delete from ParkCarBit where RecordID=@RecordID", "RecordID", recordId) > 0;
+        }
+
+        public static ParkCarBit GetParkCarBitByRecordID(string recordId)
+        {
+            return EntitySql.QueryFirst<ParkCarBit>("select * from ParkCarBit where RecordID=@RecordID", "RecordID", recordId);
+        }
+
+        public static List<ParkCarBit> QueryCarBitByGroupID(string groupId)
+        {
+            return EntitySql.Query<ParkCarBit>("select * from ParkCarBit where GroupID=@GroupID order by CarBitNo", "GroupID", groupId);
+        }
+
+        /// <summary>
+        /// One page of car bits: number containing CarBitNo, type and location when not negative;
+        /// CanUserCarbit lists only the car bits in no group.
+        /// </summary>
+        public static List<ParkCarBit> QueryCarBitPage(ParkCarbitCondition condition, int pageSize, int currentPage, ref int recordCount)
+        {
+            string where = " where CarBitNo like @CarBitNo" + (condition.CarBitType >= 0 ? " and CarBitType=@CarBitType" : "")
+                + (condition.BitLocation >= 0 ? " and CarBitLocation=@CarBitLocation" : "") + (condition.CanUserCarbit ? " and ifnull(GroupID,'')=''" : "");
+            object[] parameters = { "CarBitNo", "%" + condition.CarBitNo + "%", "CarBitType", condition.CarBitType, "CarBitLocation", condition.BitLocation,
+                "Start", Math.Max(currentPage - 1, 0) * pageSize, "Size", pageSize };
+            recordCount = EntitySql.Count("select count(1) from ParkCarBit" + where, parameters);
+            return EntitySql.Query<ParkCarBit>("select * from ParkCarBit" + where + " order by CarBitNo limit @Start,@Size", parameters);
+        }
+
+        /// <summary>Adds a car bit group; a new RecordID is given when it has none.</summary>
+        public static bool AddBitGroup(ParkCarBitGroup group)
+        {
+            if (group.RecordID.IsEmpty()) group.RecordID = GuidGenerator.GetGuidString();
+            return EntitySql.Insert(group, "RecordID,PKID,CarBitName,CarBitNum");
+        }
+
+        public static bool UpdateCarBitGroup(ParkCarBitGroup group)
+        {
+            return EntitySql.Update(group, "RecordID", "PKID,CarBitName,CarBitNum");
+        }
+
+        /// <summary>Marks the group deleted and takes its car bits out of it.</summary>
+        public static bool DeleteCarBitGruop(string recordId)
+        {
+            return EntitySql.Execute(@"update ParkCarBit set GroupID='' where GroupID=@RecordID;
+update ParkCarBitGroup set DataStatus=1,HaveUpdate=1,LastUpdateTime=now() where RecordID=@RecordID", "RecordID", recordId) > 0;
+        }
+
+        /// <summary>The group of the park with this name, or null.</summary>
+        public static ParkCarBitGroup GetParkCarBitGroup(string pkid, string carBitName)
+        {
+            return EntitySql.QueryFirst<ParkCarBitGroup>("select * from ParkCarBitGroup where PKID=@PKID and CarBitName=@CarBitName and DataStatus=0", "PKID", pkid, "CarBitName", carBitName);
+        }
+
+        public static ParkCarBitGroup GetParkCarBitGroupByRecordID(string recordId)
+        {
+            return EntitySql.QueryFirst<ParkCarBitGroup>("select * from ParkCarBitGroup where RecordID=@RecordID and DataStatus=0", "RecordID", recordId);
+        }
+
+        public static List<ParkCarBitGroup> QueryCarBitGroupByParkingId(string pkid)
+        {
+            return EntitySql.Query<ParkCarBitGroup>("select * from ParkCarBitGroup where PKID=@PKID and DataStatus=0 order by CarBitName", "PKID", pkid);
+        }
+
+        /// <summary>One page of the groups whose name contains carBitName.</summary>
+        public static List<ParkCarBitGroup> QueryCarBitGroupPage(string carBitName, int pageSize, int currentPage, ref int recordCount)
+        {
+            object[] parameters = { "CarBitName", "%" + carBitName + "%", "Start", Math.Max(currentPage - 1, 0) * pageSize, "Size", pageSize };
+            const string where = " where DataStatus=0 and CarBitName like @CarBitName";
+            recordCount = EntitySql.Count("select count(1) from ParkCarBitGroup" + where, parameters);
+            return EntitySql.Query<ParkCarBitGroup>("select * from ParkCarBitGroup" + where + " order by CarBitName limit @Start,@Size", parameters);
+        }
+        #endregion
+
         /// <summary>Deletes (marks deleted) a grant.</summary>
         public static bool CancelParkGrant(string gid)
         {
