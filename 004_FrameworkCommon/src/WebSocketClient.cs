@@ -96,7 +96,7 @@ namespace Framework.Common
             }
             catch(Exception ex)
             {
-                Common.Utilities.Helpers.LogerHelper.Loger.Error(ex);
+                global::Common.Utilities.Helpers.LogerHelper.Loger.Error(ex);
             }
             
             // This is always true here unless Abort threw before the field was cleared.
@@ -157,7 +157,7 @@ namespace Framework.Common
             }
             catch (Exception ex)
             {
-                Common.Utilities.Helpers.LogerHelper.Loger.Error(ex);
+                global::Common.Utilities.Helpers.LogerHelper.Loger.Error(ex);
                 IsConnect = false;
                 if (OnConnectStateChanged_EventHandle != null) { OnConnectStateChanged_EventHandle(IsConnect); }
             }
@@ -195,7 +195,7 @@ namespace Framework.Common
 
         private void Websocket_OnError(object sender, ErrorEventArgs e)
         {
-            Common.Utilities.Helpers.LogerHelper.Loger.Error(e);
+            global::Common.Utilities.Helpers.LogerHelper.Loger.Error(e);
         }
 
 
@@ -209,7 +209,7 @@ namespace Framework.Common
             IsConnect = false;
             if (OnConnectStateChanged_EventHandle != null) { OnConnectStateChanged_EventHandle(IsConnect); }
             // Every close is logged as an error, including one asked for by DisConnect.
-            Common.Utilities.Helpers.LogerHelper.Loger.Error("WebSocketClient 连接失败:" + e.Reason);
+            global::Common.Utilities.Helpers.LogerHelper.Loger.Error("WebSocketClient 连接失败:" + e.Reason);
         }
         /// <summary>
         /// 链接打开方法
@@ -242,7 +242,7 @@ namespace Framework.Common
             }
             catch (Exception ex)
             {
-                Common.Utilities.Helpers.LogerHelper.Loger.Error(ex);
+                global::Common.Utilities.Helpers.LogerHelper.Loger.Error(ex);
                 return false;
             }
         }
@@ -262,7 +262,7 @@ namespace Framework.Common
             }
             catch (Exception ex)
             {
-                Common.Utilities.Helpers.LogerHelper.Loger.Error(ex);
+                global::Common.Utilities.Helpers.LogerHelper.Loger.Error(ex);
                 return false;
             }
         }

@@ -146,7 +146,7 @@ namespace Framework.Common
             {
                 // Unlike Send(string), serialization and broadcast failures here are logged and
                 // not thrown.
-                string msg = Common.Utilities.Helpers.JsonHelper.GetJsonString(model);
+                string msg = global::Common.Utilities.Helpers.JsonHelper.GetJsonString(model);
                 //广播字节消息
                 byte[] bt = Encoding.UTF8.GetBytes(msg);
                 //广播字节消息，发送型json数据格式的字符串
@@ -157,7 +157,7 @@ namespace Framework.Common
             }
             catch(Exception ex)
             {
-                Common.Utilities.Helpers.LogerHelper.Loger.Error(ex);
+                global::Common.Utilities.Helpers.LogerHelper.Loger.Error(ex);
             }
         }
     }

@@ -8,13 +8,6 @@ using System.Threading;
 namespace Framework.Common
 {
     /// <summary>
-    /// Handler signature for each decoded frame; BufferCB always passes 0 for both sample times, so
-    /// handlers cannot rely on them.
-    /// </summary>
-    public delegate void FrameReadyEventHandler(object sender, Bitmap bmp,
-        double sampleStart, double sampleEnd);
-
-    /// <summary>
     /// Opens the first video capture device, routes it through a sample grabber into a null
     /// renderer and raises FrameReady with a new Bitmap for every buffer. The graph starts running
     /// from the constructor.

@@ -1,4 +1,5 @@
 using Common.Entities.KFRL;
+using Common.Entities.RLYF;
 using Common.Utilities.Helpers;
 using System;
 using System.Net;

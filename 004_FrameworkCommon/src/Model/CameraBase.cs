@@ -1,4 +1,5 @@
 using System;
+using Framework.Utils.Helpers;
 using System.Collections.Generic;
 using Common.Entities;
 using Common.Entities.Validation;

@@ -1,5 +1,6 @@
 #region
 using System;
+using Framework.Utils.Helpers;
 using System.Collections.Generic;
 using System.Text;
 using System.Net;

@@ -1,6 +1,7 @@
 using Common.Utilities;
 using Framework.Common;
 using System;
+using Framework.Utils.Helpers;
 using System.Collections.Generic;
 using System.Text;
 using Common.Utilities.Helpers;

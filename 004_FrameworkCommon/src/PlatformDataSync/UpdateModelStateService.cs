@@ -2,7 +2,6 @@ using Common.Core;
 using Common.DataAccess;
 using Common.Entities.BaseData;
 using Common.Entities.Parking;
-using Framework.Common.PKInerface.PlatformModel;
 using System;
 using System.Collections.Generic;
 using System.Linq;

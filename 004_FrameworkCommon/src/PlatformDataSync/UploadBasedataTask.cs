@@ -1,8 +1,8 @@
 using System;
+using Framework.Utils.Helpers;
 using System.Collections.Generic;
 using System.Text;
 using System.Threading;
-using Common.Core.Config;
 using Common.Entities.Parking;
 using Common.Utilities.Helpers;
 using System.Net;
@@ -12,7 +12,6 @@ using Common.Entities.WX;
 using Common.Entities.Door;
 using Common.Entities.BaseData;
 using Framework.Common.Model;
-using Common.Entities.Order;
 using Common.Core;
 
 namespace Framework.Common.PlatformDataSync

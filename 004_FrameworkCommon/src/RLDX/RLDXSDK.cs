@@ -1,6 +1,5 @@
 using Common.Entities.RLYF;
 using Common.Utilities.Helpers;
-using Common.Utilities.WebHelper;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,7 +1,5 @@
-using Common.Entities.Face.HXRL;
 using Common.Entities.Face.LCRL;
 using Common.Utilities.Helpers;
-using Common.Utilities.WebHelper;
 using System;
 using System.Collections.Generic;
 using System.IO;

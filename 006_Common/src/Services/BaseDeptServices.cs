@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Common.Entities;
 using Common.Utilities;
 using Framework.Utils.Helpers;
@@ -24,9 +25,18 @@ namespace Common.Services
             return EntitySql.Update(dept, "DeptID", Columns);
         }
 
+        /// <summary>Deletes the department and the departments under it, so the tree keeps no orphans.</summary>
         public static bool Delete(string deptId)
         {
-            return EntitySql.Execute("update BaseDept set DataStatus=1,HaveUpdate=1,LastUpdateTime=now() where DeptID=@DeptID", "DeptID", deptId) > 0;
+            List<BaseDept> all = QueryDeptAll();
+            List<string> ids = new List<string> { deptId };
+            int deleted = 0;
+            for (int i = 0; i < ids.Count; i++)
+            {
+                ids.AddRange(all.Where(d => d.MasterID == ids[i]).Select(d => d.DeptID));
+                deleted += EntitySql.Execute("update BaseDept set DataStatus=1,HaveUpdate=1,LastUpdateTime=now() where DeptID=@DeptID", "DeptID", ids[i]);
+            }
+            return deleted > 0;
         }
 
         /// <summary>Every department not deleted, in the order they were added.</summary>

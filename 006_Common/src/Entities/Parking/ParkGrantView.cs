@@ -12,6 +12,7 @@ namespace Common.Entities.Parking
         public string PlateNo { get; set; }
         public string EmployeeName { get; set; }
         public string MobilePhone { get; set; }
+        public string CertifNo { get; set; }
         public string DeptName { get; set; }
         public string FamilyAddr { get; set; }
         public string Remark { get; set; }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Common.Entities;
 using Common.Utilities;
 using Framework.Utils.Helpers;
@@ -31,6 +32,24 @@ namespace Common.Services.Park
                 errormsg = ex.Message;
                 return null;
             }
+        }
+
+        /// <summary>Every registered plate with its owner's name, by plate number; a failure is told in errormsg.</summary>
+        public static List<EmployeePlate> GetAllSysPlateNumbers(ref string errormsg)
+        {
+            return EntitySql.Try(() => OwnedPlates(""), new List<EmployeePlate>(), ref errormsg);
+        }
+
+        /// <summary>The registered plates of the owners whose name contains the text.</summary>
+        public static List<EmployeePlate> QueryByEmployeeName(string employeeName)
+        {
+            return OwnedPlates(" and ifnull(e.EmployeeName,p.EmployeeName) like @EmployeeName", "EmployeeName", "%" + employeeName + "%");
+        }
+
+        private static List<EmployeePlate> OwnedPlates(string where, params object[] parameters)
+        {
+            return EntitySql.Query<EmployeePlate>(@"select p.*,ifnull(e.EmployeeName,p.EmployeeName) as EmployeeName from EmployeePlate p
+left join BaseEmployee e on e.EmployeeID=p.EmployeeID where p.DataStatus=0" + where + " order by p.PlateNo", parameters);
         }
 
         public static void Delete(string plateId)

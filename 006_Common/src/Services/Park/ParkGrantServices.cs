@@ -87,6 +87,18 @@ d.DeptName,g.CarTypeID,g.CarModelID,g.GateID,g.PKLot,g.PKLotNum,g.CarbitID,g.Beg
             return QueryGrants("PKID=@PKID and PKLot=@PKLot", "PKID", pkid, "PKLot", lot);
         }
 
+        /// <summary>The latest grant (not deleted) of the plate (PlateID), or null; a failure is told in errormsg.</summary>
+        public static ParkGrant GetCardgrant(string plateId, ref string errormsg)
+        {
+            return EntitySql.Try(() => QueryGrants("PlateID=@PlateID", "PlateID", plateId).LastOrDefault(), null, ref errormsg);
+        }
+
+        /// <summary>The latest grant of the plate number in the park, or null.</summary>
+        public static ParkGrant QueryByParkingAndPlateNumber(string pkid, string plateNumber)
+        {
+            return QueryGrants("PKID=@PKID and PlateNo=@PlateNo", "PKID", pkid, "PlateNo", plateNumber).LastOrDefault();
+        }
+
         /// <summary>The other grants on a car bit whose car type has the given base type.</summary>
         public static List<ParkGrant> QueryByParkingAndCarbitAndCarType(string pkid, string carbitId, BaseCarType baseType, string gid)
         {

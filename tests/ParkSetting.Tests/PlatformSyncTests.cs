@@ -1,0 +1,158 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using Common.DataAccess;
+using Common.Entities;
+using Framework.Common.PlatformDataSync;
+using Xunit;
+
+namespace ParkSetting.Tests
+{
+    /// <summary>Issue 6: the platform data sync against a local platform (PlatformServer) and the test database.</summary>
+    public class PlatformSyncTests
+    {
+        private static string NewId()
+        {
+            return Guid.NewGuid().ToString("N");
+        }
+
+        private static object Scalar(string sql, string id)
+        {
+            using (DbOperator db = ConnectionManager.CreateReadConnection())
+            {
+                db.AddParameter("id", id);
+                return db.ExecuteScalar(sql);
+            }
+        }
+
+        private static void Execute(string sql, string id)
+        {
+            using (DbOperator db = ConnectionManager.CreateReadConnection())
+            {
+                db.AddParameter("id", id);
+                db.ExecuteNonQuery(sql);
+            }
+        }
+
+        private static bool WaitFor(Func<bool> done, int seconds)
+        {
+            for (DateTime end = DateTime.Now.AddSeconds(seconds); DateTime.Now < end; Thread.Sleep(200))
+            {
+                if (done()) return true;
+            }
+            return done();
+        }
+
+        // J99: every parking type is fetched, paged types page by page (400 a page), and the rows
+        // are stored as synced (HaveUpdate=0) whatever the platform sent.
+        [Fact]
+        public void FullDownloadStoresEveryPageAsSynced()
+        {
+            using (var server = new PlatformServer())
+            {
+                string area = NewId(), employee = NewId();
+                server.Offer("ParkArea", "AreaID", new { AreaID = area, AreaName = "A区", PKID = "P1", HaveUpdate = 1 });
+                server.Offer("EmployeePlate", "PlateID", Enumerable.Range(0, 401)
+                    .Select(i => (object)new { PlateID = NewId(), EmployeeID = employee, PlateNo = "粤B" + i.ToString("00000"), HaveUpdate = 1 }).ToArray());
+                var task = new DownloadBasedataTask();
+                var progress = new List<string>();
+                var done = new ManualResetEventSlim();
+                task.OnDownloadProcessChanged += (err, msg, p) => { progress.Add(err); if (p >= 100) done.Set(); };
+
+                task.Start(server.Url, "P1");
+
+                Assert.True(done.Wait(120000));
+                Assert.Equal(0, Convert.ToInt32(Scalar("select HaveUpdate from ParkArea where AreaID=@id", area)));
+                Assert.Equal(401L, Convert.ToInt64(Scalar("select count(*) from EmployeePlate where EmployeeID=@id and HaveUpdate=0", employee)));
+                Assert.Contains("/apiEmployeePlate/listPageByProxyNo", server.Requests);
+                Assert.All(progress, Assert.Empty);
+            }
+        }
+
+        // J100: changes are fetched only once the platform approves the site; stored rows are
+        // confirmed back by their sync key.
+        [Fact]
+        public void IncrementalDownloadWaitsForApprovalThenStoresAndConfirms()
+        {
+            using (var server = new PlatformServer())
+            {
+                string area = NewId();
+                server.Offer("ParkArea", "AreaID", new { AreaID = area, AreaName = "B区", PKID = "P1", HaveUpdate = 1 });
+                server.Approved = false;
+                var waiting = new DownloadNeedUpdateBasedataTask();
+                var refused = new ManualResetEventSlim();
+                waiting.OnDownloadProcessChanged += (err, msg, p) => { if (err == "暂未开通平台管理功能") refused.Set(); };
+                waiting.Start(server.Url, "P1", 40);
+                Assert.True(refused.Wait(10000));
+                Assert.DoesNotContain(server.Requests, r => r.EndsWith("listLatestByProxyNo"));
+
+                server.Approved = true;
+                var task = new DownloadNeedUpdateBasedataTask();
+                var done = new ManualResetEventSlim();
+                task.OnDownloadProcessChanged += (err, msg, p) => { if (p >= 100) done.Set(); };
+                task.Start(server.Url, "P1", 40);
+
+                Assert.True(done.Wait(120000));
+                Assert.Equal(0, Convert.ToInt32(Scalar("select HaveUpdate from ParkArea where AreaID=@id", area)));
+                Assert.Contains(area, server.Confirmed);
+            }
+        }
+
+        // J101: rows changed locally (HaveUpdate=1) are posted to the platform and then marked
+        // synced; a site the platform has not approved sends only its village, company and park.
+        [Fact]
+        public void UploadPostsChangedRowsThenMarksThemSynced()
+        {
+            using (var server = new PlatformServer())
+            {
+                string area = NewId(), village = NewId();
+                Execute("insert into ParkArea(AreaID,AreaName,HaveUpdate,LastUpdateTime) values(@id,'C区',1,now() - interval 1 minute)", area);
+                Execute("insert into BaseVillage(VID,VName,HaveUpdate,LastUpdateTime) values(@id,'小区',1,now() - interval 1 minute)", village);
+
+                server.Approved = false;
+                var refused = new UploadBasedataTask();
+                refused.Start(server.Url, "P1", 40);
+                try
+                {
+                    Assert.True(WaitFor(() => server.UploadedOf("BaseVillage").Any(r => (string)r["VID"] == village), 30));
+                    Assert.True(WaitFor(() => Convert.ToInt32(Scalar("select HaveUpdate from BaseVillage where VID=@id", village)) == 0, 10));
+                    Assert.Empty(server.UploadedOf("ParkArea"));
+                }
+                finally
+                {
+                    refused.Stop();
+                }
+                Assert.Equal(1, Convert.ToInt32(Scalar("select HaveUpdate from ParkArea where AreaID=@id", area)));
+
+                server.Approved = true;
+                var task = new UploadBasedataTask();
+                task.Start(server.Url, "P1", 40);
+                try
+                {
+                    Assert.True(WaitFor(() => server.UploadedOf("ParkArea").Any(r => (string)r["AreaID"] == area), 30));
+                    Assert.True(WaitFor(() => Convert.ToInt32(Scalar("select HaveUpdate from ParkArea where AreaID=@id", area)) == 0, 10));
+                }
+                finally
+                {
+                    task.Stop();
+                }
+            }
+        }
+
+        // J102: a record downloaded again updates its row (found by the sync key) instead of adding one.
+        [Fact]
+        public void StoringARecordAgainUpdatesItsRow()
+        {
+            string area = NewId();
+            var service = new UpdateModelStateService();
+            var first = service.UpdateParkArea(new List<ParkArea> { new ParkArea { AreaID = area, AreaName = "旧", PKID = "P1" } });
+            var second = service.UpdateParkArea(new List<ParkArea> { new ParkArea { AreaID = area, AreaName = "新", PKID = "P1" } });
+
+            Assert.Equal(area, first.Single().RecordID);
+            Assert.Equal(area, second.Single().RecordID);
+            Assert.Equal(1L, Convert.ToInt64(Scalar("select count(*) from ParkArea where AreaID=@id", area)));
+            Assert.Equal("新", Scalar("select AreaName from ParkArea where AreaID=@id", area));
+        }
+    }
+}
