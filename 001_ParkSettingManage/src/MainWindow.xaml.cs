@@ -6,7 +6,6 @@ using Common.Entities.Parking;
 using Common.Services;
 using Common.Services.Park;
 using Common.Utilities;
-using Common.Utilities.Extensions;
 using Common.Utilities.Helpers;
 using Framework.Controls;
 using Framework.Utils;
@@ -220,7 +219,7 @@ namespace ParkSettingManage
             var menu = new ImageToggleButton();
             menu.BorderBrush = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#6629303A"));
             menu.BorderThickness = new Thickness(0,0.5,0,0.5);
-            if (LanguagerManager.LangType == LanguageType.ZH)
+            if (LanguagerManager.LangType == LanguageType.CN)
             {
                 menu.Width = double.NaN;
 
@@ -403,7 +402,7 @@ namespace ParkSettingManage
             miExit.Header = LanguagerManager.GetLngValue("ln_login_exit", miExit.Header.ToString());
             txtbackUpnow.Text = LanguagerManager.GetLngValue("ln_ctr_backupnow", txtbackUpnow.Text);
             miModifyPwd.Header = LanguagerManager.GetLngValue("ln_ctr_Modifypassword", miModifyPwd.Header.ToString());
-            if (LanguagerManager.LangType != LanguageType.ZH)
+            if (LanguagerManager.LangType != LanguageType.CN)
             {
                 this.midirectionforuse.Visibility = Visibility.Hidden;
                 this.miCheckUpdate.Visibility = Visibility.Hidden;

@@ -5,7 +5,6 @@ using Common.Entities;
 using Common.Core;
 using Common.Utilities.Helpers;
 using Common.Services;
-using Common.Utilities.Extension;
 using Common.Utilities;
 using ParkSetting.Common;
 using System.Windows.Media;

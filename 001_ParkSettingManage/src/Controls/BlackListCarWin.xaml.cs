@@ -4,7 +4,6 @@ using Common.Entities.Parking;
 using Common.Services;
 using Common.Services.Park;
 using Framework.Controls;
-using Framework.Utils.Common;
 using Framework.Utils.Enums;
 using Framework.Utils.Helpers;
 using Microsoft.Win32;

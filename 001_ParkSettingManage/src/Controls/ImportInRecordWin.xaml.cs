@@ -41,7 +41,7 @@ namespace ParkSettingManage.Controls
             foreach (var md in ShareData.Gates.Values)
             {
                 // Only entrance gates are offered, because the record sets EntranceGateID.
-                if (md.IoState != IoState.入口) continue;
+                if (md.IoState != IoState.In) continue;
                 _ParkGates.Add(md);
             }
             // Selects the first item. If a list is empty, nothing is selected and the null checks

@@ -10,6 +10,7 @@ using ParkSettingManage.Controls.VisitorSetting;
 using System;
 using System.Threading;
 using System.Windows.Controls;
+using Framework.Utils.Helpers;
 
 namespace ParkSettingManage.Controls
 {
@@ -130,7 +131,7 @@ namespace ParkSettingManage.Controls
         {
             // Logs are restricted by account name alone, compared case-insensitively through
             // ToUpper. This runs before the role check, so a log permission cannot override it.
-            if (type == ParkSetting.Common.Enums.ManageMenuType.LogSetting && ParkSetting.Common.ShareData.LoginUser.UserAccount.ToUpper() != "ADMIN")
+            if (type == ParkSetting.Common.Enums.ManageMenuType.OperationInfoQuery && ParkSetting.Common.ShareData.LoginUser.UserAccount.ToUpper() != "ADMIN")
             {
                 Framework.Utils.Helpers.MessageHelper.Show("只有管理员可查看日志", Framework.Utils.Enums.MessageType.Error);
                 return;
@@ -151,42 +152,42 @@ namespace ParkSettingManage.Controls
             // A type with no case here leaves the current content unchanged.
             switch (type)
             {
-                case ParkSetting.Common.Enums.ManageMenuType.BaseSetting:
+                case ParkSetting.Common.Enums.ManageMenuType.BaseInfoMag:
 
                     if (_BaseSettingControl == null) { _BaseSettingControl = new BaseSettingControl(); }
                     transitionElement.Content = _BaseSettingControl;
                     break;
-                case ParkSetting.Common.Enums.ManageMenuType.CarManageSetting:
+                case ParkSetting.Common.Enums.ManageMenuType.CarInfoMag:
                     if (_CarManageSettingControl == null) { _CarManageSettingControl = new CarManageSettingControl(); }
                     transitionElement.Content = _CarManageSettingControl;
                     break;
-                case ParkSetting.Common.Enums.ManageMenuType.VisitorSetting:
+                case ParkSetting.Common.Enums.ManageMenuType.VistorPolicy:
                     if (_VisitorSettingControl == null) { _VisitorSettingControl = new VisitorSettingControl(); }
                     transitionElement.Content = _VisitorSettingControl;
                     break;
-                case ParkSetting.Common.Enums.ManageMenuType.DerateSetting:
+                case ParkSetting.Common.Enums.ManageMenuType.SellerPolicy:
                     if (_DerateSettingControl == null) { _DerateSettingControl = new DerateSettingControl(); }
                     transitionElement.Content = _DerateSettingControl;
                     break;
-                case ParkSetting.Common.Enums.ManageMenuType.LogSetting:
+                case ParkSetting.Common.Enums.ManageMenuType.OperationInfoQuery:
                     if (_LogSettingControl == null) { _LogSettingControl = new LogSettingControl(); }
                     transitionElement.Content = _LogSettingControl;
                     break;
-                case ParkSetting.Common.Enums.ManageMenuType.RecordSetting:
+                case ParkSetting.Common.Enums.ManageMenuType.ReportManage:
                     if (_RecordSettingControl == null) { _RecordSettingControl = new RecordSettingControl(); }
                     transitionElement.Content = _RecordSettingControl;
                     break;
-                case ParkSetting.Common.Enums.ManageMenuType.StatisticsSetting:
+                case ParkSetting.Common.Enums.ManageMenuType.StaticInfoMag:
                     if (_StatisticsSettingControl == null) { _StatisticsSettingControl = new StatisticsSettingControl(); }
                     transitionElement.Content = _StatisticsSettingControl;
                     break;
-                case ParkSetting.Common.Enums.ManageMenuType.UserSetting:
+                case ParkSetting.Common.Enums.ManageMenuType.UserRights:
                     if (_UserSettingControl == null) { _UserSettingControl = new UserSettingControl(); }
                     transitionElement.Content = _UserSettingControl;
                     break;
 
 
-                case ParkSetting.Common.Enums.ManageMenuType.ReportSetting:
+                case ParkSetting.Common.Enums.ManageMenuType.MainPage:
                     if (_ReportMainControl == null) { _ReportMainControl = new ReportMainControl(); }
                     transitionElement.Content = _ReportMainControl;
                     // Unlike the other pages, the report page reloads its data on every visit, not
@@ -213,28 +214,28 @@ namespace ParkSettingManage.Controls
             string menuCode = "";
             switch (type)
             {
-                case ParkSetting.Common.Enums.ManageMenuType.BaseSetting:
+                case ParkSetting.Common.Enums.ManageMenuType.BaseInfoMag:
                     menuCode = "PK0101";
                     break;
-                case ParkSetting.Common.Enums.ManageMenuType.CarManageSetting:
+                case ParkSetting.Common.Enums.ManageMenuType.CarInfoMag:
                     menuCode = "PK0102";
                     break;
-                case ParkSetting.Common.Enums.ManageMenuType.VisitorSetting:
+                case ParkSetting.Common.Enums.ManageMenuType.VistorPolicy:
                     menuCode = "VR0101";
                     break;
-                case ParkSetting.Common.Enums.ManageMenuType.DerateSetting:
+                case ParkSetting.Common.Enums.ManageMenuType.SellerPolicy:
                     menuCode = "PK0103";
                     break;
-                case ParkSetting.Common.Enums.ManageMenuType.LogSetting:
+                case ParkSetting.Common.Enums.ManageMenuType.OperationInfoQuery:
                     menuCode = "PK0108";
                     break;
-                case ParkSetting.Common.Enums.ManageMenuType.RecordSetting:
+                case ParkSetting.Common.Enums.ManageMenuType.ReportManage:
                     menuCode = "PK0104";
                     break;
-                case ParkSetting.Common.Enums.ManageMenuType.StatisticsSetting:
+                case ParkSetting.Common.Enums.ManageMenuType.StaticInfoMag:
                     menuCode = "PK0105";
                     break;
-                case ParkSetting.Common.Enums.ManageMenuType.UserSetting:
+                case ParkSetting.Common.Enums.ManageMenuType.UserRights:
                     menuCode = "PK0106";
                     break;
                 default:

@@ -6,6 +6,7 @@ using System.Windows.Controls.Primitives;
 using System.Linq;
 using Common.Utilities;
 using ParkSettingManage.Models;
+using Framework.Utils.Helpers;
 
 namespace ParkSettingManage.Controls
 {

@@ -1,8 +1,8 @@
 using Common.Core;
+using Common.Entities;
 using Common.Entities.Parking;
 using Common.Services;
 using Common.Services.Park;
-using Framework.Utils.Common;
 using Framework.Utils.Enums;
 using Framework.Utils.Helpers;
 using ParkSetting.Common;

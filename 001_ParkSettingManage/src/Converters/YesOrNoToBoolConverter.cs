@@ -14,7 +14,7 @@ namespace ParkSettingManage.Converters
         {
             // Only YesOrNo.Yes maps to true. The value must be a boxed YesOrNo; anything else,
             // including null, throws.
-            return ((YesOrNo)value == YesOrNo.Yes ? 1 : 0) != 0;
+            return ((YesOrNo)value == YesOrNo.Y ? 1 : 0) != 0;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter,

@@ -9,7 +9,6 @@ using System.Net;
 using System.Xml.Linq;
 
 using Framework.Utils.Helpers;
-using Framework.Utils.Extension;
 using ParkSetting.Common;
 using Common.Core;
 using Common.Utilities.Helpers;

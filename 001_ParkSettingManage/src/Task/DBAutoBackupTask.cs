@@ -6,11 +6,11 @@ using Common.Core;
 using Common.Core.Helpers;
 using Common.DataAccess;
 using Common.Entities;
-using Common.Entities.ViewModel;
 using Common.Services;
 using Framework.Utils;
 using MySql.Data.MySqlClient;
 using ParkSetting.Common;
+using Framework.Utils.Helpers;
 
 namespace ParkSettingManage.Task
 {

@@ -4,6 +4,7 @@ using System.Threading;
 using Common.DataAccess;
 using Framework.Utils;
 using ParkSetting.Common;
+using Framework.Utils.Helpers;
 
 namespace ParkSettingManage.Task
 {

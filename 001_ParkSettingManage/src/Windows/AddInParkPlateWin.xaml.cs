@@ -73,7 +73,7 @@ namespace ParkSettingManage.Windows
             }
             // Manual entries are always recorded with the first car type whose base type is
             // TempCar.
-            var cartype = ShareData.CarTypes.Values.Find(c => c.BaseTypeID == BaseCarType.TempCar);
+            var cartype = ShareData.CarTypes.Values.Find(c => c.BaseTypeID == BaseCarType.Temporary);
             if (cartype == null)
             {
                 MessageHelper.Show("没有临时车类,无法录入", MessageType.Error);
@@ -82,7 +82,7 @@ namespace ParkSettingManage.Windows
 
             // If no model is marked as default, the first model is used. First() throws if there
             // are no car models.
-            var model = ShareData.CarModels.Values.Find(c => c.IsDefault == YesOrNo.Yes);
+            var model = ShareData.CarModels.Values.Find(c => c.IsDefault == YesOrNo.Y);
             if (model == null)
             {
                 model = ShareData.CarModels.Values.First();
@@ -100,7 +100,7 @@ namespace ParkSettingManage.Windows
                 Remark = "管理端补录记录"
             };
             // The dialog closes with true after this call regardless of the message returned.
-            ior = ParkIORecordServices.AddIORecord(ior, out message);
+            ior = ParkIORecordServices.AddIORecord(ior, ref message);
             this.DialogResult = true;
 
 

@@ -87,7 +87,7 @@ namespace ParkSettingManage.Windows
             // The order number reuses the new GUID, so both identifiers match.
             order.OrderNo = order.RecordID;
             order.TagID = CurrIORecord.RecordID;
-            order.PayWay = OrderPayWay.现金支付;
+            order.PayWay = OrderPayWay.PayCash;
             order.Amount = Arrearsmoney;
             order.DiscountAmount = 0;
             order.PayAmount = Arrearsmoney;
@@ -152,7 +152,7 @@ namespace ParkSettingManage.Windows
             // A new gate set to entry mode is passed to the rate calculation. The fee is computed
             // up to the event time, not the current time.
             Common.Entities.ParkGate gageModel = new ParkGate();
-            gageModel.IoState = IoState.入口模式;
+            gageModel.IoState = IoState.In;
 
             Common.Entities.Validation.ResultAgs re = Common.CarInOutValidation.RateProcesser.GetRateResult(record, gageModel, Eventreocrd.RecTime, record.CarModelID);
             // With no rate result the amount stays 0, and saving is refused.

@@ -57,13 +57,13 @@ namespace ParkSettingManage.Windows
             if (txtPath.Text.IsEmpty())
             {
                 this.IsEnabled = true;
-                MessageHelper.Show("请选择导入文件.", Framework.Utils.Enums.MessageType.Warnning);
+                MessageHelper.Show("请选择导入文件.", Framework.Utils.Enums.MessageType.Warning);
                 return;
             }
             if (!File.Exists(txtPath.Text))
             {
                 this.IsEnabled = true;
-                MessageHelper.Show("上传文件不存在.", Framework.Utils.Enums.MessageType.Warnning);
+                MessageHelper.Show("上传文件不存在.", Framework.Utils.Enums.MessageType.Warning);
                 return;
             }
             FilePath = txtPath.Text;
@@ -199,12 +199,12 @@ namespace ParkSettingManage.Windows
                     {
                         // These message calls run on the background thread, not through the
                         // dispatcher.
-                        MessageHelper.Show("添加失败", Framework.Utils.Enums.MessageType.Warnning);
+                        MessageHelper.Show("添加失败", Framework.Utils.Enums.MessageType.Warning);
                     }
                 }
                 catch (Exception ex)
                 {
-                    MessageHelper.Show("添加失败:" + ex.Message, Framework.Utils.Enums.MessageType.Warnning);
+                    MessageHelper.Show("添加失败:" + ex.Message, Framework.Utils.Enums.MessageType.Warning);
                 }
 
             }

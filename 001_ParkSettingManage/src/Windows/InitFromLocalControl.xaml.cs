@@ -8,15 +8,10 @@ using Framework.Utils.Helpers;
 using Common.Core;
 using ParkSetting.Common;
 using Common.Entities;
-using ParkSettingManage.Common;
-using Common.Entities.Common;
 using Framework.Common;
-using Common.Entities.Sys;
 using Common.Services;
-using Common.Services.Sys;
 using System.IO;
 
-using Common.Services.BaseInfo;
 using Common.Services.Park;
 
 namespace ParkSettingManage.Windows

@@ -3,7 +3,7 @@ using System.Threading;
 using System.Windows;
 
 using Common.Core;
-using Framework.Common;
+using Framework.Controls;
 using ParkSetting.Common;
 using MySql.Data.MySqlClient;
 using Framework.Utils.Helpers;

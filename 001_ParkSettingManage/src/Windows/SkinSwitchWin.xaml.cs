@@ -7,7 +7,7 @@ using System.Windows.Media;
 using Framework.Controls;
 using Framework.Utils;
 using Common.Core;
-using Common.Core.Constant;
+using Framework.Utils.Helpers;
 
 namespace ParkSettingManage.Windows
 {

@@ -20,8 +20,8 @@ using Framework.Utils.Enums;
 using Framework.Utils.Helpers;
 using Microsoft.Win32;
 using MySql.Data.MySqlClient;
-using MySqlBackup;
 using ParkSetting.Common;
+using Common.Core.Enums;
 
 namespace ParkSettingManage.Windows
 {
@@ -157,12 +157,12 @@ namespace ParkSettingManage.Windows
                 if (reg_lockfile == null)
                 {
                     reg_lockfile = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
-                    reg_lockfile = reg_lockfile.ToString().EncryptDES(ShareData.Endkey);
+                    reg_lockfile = Security.EncryptDES(reg_lockfile.ToString(), ShareData.Endkey);
                     runKey.SetValue("ParkManRegTime", reg_lockfile);
                 }
                 // A value that fails to decrypt yields an empty string, which fails TryParse, so
                 // the picker stays hidden.
-                reg_lockfile = reg_lockfile.ToString().DecryptDESFailEmpty(ShareData.Endkey);
+                reg_lockfile = Security.DecryptDES(reg_lockfile.ToString(), ShareData.Endkey);
                 runKey.Close();
                 theRegistry.Close();
 
@@ -742,7 +742,7 @@ namespace ParkSettingManage.Windows
 
             if (ShareData.LoginUser.UserAccount.ToUpper() != "ADMIN")
             {
-                MessageHelper.Show(LanguagerManager.GetLngValue("ln_ctr_nopermission", "没有备份数据权限,只有admin用户可以操作"), MessageType.WARNING);
+                MessageHelper.Show(LanguagerManager.GetLngValue("ln_ctr_nopermission", "没有备份数据权限,只有admin用户可以操作"), MessageType.Warning);
                 return;
             }
 

@@ -4,12 +4,9 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using Common.Services;
-using Framework.Utils.Extension;
 using ParkSetting.Common;
 using Common.Entities.Enum;
 using Common.Entities;
-using Common.Entities.CommonModels;
-using ParkSetting.Windows.Controls;
 using Framework.Utils.Helpers;
 using System.Collections.ObjectModel;
 

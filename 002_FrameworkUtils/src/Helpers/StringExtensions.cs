@@ -159,5 +159,39 @@ namespace Framework.Utils.Helpers
             }
             return sb.ToString();
         }
+
+        /// <summary>人民币大写金额，如 1805.5 → 壹仟捌佰零伍元伍角整，0.05 → 伍分</summary>
+        public static string ToNumChinese(this decimal amount)
+        {
+            const string digits = "零壹贰叁肆伍陆柒捌玖", units = "元拾佰仟万拾佰仟亿拾佰仟";
+            long cents = (long)Math.Round(Math.Abs(amount) * 100, MidpointRounding.AwayFromZero);
+            long yuan = cents / 100;
+            int jiao = (int)(cents / 10 % 10), fen = (int)(cents % 10);
+            StringBuilder sb = new StringBuilder(amount < 0 ? "负" : "");
+            string s = yuan.ToString();
+            bool zero = false, groupHasDigit = false;
+            for (int i = 0; i < s.Length; i++)
+            {
+                int pos = s.Length - 1 - i, d = s[i] - '0';
+                if (d == 0) zero = yuan > 0;
+                else
+                {
+                    sb.Append(zero ? "零" : "").Append(digits[d]).Append(pos % 4 == 0 ? "" : units[pos].ToString());
+                    zero = false;
+                    groupHasDigit = true;
+                }
+                if (pos % 4 == 0 && pos > 0 && groupHasDigit)
+                {
+                    sb.Append(units[pos]);
+                    groupHasDigit = false;
+                }
+            }
+            if (yuan > 0) sb.Append("元");
+            if (jiao > 0) sb.Append(digits[jiao]).Append("角");
+            else if (yuan > 0 && fen > 0) sb.Append("零");
+            if (fen > 0) sb.Append(digits[fen]).Append("分");
+            else sb.Append(cents == 0 ? "零元整" : "整");
+            return sb.ToString();
+        }
     }
 }

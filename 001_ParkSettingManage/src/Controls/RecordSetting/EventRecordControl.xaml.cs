@@ -407,11 +407,11 @@ namespace ParkSettingManage.Controls.RecordSetting
         {
             if (ExcelHelper.ExportDataGridSaveAs(true, dgincar))
             {
-                Framework.Utils.Helpers.MessageHelper.Show("导出成功", MessageType.INFO, 5);
+                Framework.Utils.Helpers.MessageHelper.Show("导出成功", MessageType.Info, 5);
             }
             else
             {
-                Framework.Utils.Helpers.MessageHelper.Show("导出失败", MessageType.INFO, 5);
+                Framework.Utils.Helpers.MessageHelper.Show("导出失败", MessageType.Info, 5);
             }
         }
 
@@ -419,11 +419,11 @@ namespace ParkSettingManage.Controls.RecordSetting
         {
             if (ExcelHelper.ExportDataGridSaveAs(true, dgModifyPlatenumber))
             {
-                Framework.Utils.Helpers.MessageHelper.Show("导出成功", MessageType.INFO, 5);
+                Framework.Utils.Helpers.MessageHelper.Show("导出成功", MessageType.Info, 5);
             }
             else
             {
-                Framework.Utils.Helpers.MessageHelper.Show("导出失败", MessageType.INFO, 5);
+                Framework.Utils.Helpers.MessageHelper.Show("导出失败", MessageType.Info, 5);
             }
         }
 
@@ -486,9 +486,9 @@ namespace ParkSettingManage.Controls.RecordSetting
         private void btnExportGateFlow_Click(object sender, RoutedEventArgs e)
         {
             if (ExcelHelper.ExportDataGridSaveAs(true, dgGateFlows))
-                Framework.Utils.Helpers.MessageHelper.Show("导出成功", MessageType.INFO, 5);
+                Framework.Utils.Helpers.MessageHelper.Show("导出成功", MessageType.Info, 5);
             else
-                Framework.Utils.Helpers.MessageHelper.Show("导出失败", MessageType.INFO, 5);
+                Framework.Utils.Helpers.MessageHelper.Show("导出失败", MessageType.Info, 5);
         }
 
         /// <summary>
@@ -504,7 +504,7 @@ namespace ParkSettingManage.Controls.RecordSetting
                 int count = 0;
                 // Entry gates count VALID_PASS events; every other gate counts EXIT_SAME_TRUN_PASS
                 // events.
-                if (item.IoState == IoState.IN)
+                if (item.IoState == IoState.In)
                 {
                     // The window is the whole chosen day, from midnight to the next midnight,
                     // whatever time the picker holds.
@@ -639,7 +639,7 @@ namespace ParkSettingManage.Controls.RecordSetting
         {
             if (dghandincar.SelectedItem == null)
             {
-                MessageHelper.Show("没有选中记录！", MessageType.INFO, 5);
+                MessageHelper.Show("没有选中记录！", MessageType.Info, 5);
                 return;
             }
             ParkEvent record = dghandincar.SelectedItem as ParkEvent;
@@ -647,7 +647,7 @@ namespace ParkSettingManage.Controls.RecordSetting
                 return;
             if (record.PictureName == null)
             {
-                MessageHelper.Show("该记录没有图片！", MessageType.INFO, 5);
+                MessageHelper.Show("该记录没有图片！", MessageType.Info, 5);
                 return;
             }
             if (ShareData.Parkinfo.ImagePath.IsEmpty())
@@ -662,11 +662,11 @@ namespace ParkSettingManage.Controls.RecordSetting
         {
             if (ExcelHelper.ExportDataGridSaveAs(true, dghandincar))
             {
-                Framework.Utils.Helpers.MessageHelper.Show("导出成功", MessageType.INFO, 5);
+                Framework.Utils.Helpers.MessageHelper.Show("导出成功", MessageType.Info, 5);
             }
             else
             {
-                Framework.Utils.Helpers.MessageHelper.Show("导出失败", MessageType.INFO, 5);
+                Framework.Utils.Helpers.MessageHelper.Show("导出失败", MessageType.Info, 5);
             }
         }
 
@@ -782,12 +782,12 @@ namespace ParkSettingManage.Controls.RecordSetting
         {
             if (ShareData.LoginUser.UserAccount.ToUpper()!="ADMIN")
             {
-                MessageHelper.Show("只有管理员可进行此操作。", MessageType.ERROR, 5);
+                MessageHelper.Show("只有管理员可进行此操作。", MessageType.Error, 5);
                 return;
             }
             if (dgincar.SelectedItem == null)
             {
-                MessageHelper.Show("请选择要操作的记录", MessageType.INFO, 5);
+                MessageHelper.Show("请选择要操作的记录", MessageType.Info, 5);
                 return;
             }
             if (MessageHelper.MessageYesNo(this, "确定要删除选中的在场记录么？") != MessageBoxResult.Yes)
@@ -807,7 +807,7 @@ namespace ParkSettingManage.Controls.RecordSetting
             {
                 ParkEventServices.DelParkEvent(item.RecordID);
             }
-            MessageHelper.Show("删除成功", MessageType.INFO, 5);
+            MessageHelper.Show("删除成功", MessageType.Info, 5);
             BindData();
         }
 
@@ -819,12 +819,12 @@ namespace ParkSettingManage.Controls.RecordSetting
         {
             if (ShareData.LoginUser.UserAccount.ToUpper() != "ADMIN")
             {
-                MessageHelper.Show("只有管理员可进行此操作。", MessageType.ERROR, 5);
+                MessageHelper.Show("只有管理员可进行此操作。", MessageType.Error, 5);
                 return;
             }
             if (dgincar.SelectedItem == null)
             {
-                MessageHelper.Show("请选择要操作的记录", MessageType.INFO, 5);
+                MessageHelper.Show("请选择要操作的记录", MessageType.Info, 5);
                 return;
             }
             if (MessageHelper.MessageYesNo(this, "确定要删除对应的在场记录么？") != MessageBoxResult.Yes)
@@ -836,12 +836,12 @@ namespace ParkSettingManage.Controls.RecordSetting
             ParkEvent record = dgincar.SelectedItem as ParkEvent;
             if (record.EventID != (int)ResultCode.DENY_CAR_TRUN)
             {
-                MessageHelper.Show("非掉头车辆事件", MessageType.INFO, 5);
+                MessageHelper.Show("非掉头车辆事件", MessageType.Info, 5);
                 return;
             }
             if (record.IORecordID.IsEmpty())
             {
-                MessageHelper.Show("未找到关联的记录", MessageType.INFO, 5);
+                MessageHelper.Show("未找到关联的记录", MessageType.Info, 5);
                 return;
             }
             string strMsg = "";
@@ -849,15 +849,15 @@ namespace ParkSettingManage.Controls.RecordSetting
             ParkIORecord ioRecord = ParkIORecordServices.GetIORecord(record.IORecordID, out strMsg);
             if (ioRecord.IsExit)
             {
-                MessageHelper.Show("车辆不在场，无法删除", MessageType.INFO, 5);
+                MessageHelper.Show("车辆不在场，无法删除", MessageType.Info, 5);
                 return;
             }
             if (!ParkIORecordServices.DelParkIORecord(record.IORecordID))
             {
-                MessageHelper.Show("删除失败", MessageType.INFO, 5);
+                MessageHelper.Show("删除失败", MessageType.Info, 5);
                 return;
             }
-            MessageHelper.Show("删除成功", MessageType.INFO, 5);
+            MessageHelper.Show("删除成功", MessageType.Info, 5);
             BindData();
         }
 
@@ -869,18 +869,18 @@ namespace ParkSettingManage.Controls.RecordSetting
         {
             if (ShareData.LoginUser.UserAccount.ToUpper() != "ADMIN")
             {
-                MessageHelper.Show("只有管理员可进行此操作。", MessageType.ERROR, 5);
+                MessageHelper.Show("只有管理员可进行此操作。", MessageType.Error, 5);
                 return;
             }
             if (dgincar.SelectedItem == null)
             {
-                MessageHelper.Show("请选择要操作的记录", MessageType.INFO, 5);
+                MessageHelper.Show("请选择要操作的记录", MessageType.Info, 5);
                 return;
             }
             ParkEvent record = dgincar.SelectedItem as ParkEvent;
             if (record.EventID != (int)ResultCode.DENY_CAR_IN)
             {
-                MessageHelper.Show("非掉头车辆事件", MessageType.INFO, 5);
+                MessageHelper.Show("非掉头车辆事件", MessageType.Info, 5);
                 return;
             }
             BuildArrearsOrderWin win = new BuildArrearsOrderWin(record);

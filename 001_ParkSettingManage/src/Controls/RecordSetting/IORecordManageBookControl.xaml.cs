@@ -105,7 +105,7 @@ namespace ParkSettingManage.Controls.RecordSetting
                     continue;
                 }
 
-                if (item.Value.IoState != IoState.进出)
+                if (item.Value.IoState != IoState.In)
                 {
                     continue;
                 }
@@ -286,7 +286,7 @@ namespace ParkSettingManage.Controls.RecordSetting
             var cartype = ShareData.CarTypes.Values.ToList().Find(c => c.CarTypeID == Cardgrant.CarTypeID);
             if (cartype != null)
             {
-                if (cartype.BaseTypeID == BaseCarType.月卡)
+                if (cartype.BaseTypeID == BaseCarType.Month)
                 {
                     spFinance.Visibility = System.Windows.Visibility.Visible;
                     tbFinance.Text = "有效期:";
@@ -298,7 +298,7 @@ namespace ParkSettingManage.Controls.RecordSetting
                     }
                     txtFinance.Text = Cardgrant.EndDate.ToString("yyyy年MM月dd日");
                 }
-                else if (cartype.BaseTypeID == BaseCarType.储值卡)
+                else if (cartype.BaseTypeID == BaseCarType.Value)
                 {
                     spFinance.Visibility = System.Windows.Visibility.Visible;
                     tbFinance.Text = "卡片余额:";

@@ -495,7 +495,7 @@ namespace ParkSettingManage.Controls.RecordSetting
                 ParkCarType cardtype = _CardTypes.Find(c => c.CarTypeID == Cardgrant.CarTypeID);
                 if (cardtype != null)
                 {
-                    if (cardtype.BaseTypeID == BaseCarType.month)
+                    if (cardtype.BaseTypeID == BaseCarType.Month)
                     {
                         spFinance.Visibility = Visibility.Visible;
                         tbFinance.Text = "有效期:";
@@ -505,7 +505,7 @@ namespace ParkSettingManage.Controls.RecordSetting
                             txtFinance.Foreground = new SolidColorBrush(Colors.Red);
                         }
                     }
-                    else if (cardtype.BaseTypeID == BaseCarType.storedvalue)
+                    else if (cardtype.BaseTypeID == BaseCarType.Value)
                     {
                         spFinance.Visibility = Visibility.Visible;
                         tbFinance.Text = "卡片余额:";
@@ -715,7 +715,7 @@ namespace ParkSettingManage.Controls.RecordSetting
             ParkIORecord iorecord = dgincar.SelectedItem as ParkIORecord;
             if (iorecord == null)
             {
-                MessageHelper.Show("请选择要查看的记录",MessageType.Information);
+                MessageHelper.Show("请选择要查看的记录",MessageType.Info);
                 return;
             }
 
@@ -746,7 +746,7 @@ namespace ParkSettingManage.Controls.RecordSetting
 
             if (dgincar.SelectedItem == null)
             {
-                MessageHelper.Show("请选择要操作的记录",MessageType.Information);
+                MessageHelper.Show("请选择要操作的记录",MessageType.Info);
                 return;
             }
             if (MessageHelper.MessageYesNo(this,"确定要删除选中的在场记录么？") != MessageBoxResult.Yes)
@@ -772,7 +772,7 @@ namespace ParkSettingManage.Controls.RecordSetting
                     }
                 }
             }
-            MessageHelper.Show("删除成功",MessageType.Information);
+            MessageHelper.Show("删除成功",MessageType.Info);
             BindData();
         }
 
@@ -795,11 +795,11 @@ namespace ParkSettingManage.Controls.RecordSetting
         {
             if (Common.Utilities.ExcelHelper.ExportDataGridSaveAs(true,dgincar))
             {
-                MessageHelper.Show("导出成功",MessageType.Information);
+                MessageHelper.Show("导出成功",MessageType.Info);
             }
             else
             {
-                MessageHelper.Show("导出失败",MessageType.Information);
+                MessageHelper.Show("导出失败",MessageType.Info);
             }
         }
 
@@ -840,7 +840,7 @@ namespace ParkSettingManage.Controls.RecordSetting
                     {
                         item.CarTypeName = ct.CarTypeName;
                     }
-                    if (ct != null && ct.BaseTypeID != BaseCarType.visitor)
+                    if (ct != null && ct.BaseTypeID != BaseCarType.Visitor)
                     {
                         EmployeePlate emp = EmployeePlateServices.GetEmployeePlateNumberByPlateNumber(item.PlateNumber,ref errormsg);
                         if (emp != null)

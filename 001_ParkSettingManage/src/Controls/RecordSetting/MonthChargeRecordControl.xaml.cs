@@ -6,6 +6,7 @@ using Common.Entities.Statistics;
 using Common.Services.Statistics;
 using Common.Utilities;
 using Common.Utilities.Helpers;
+using Framework.Utils.Helpers;
 using ParkSetting.Common;
 using System;
 using System.Collections.Generic;
@@ -56,7 +57,7 @@ namespace ParkSettingManage.Controls.RecordSetting
             this.dcremark.Header = LanguagerManager.GetLngValue("ln_ctr_remark", dcremark.Header.ToString());
             // Hides the channel filter, pay-way column and lot name for non-Chinese languages, and
             // widens the labels for longer translated text.
-            if (LanguagerManager.LangType != LanguageType.Chinese)
+            if (LanguagerManager.LangType != Common.Core.Enums.LanguageType.CN)
             {
                 spchargetype.Visibility = Visibility.Collapsed;
                 dcpayway.Visibility = Visibility.Collapsed;

@@ -3,6 +3,7 @@ using Common.Entities;
 using Common.Entities.Condition;
 using Common.Entities.Parking;
 using Common.Utilities;
+using Framework.Utils.Helpers;
 using ParkSetting.Common;
 using ParkSettingManage.Windows;
 using System;
@@ -97,7 +98,7 @@ namespace ParkSettingManage.Controls.RecordSetting
 
             // The chosen gate becomes the entry or exit filter depending on its IoState. The "all"
             // entry falls into the exit branch, but its empty GateID still means no filter.
-            if (selectgate.IoState == IoState.入场)
+            if (selectgate.IoState == IoState.In)
             {
                 ingate = selectgate;
             }

@@ -68,7 +68,7 @@ namespace ParkSettingManage.Controls.RecordSetting
             this.btnEventRecord.Text = LanguagerManager.GetLngValue("ln_view_eventrecord", this.btnEventRecord.Text);
             // The event-record button is hidden in any language other than Chinese. Hidden still
             // reserves its space in the menu.
-            if (LanguagerManager.LangType != Framework.Utils.Constants.EnumLangType.Chinese)
+            if (LanguagerManager.LangType != Common.Core.Enums.LanguageType.CN)
             { 
                 this.btnEventRecord.Visibility = Visibility.Hidden; 
             }

@@ -63,7 +63,7 @@ namespace ParkSettingManage.Controls.RecordSetting
             rbInOutRecord.Content = LanguagerManager.GetLngValue("ln_view_passrecord", this.rbInOutRecord.Content.ToString());
             // Outside the CN language setting only the pass-record tab stays visible. The other
             // buttons are hidden but keep their space in the layout.
-            if (LanguagerManager.LangType != Common.Core.Language.国际程序语言类型.CN)
+            if (LanguagerManager.LangType != Common.Core.Enums.LanguageType.CN)
             {
                 this.rbNestInOutRecord.Visibility = Visibility.Hidden;
                 this.rbNoNestInRecord.Visibility = Visibility.Hidden;

@@ -157,7 +157,7 @@ namespace ParkSettingManage.Controls.RecordSetting
             // Outside the Chinese UI, the abnormal-order tab and the pay-way, release-type,
             // amount, colour-legend and difference-order controls are hidden. Their Chinese labels
             // are not translated above.
-            if (LanguagerManager.LangType != LangType.CHN)
+            if (LanguagerManager.LangType != Common.Core.Enums.LanguageType.CN)
             {
                 tiUnnomalOrder.Visibility = Visibility.Collapsed;
                 spAmountlimit.Visibility = Visibility.Collapsed;
@@ -324,9 +324,9 @@ namespace ParkSettingManage.Controls.RecordSetting
         private void btnExport_Click(object sender, RoutedEventArgs e)
         {
             if (ExcelHelper.ExportDataGridSaveAs(true, this.dgincar))
-                MessageHelper.Show("导出成功", MessageType.Information);
+                MessageHelper.Show("导出成功", MessageType.Info);
             else
-                MessageHelper.Show("导出失败", MessageType.Information);
+                MessageHelper.Show("导出失败", MessageType.Info);
         }
 
         /// <summary>
@@ -434,9 +434,9 @@ namespace ParkSettingManage.Controls.RecordSetting
         private void btnExportex_Click(object sender, RoutedEventArgs e)
         {
             if (ExcelHelper.ExportDataGridSaveAs(true, this.dgincarex))
-                MessageHelper.Show("导出成功", MessageType.Information);
+                MessageHelper.Show("导出成功", MessageType.Info);
             else
-                MessageHelper.Show("导出失败", MessageType.Information);
+                MessageHelper.Show("导出失败", MessageType.Info);
         }
 
         private void btnExportAllex_Click(object sender, RoutedEventArgs e)

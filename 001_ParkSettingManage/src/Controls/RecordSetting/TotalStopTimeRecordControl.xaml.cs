@@ -1,5 +1,6 @@
 using Common.Entities;
 using Common.Entities.Condition;
+using Framework.Utils.Helpers;
 using ParkSetting.Common;
 using System;
 using System.Collections.ObjectModel;
@@ -55,7 +56,7 @@ namespace ParkSettingManage.Controls.RecordSetting
             _ParkCarTypes.Clear();
             foreach (var car in ShareData.CarTypes.Values)
             {
-                if (car.BaseTypeID == BaseCarType.访客)
+                if (car.BaseTypeID == BaseCarType.Visitor)
                 {
                     continue;
                 }
@@ -116,7 +117,7 @@ namespace ParkSettingManage.Controls.RecordSetting
                 int pagecount = 0;
                 // The service pages over grants, so RecordCount is the grant count; rows dropped
                 // later by the hours filter are not subtracted from it.
-                var grants = Common.Services.Park.ParkGrantServices.QueryPage(this.GetQueryCondition(), this.pageSize, this.currentPage, out pagecount);
+                var grants = Common.Services.Park.ParkGrantServices.QueryPage(this.GetQueryCondition(), this.pageSize, this.currentPage, ref pagecount);
 
                 this.Dispatcher.BeginInvoke(
                     new Action(

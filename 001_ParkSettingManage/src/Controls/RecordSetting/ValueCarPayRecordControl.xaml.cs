@@ -61,7 +61,7 @@ namespace ParkSettingManage.Controls.RecordSetting
             this.dcuser.Header = LanguagerManager.GetLngValue("ln_login_user", this.dcuser.Header.ToString());
             // Pay way, release type and the two order checkboxes are shown only for Chinese; in
             // other languages they are hidden, but their default selections still reach the query.
-            if (LanguagerManager.LangType != Common.Entities.Enum.LanguageType.CN)
+            if (LanguagerManager.LangType != Common.Core.Enums.LanguageType.CN)
             {
                 this.spPayway.Visibility = System.Windows.Visibility.Collapsed;
                 this.spReleaseType.Visibility = System.Windows.Visibility.Collapsed;

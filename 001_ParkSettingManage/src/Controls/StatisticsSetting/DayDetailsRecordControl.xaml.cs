@@ -262,7 +262,7 @@ namespace ParkSettingManage.Controls.StatisticsSetting
                         switch (item.PayWay)
                         {
 
-                            case OrderPayWay.Cash://现金付款
+                            case OrderPayWay.PayCash://现金付款
                                 sg.Cash_Amount += item.PayAmount;//现金金额
                                 sg.Cash_Count += 1;//现金订单数
                                 if (item.DiscountAmount > 0)
@@ -303,16 +303,15 @@ namespace ParkSettingManage.Controls.StatisticsSetting
 
                         switch (item.OrderType)
                         {
-                            case OrderType.Normal:
-                            case OrderType.IndirectNormal:
-                            case OrderType.StyleNormal:
+                            case OrderType.Temporary:
+                            case OrderType.车费单:
                                 // In the order-type split, anything that is not cash, including
                                 // store-card payment, lands in the online amounts. So
                                 // OnLineTemp_Amount can hold store-card payments while
                                 // OnLine_Amount does not.
                                 switch (item.PayWay)
                                 {
-                                    case OrderPayWay.Cash:
+                                    case OrderPayWay.PayCash:
                                         sg.Temp_Amount += item.PayAmount;//临时车订单缴费
                                         sg.Temp_Count += 1;//临时车订单数
                                         break;
@@ -324,10 +323,10 @@ namespace ParkSettingManage.Controls.StatisticsSetting
                                 }
                                 break;
 
-                            case OrderType.MonCardExtend://月卡续期
+                            case OrderType.MonthCardExtend://月卡续期
                                 switch (item.PayWay)
                                 {
-                                    case OrderPayWay.Cash:
+                                    case OrderPayWay.PayCash:
                                         sg.MonthCardExtend_Amount += item.PayAmount;
                                         sg.MonthCardExtend_Count += 1;
                                         break;
@@ -339,14 +338,14 @@ namespace ParkSettingManage.Controls.StatisticsSetting
                                 break;
 
                             // For this order type only the count is kept; no amount is summed.
-                            case OrderType.ValueCardExtend://储值卡续期
+                            case OrderType.VIPExtend://储值卡续期
                                 sg.VIPExtend_Count += 1;
                                 break;
 
-                            case OrderType.StoreCardRecharge:
+                            case OrderType.StoredCardRecharge:
                                 switch (item.PayWay)
                                 {
-                                    case OrderPayWay.Cash:
+                                    case OrderPayWay.PayCash:
                                         sg.StordCardRecharge_Amount += item.PayAmount;
                                         sg.StordCardRecharge_Count += 1;
                                         break;

@@ -54,7 +54,7 @@ namespace ParkSettingManage.Controls.StatisticsSetting
             dcStordCardRechargeAmount.Header = LanguagerManager.GetLngValue("ln_ctr_storedvaluecharge", dcStordCardRechargeAmount.Header.ToString());
             // The online and discount columns are shown only in Simplified Chinese, and their
             // headers are never translated.
-            if (LanguagerManager.LangType != EnumLanguagerVersion.SimplifiedChinese)
+            if (LanguagerManager.LangType != Common.Core.Enums.LanguageType.CN)
             {
                 dcLineTempAmount.Visibility = Visibility.Collapsed;
                 dcOnlineMonthcardExtendAmount.Visibility = Visibility.Collapsed;
@@ -198,7 +198,7 @@ namespace ParkSettingManage.Controls.StatisticsSetting
                     {
                         // Stored-card payments are left out of receivable and paid totals but
                         // still add to the unpaid difference and to StordCard_Amount below.
-                        if (_d.PayWay != OrderPayWay.StoredCardPayMent)
+                        if (_d.PayWay != OrderPayWay.StoreCardPay)
                         {
                             gather.Receivable_Amount += _d.Amount;
                             gather.Real_Amount += _d.PayAmount;
@@ -206,7 +206,7 @@ namespace ParkSettingManage.Controls.StatisticsSetting
                         gather.Diff_Amount += _d.UnPayAmount;
                         switch (_d.PayWay)
                         {
-                            case OrderPayWay.CashPayment://现金
+                            case OrderPayWay.PayCash://现金
                                 gather.Cash_Amount += _d.PayAmount;
                                 gather.Cash_Count++;
                                 // Discounts are counted only for cash and online orders;
@@ -219,7 +219,7 @@ namespace ParkSettingManage.Controls.StatisticsSetting
                                     gather.Discount_Count++;
                                 }
                                 break;
-                            case OrderPayWay.StoredCardPayMent://储值缴费
+                            case OrderPayWay.StoreCardPay://储值缴费
                                 gather.StordCard_Amount += _d.PayAmount;
                                 gather.StordCard_Count++;
                                 break;
@@ -239,12 +239,11 @@ namespace ParkSettingManage.Controls.StatisticsSetting
                         }
                         switch (_d.OrderType)
                         {
-                            case OrderType.TempInPark://临停
-                            case OrderType.TempOutPark:
-                            case OrderType.TempLineHan:
+                            case OrderType.Temporary://临停
+                            case OrderType.车费单:
                                 // For each order type, only cash goes to the cash column; every
                                 // other pay way, stored card included, goes to the online column.
-                                if (_d.PayWay == OrderPayWay.CashPayment)//现金缴费
+                                if (_d.PayWay == OrderPayWay.PayCash)//现金缴费
                                 {
                                     gather.Temp_Amount += _d.PayAmount;
                                     gather.Temp_Count++;
@@ -256,7 +255,7 @@ namespace ParkSettingManage.Controls.StatisticsSetting
                                 }
                                 break;
                             case OrderType.MonthCardExtend://月卡缴费
-                                if (_d.PayWay == OrderPayWay.CashPayment)
+                                if (_d.PayWay == OrderPayWay.PayCash)
                                 {
                                     gather.MonthCardExtend_Amount += _d.PayAmount;
                                     gather.MonthCardExtend_Count++;
@@ -271,7 +270,7 @@ namespace ParkSettingManage.Controls.StatisticsSetting
                                 gather.VIPExtend_Count++;
                                 break;
                             case OrderType.StoredCardRecharge://储值卡充值
-                                if (_d.PayWay == OrderPayWay.CashPayment)//现金
+                                if (_d.PayWay == OrderPayWay.PayCash)//现金
                                 {
                                     gather.StordCardRecharge_Amount += _d.PayAmount;
                                     gather.StordCardRecharge_Count++;

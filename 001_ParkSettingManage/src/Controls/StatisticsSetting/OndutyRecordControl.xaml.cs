@@ -92,7 +92,7 @@ namespace ParkSettingManage.Controls.StatisticsSetting
             // For any language other than Chinese, the category button and the online, discount,
             // release-type, renewal, recharge and stored-value-cash columns are hidden. They still
             // hold data, and the export works from the grid.
-            if (Common.Core.LanguagerManager.LangType != Common.Core.LangType.Zh)
+            if (Common.Core.LanguagerManager.LangType != Common.Core.Enums.LanguageType.CN)
             {
                 btnFL.Visibility = Visibility.Collapsed;
                 dconlinetempamount.Visibility = Visibility.Collapsed;
@@ -242,7 +242,7 @@ namespace ParkSettingManage.Controls.StatisticsSetting
                         ChangeShiftID = o.RecordID
                     };
                     // AdminName stays unset when the user id matches no cached user.
-                    var sysuser = ShareData.SysUsers.Values.Find(new Predicate<Common.Entities.SysUser>(u => u.RecordID == o.UserID));
+                    var sysuser = ShareData.SysUsers.Values.Find(u => u.RecordID == o.UserID);
                     if (sysuser != null)
                     {
                         s.AdminName = sysuser.UserName;
@@ -363,7 +363,7 @@ namespace ParkSettingManage.Controls.StatisticsSetting
                                     s.Discount_Amount += order.DiscountAmount;
                                     s.Discount_Count++;
                                     break;
-                                case Common.Entities.OrderPayWay.PayStoredCard:
+                                case Common.Entities.OrderPayWay.StoreCardPay:
                                     s.StordCard_Amount += order.PayAmount;
                                     s.StordCard_Count++;
                                     break;
@@ -386,7 +386,7 @@ namespace ParkSettingManage.Controls.StatisticsSetting
                                 // the pay way. Only cash goes to Temp_Amount, and every non-cash
                                 // way goes to the online temporary figures.
                                 case Common.Entities.OrderType.Temporary:
-                                case Common.Entities.OrderType.Message:
+                                case Common.Entities.OrderType.车费单:
                                     s.Temp_Count++;
                                     switch (order.PayWay)
                                     {
@@ -408,7 +408,7 @@ namespace ParkSettingManage.Controls.StatisticsSetting
                                     break;
                                 // Monthly renewals and stored-value recharges paid by ways outside
                                 // cash and the four online ways are not counted at all.
-                                case Common.Entities.OrderType.MonthCard:
+                                case Common.Entities.OrderType.MonthCardExtend:
                                     switch (order.PayWay)
                                     {
                                         case Common.Entities.OrderPayWay.PayCash:
@@ -426,10 +426,10 @@ namespace ParkSettingManage.Controls.StatisticsSetting
                                             break;
                                     }
                                     break;
-                                case Common.Entities.OrderType.Vip:
+                                case Common.Entities.OrderType.VIPExtend:
                                     s.VIPExtend_Count++;
                                     break;
-                                case Common.Entities.OrderType.StoredCard:
+                                case Common.Entities.OrderType.StoredCardRecharge:
                                     switch (order.PayWay)
                                     {
                                         case Common.Entities.OrderPayWay.PayCash:

@@ -1,9 +1,6 @@
 using Framework.Common.PlatformDataSync;
-using Framework.Utils.Extension;
-using Framework.Utils.Extension.Data;
 using Framework.Utils.Helpers;
 using ParkSetting.Common;
-using ParkSetting.Windows.Controls;
 using System;
 using System.Windows;
 using System.Windows.Controls;

@@ -2,6 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 
 using Common.Core;
+using Common.Core.Enums;
 
 namespace ParkSettingManage.Windows.InitData
 {
@@ -16,7 +17,7 @@ namespace ParkSettingManage.Windows.InitData
             btnLocalCreate.Content = LanguagerManager.GetLngValue("ln_ctr_Createlocally", btnLocalCreate.Content.ToString());
             btnBackUpCreate.Content = LanguagerManager.GetLngValue("ln_ctr_Restorefrombackup", btnBackUpCreate.Content.ToString());
 
-            if (LanguagerManager.LangType != LanguagerType.cn)
+            if (LanguagerManager.LangType != LanguageType.CN)
             {
                 btnPlatmCreate.Visibility = Visibility.Collapsed;
             }

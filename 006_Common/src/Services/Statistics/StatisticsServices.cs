@@ -159,7 +159,8 @@ where o.PKID=@ParkingID and o.DataStatus=0 and ct.BaseTypeID=" + (int)BaseCarTyp
             Pagination pagination = new Pagination
             {
                 Total = EntitySql.Count("select count(1)" + from, Parameters(sp, pageSize, currentPage)),
-                OrderList = EntitySql.Query<ParkOrder>("select o.*,ifnull(cm.CarModelName,r.CarModelName) as CarModelName" + from
+                OrderList = EntitySql.Query<ParkOrder>("select o.*,ifnull(o.EntranceTime,r.EntranceTime) as EntranceTime,ifnull(o.ExitTime,r.ExitTime) as ExitTime,"
+                    + "ifnull(cm.CarModelName,r.CarModelName) as CarModelName" + from
                     + " order by o.OrderTime desc,o.ID desc limit @Start,@Size", Parameters(sp, pageSize, currentPage))
             };
             foreach (ParkOrder order in pagination.OrderList)
