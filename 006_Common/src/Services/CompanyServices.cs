@@ -21,7 +21,7 @@ namespace Common.Services
             get
             {
                 BaseParkinfo park = ParkingServices.QueryParkinfo();
-                return park == null ? "" : park.PlatformIP ?? "";
+                return park == null ? "" : park.PlatformIP;
             }
         }
 

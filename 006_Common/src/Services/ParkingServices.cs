@@ -22,11 +22,16 @@ LastUpdateTime=now(),HaveUpdate=if(@NeedUpload,1,HaveUpdate) where PKID=@PKID", 
                 "PlatformIP", model.PlatformIP, "NewFeeUnit", model.NewFeeUnit, "NeedUpload", needUpload, "PKID", model.PKID) > 0;
         }
 
-        /// <summary>The car park this program manages (the first one), with its village; null when there is none.</summary>
+        /// <summary>
+        /// The car park this program manages (the first one), with its village; null when there is
+        /// none. An unset PlatformIP reads as "" (the callers test it with Contains).
+        /// </summary>
         public static BaseParkinfo QueryParkinfo()
         {
             BaseParkinfo park = EntitySql.QueryFirst<BaseParkinfo>("select * from BaseParkinfo where DataStatus=0 order by ID");
-            if (park != null) park.Village = EntitySql.QueryFirst<BaseVillage>("select * from BaseVillage where VID=@VID order by ID", "VID", park.VID);
+            if (park == null) return null;
+            park.PlatformIP = park.PlatformIP ?? "";
+            park.Village = EntitySql.QueryFirst<BaseVillage>("select * from BaseVillage where VID=@VID order by ID", "VID", park.VID);
             return park;
         }
 
