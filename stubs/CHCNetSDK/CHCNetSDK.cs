@@ -16,15 +16,15 @@ public static class CHCNetSDK
     public const uint NET_DVR_PLAYSTOPAUDIO = 10;
     public const uint NET_DVR_PLAYGETPOS = 13;
 
-    public const uint NET_DVR_NETWORK_FAIL_CONNECT = 7;
-    public const uint NET_DVR_ORDER_ERROR = 12;
+    private const uint NET_DVR_NETWORK_FAIL_CONNECT = 7;
+    private const uint NET_DVR_ORDER_ERROR = 12;
 
     [ThreadStatic]
     private static uint lastError;
 
+    /// <summary>What a login reports about the device (the caller reads nothing of it).</summary>
     public struct NET_DVR_DEVICEINFO_V30
     {
-        public byte byChanNum;
     }
 
     public struct NET_DVR_TIME

@@ -227,7 +227,7 @@ namespace ParkSetting.Tests
         {
             using (var t = new Terminal("{\"result\":1}"))
             {
-                var model = new Common.Entities.RLYF.Delete { pass = "123", id = "p 1" };
+                var model = new global::Common.Entities.RLYF.Delete { pass = "123", id = "p 1" };
                 Assert.Equal("{\"result\":1}", new Framework.Common.RLDX.RLDXSDK(t.Address, t.Port, "pw").Mdelete(model));
                 t.Wait();
                 Assert.Equal("/person/delete", t.Path);
