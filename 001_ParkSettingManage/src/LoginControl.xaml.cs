@@ -131,7 +131,7 @@ namespace ParkSettingManage
 
         /// <summary>
         /// The login user, the car park and the per-ID caches of its areas, booths, gates, car
-        /// types, car models and users; the backup and clean-up settings of this workstation.
+        /// types, car models and users (the backup and clean-up settings ShareData reads itself).
         /// </summary>
         private static void FillShareData(BaseParkinfo park, SysUser user)
         {
@@ -167,13 +167,6 @@ namespace ParkSettingManage
             {
                 ShareData.SysUsers[sysUser.RecordID] = sysUser;
             }
-            ShareData.IsAutoBackUpMysqlData = IsolatedStorageHelper.IsAutoBackUpMysqlData;
-            ShareData.BackUpMysqlDataPath = IsolatedStorageHelper.BackUpMysqlDataPath;
-            ShareData.MySqlBackupType = IsolatedStorageHelper.MySqlBackupType;
-            ShareData.LastBackUpDataBaseTime = IsolatedStorageHelper.LastBackUpDataBaseTime;
-            ShareData.IsAutoClearDbData = IsolatedStorageHelper.IsAutoClearDbData;
-            ShareData.AutoClearDbDataSaveMonth = IsolatedStorageHelper.AutoClearDbDataSaveMonth;
-            ShareData.LastClearDbDataTime = IsolatedStorageHelper.LastClearDbDataTime;
         }
 
         /// <summary>Writes the database settings that worked into the program's App.config.</summary>

@@ -1,5 +1,6 @@
 using Common.Core;
 using Common.Entities;
+using Common.Services;
 using Common.Utilities.Helpers;
 using Framework.Utils;
 using System.Collections.Generic;
@@ -29,9 +30,9 @@ namespace ParkSetting.Common
         public static BaseParkinfo Parkinfo { get; set; }
 
         /// <summary>
-        /// 登录用户
+        /// 登录用户（操作日志记在此用户名下）
         /// </summary>
-        public static SysUser LoginUser { get; set; }
+        public static SysUser LoginUser { get { return OperateLogServices.LoginUser; } set { OperateLogServices.LoginUser = value; } }
 
         /// <summary>
         /// 通道，键为 GateID

@@ -17,6 +17,8 @@ namespace ParkSetting.Tests
     /// </summary>
     public class BaseInfoTests
     {
+        private readonly string pkid = NewId();
+
         private static string NewId() { return Guid.NewGuid().ToString("N"); }
 
         private static object Scalar(string sql, string id)
@@ -64,7 +66,6 @@ namespace ParkSetting.Tests
         [Fact]
         public void CarParkInfoSavesAndMarksForUpload()
         {
-            string pkid = NewId();
             using (DbOperator db = ConnectionManager.CreateReadConnection())
             {
                 db.AddParameter("PKID", pkid);
@@ -80,7 +81,7 @@ namespace ParkSetting.Tests
             Assert.Equal(1, Convert.ToInt32(Scalar("select NewFeeUnit from BaseParkinfo where PKID=@id", pkid)));
             Assert.False(ParkingServices.Update(new BaseParkinfo { PKID = NewId(), PKName = "无此车场" }, true));
 
-            OperateLogServices.LoginUser = new SysUser { UserAccount = "admin", UserName = "管理员" };
+            ParkSetting.Common.ShareData.LoginUser = new SysUser { UserAccount = "admin", UserName = "管理员" };
             string describe = "车场名称:" + pkid;
             OperateLogServices.AddOperateLog("基础信息管理", "停车场信息", OperateType.Update, describe);
             Assert.Equal("admin", Scalar("select Operator from OperateLog where `Describe`=@id", describe));
@@ -90,7 +91,6 @@ namespace ParkSetting.Tests
         [Fact]
         public void ExtensionParametersAreOneRecordAndCountRootAreaBits()
         {
-            string pkid = NewId();
             Assert.Null(ParkingServices.QueryBaseParkinfoExpand(pkid));
             var root = Area(pkid, "A区", null, 100);
             Area(pkid, "A区地库", root, 30);
@@ -109,7 +109,8 @@ namespace ParkSetting.Tests
             Assert.Equal(1, Convert.ToInt32(Scalar("select count(1) from BaseParkinfoExpand where PKID=@id", pkid)));
         }
 
-        // J29: one setting per dock type: a second add of the type is refused until the first is removed.
+        // J29 (and J26, whose white-list plates are the WhitePlateTask setting): one setting per dock
+        // type: a second add of the type is refused until the first is removed.
         [Fact]
         public void ThirdpartySettingsAreOnePerDockType()
         {
@@ -133,7 +134,6 @@ namespace ParkSetting.Tests
         [Fact]
         public void PassRemarkPresetsAreAddedAndDeleted()
         {
-            string pkid = NewId();
             PassRemarkServices.Add(new BasePassRemark { PKID = pkid, Remark = "临时放行", PassType = PassRemarkType.Exit });
             PassRemarkServices.Add(new BasePassRemark { PKID = pkid, Remark = "访客", PassType = PassRemarkType.Enter });
             var list = PassRemarkServices.QueryByParkingId(pkid);
@@ -149,7 +149,6 @@ namespace ParkSetting.Tests
         [Fact]
         public void AreasAreAddedEditedNestedAndDeleted()
         {
-            string pkid = NewId();
             var root = Area(pkid, "A区");
             var child = Area(pkid, "A区的下级区域", root);
             Assert.True(string.CompareOrdinal(child.AreaNo, root.AreaNo) > 0);
@@ -181,7 +180,6 @@ namespace ParkSetting.Tests
         [Fact]
         public void BoothHoldsItsGates()
         {
-            string pkid = NewId();
             var area = Area(pkid, "A区");
             var box = Box(area, YesOrNo.Y);
             var enter = Gate(box, IoState.In);

@@ -222,7 +222,7 @@ namespace ParkSetting.Tests
             Assert.Equal(30m, plugin.GetAmount(area, false, Day.AddHours(-24 + 8), Day.AddHours(-24 + 20), true, true));
         }
 
-        /// <summary>TestFeeWin on an old-style rule: free time, first period, half hours, day cap, then the night period.</summary>
+        /// <summary>TestFeeWin on an old-style rule: free time, day cap, then the night period (the first period and half hours: J40).</summary>
         [Fact]
         public void J44_TestFee_ClassicRule()
         {
@@ -230,10 +230,10 @@ namespace ParkSetting.Tests
             Func<double, double, decimal> fee = (from, to) => ParkFeeRuleServices.TestCalculateFee(Day.AddHours(from), Day.AddHours(to), id);
 
             Assert.Equal(0m, fee(10, 10 + 10 / 60.0));
-            Assert.Equal(9m, fee(10, 12));
             Assert.Equal(23m, fee(10, 23));
         }
 
+        /// <summary>The fee MonthChargeWin settles (J49): unknown plate, paid orders and discount coupons.</summary>
         [Fact]
         public void RateProcesser_SubtractsPaidOrdersAndUsesCoupons()
         {

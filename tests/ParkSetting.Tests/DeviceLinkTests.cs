@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -7,6 +8,7 @@ using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
 using System.Threading;
+using Common.Entities.Validation;
 using Framework.Common;
 using Framework.Common.Model;
 using Framework.Common.PlatformDataSync;
@@ -140,7 +142,7 @@ namespace ParkSetting.Tests
             private readonly HttpListener listener = new HttpListener();
             private readonly Thread thread;
             public readonly int Port = PlatformServer.FreePort();
-            public string Method, Path, Query, Body, ContentType, Authorization;
+            public string Method, Path, Body, ContentType, Authorization;
 
             public Terminal(string answer, int status = 200)
             {
@@ -153,7 +155,6 @@ namespace ParkSetting.Tests
                     catch (Exception) { return; } // closed before any request came
                     Method = ctx.Request.HttpMethod;
                     Path = ctx.Request.Url.AbsolutePath;
-                    Query = ctx.Request.Url.Query;
                     ContentType = ctx.Request.ContentType;
                     Authorization = ctx.Request.Headers["Authorization"];
                     Body = new StreamReader(ctx.Request.InputStream, Encoding.UTF8).ReadToEnd();
@@ -301,6 +302,46 @@ namespace ParkSetting.Tests
             {
                 Assert.Equal("", new Framework.Common.YHT.YHT_FaceSDK(t.Address, t.Port, "a", "b").DeleteAllUser());
             }
+        }
+
+        /// <summary>A camera driver as a vendor writes one on CameraBase: it records the gate commands.</summary>
+        private sealed class RecordingCamera : CameraBase
+        {
+            public readonly List<string> Gate = new List<string>();
+            public bool TakesGate;
+            public override bool WhiteListOpenGate(string ip, string deviceno) { return TakesGate; }
+            public override void RemoteControlRoadGate(uint channel, byte laneno, byte command) { Gate.Add(channel + "," + laneno + "," + command); }
+            public override bool Initialize() { return true; }
+            public override bool Connect() { return true; }
+            public override void DisConnect() { }
+            public override bool CheckStatus() { return true; }
+            public override bool ForceTrigger() { return false; }
+            public override bool RealplayVideo(IntPtr hPlayWnd) { return false; }
+            public override void StopRealPlay() { }
+            public override bool IsRealPlaying() { return false; }
+            public override bool CapturePicture(string imgpath) { return false; }
+            public override bool SetVideoTime() { return false; }
+            public override bool SetOfflinePlateNumber(string plateNumber, DateTime limitbegin, DateTime limitEnd) { return false; }
+            public override bool SetOfflinePlateNumber(Dictionary<string, DateTime> platenumberInfo) { return false; }
+            public override bool ClearOfflinePlateNumber() { return false; }
+            public override float CompareFeat(byte[] source, byte[] target) { return 0; }
+        }
+
+        // J108: a plate on CameraBase's open-gate list opens the gate (or leaves it to a driver that
+        // takes it over) and goes no further; any other plate is handed on to the listener.
+        [Fact]
+        public void CameraOpensForListedPlatesAndHandsOnTheRest()
+        {
+            var camera = new RecordingCamera();
+            var raised = new List<string>();
+            camera.OnCarTrigger_EventHandler += p => raised.Add(p.LicenseNum);
+            camera.OnCarTrigger(new PlateResult { LicenseNum = "京A1X007", Ip = "127.0.0.1" });
+            camera.OnCarTrigger(new PlateResult { LicenseNum = "京A1X999", Ip = "127.0.0.1" });
+            camera.TakesGate = true;
+            camera.OnCarTrigger(new PlateResult { LicenseNum = "京A1X008", Ip = "127.0.0.1" });
+
+            Assert.Equal(new[] { "1,1,1" }, camera.Gate);
+            Assert.Equal(new[] { "京A1X999" }, raised);
         }
     }
 }

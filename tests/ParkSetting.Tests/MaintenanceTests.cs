@@ -72,9 +72,10 @@ namespace ParkSetting.Tests
             }
         }
 
-        // J8/J21/J22: never backed up, so the timer's poll backs up at once into the folder set;
-        // the dump of a database leaves out parkevent and operatelog and, restored into an empty
-        // database (a failing statement skipped), gives the same tables with the same rows.
+        // J8/J21/J22 (J19 sets the folder and type): never backed up, so the timer's poll backs up
+        // at once into the folder set; the dump of a database leaves out parkevent and operatelog
+        // and, restored into an empty database (a failing statement skipped), gives the same tables
+        // with the same rows.
         [Fact]
         public void AutoBackupDumpRestoresTheSameRowsIntoAnEmptyDatabase()
         {

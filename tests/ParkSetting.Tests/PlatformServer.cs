@@ -102,10 +102,6 @@ namespace ParkSetting.Tests
                     return Ok(offered.Skip(((int)page["page"] - 1) * limit).Take(limit).ToList());
                 case "listLatestByProxyNo":
                     return Ok(offered.Where(r => !Confirmed.Contains((string)r[keys[type]])).ToList());
-                case "getdic": // the online-payment service's address (code "1000" as the renewal QR code reads it): this server
-                    return new { code = "1000", msg = "", datas = Url };
-                case "CheckSupportOnlinePay":
-                    return new { result = true, msg = "", data = (object)null };
                 case "updateStatusByIds":
                     Confirmed.AddRange(JArray.Parse(content).Select(t => (string)t));
                     return Ok(null);

@@ -115,6 +115,27 @@ namespace ParkSetting.Tests
             Assert.Equal(left.RecordID, IORecords(1, temp, gate).Single().RecordID);
         }
 
+        // J7: the record-count warning counts every in/out record, deleted ones too, and dates itself
+        // from the record written longest ago.
+        [Fact]
+        public void RecordCountAndEarliestRecordForTheWarning()
+        {
+            int before = ParkIORecordServices.GetRecordCount(ref msg);
+            ParkIORecord oldest = In(NewPlate(), "", "", Day.AddHours(8));
+            try
+            {
+                Assert.True(ParkIORecordServices.DelParkIORecord(oldest.RecordID));
+                Sql("update ParkIORecord set LastUpdateTime='2000-01-01' where RecordID=@RecordID", "RecordID", oldest.RecordID);
+                Assert.Equal(before + 1, ParkIORecordServices.GetRecordCount(ref msg));
+                Assert.Equal(oldest.RecordID, ParkIORecordServices.GetEarliestRecord(ref msg).RecordID);
+                Assert.Equal("", msg);
+            }
+            finally
+            {
+                Sql("delete from ParkIORecord where RecordID=@RecordID", "RecordID", oldest.RecordID);
+            }
+        }
+
         // J68: an in-park record added by hand, then deleted by the admin with its order cancelled;
         // the deleted record is still found by GetIORecordContainsDelete and made current again by ModifyIORecord.
         [Fact]
@@ -355,7 +376,8 @@ insert into ParkInterim(RecordID,IORecordID,StartInterimTime) values(@C,@IO,@T3)
             Assert.Equal(new object[] { "Temporary", 2, 16m }, new object[] { breakdown.CardType, breakdown.CarNum, breakdown.SSJE });
         }
 
-        // J85 and J86: the daily and monthly report figures of the days filled (a deleted order left out).
+        // J85 and J86 (J5's home page reads the same figures): the daily and monthly report figures of
+        // the days filled (a deleted order left out).
         [Fact]
         public void DailyAndMonthlyReportFigures()
         {

@@ -29,11 +29,13 @@ namespace ParkSetting.Tests
     /// </summary>
     public class VehicleTests
     {
+        private readonly string pkid = NewId();
+
         private static string NewId() { return Guid.NewGuid().ToString("N"); }
 
         private static string NewPlate() { return "测" + NewId().Substring(0, 6).ToUpper(); }
 
-        private static ParkCarType CarType(string pkid, BaseCarType baseType)
+        private ParkCarType CarType(BaseCarType baseType)
         {
             var type = new ParkCarType { PKID = pkid, CarTypeName = baseType.ToString(), BaseTypeID = baseType, Amount = 300 };
             Assert.True(ParkCarTypeServices.Add(type));
@@ -71,14 +73,16 @@ namespace ParkSetting.Tests
         }
 
         // J46: a vehicle with a second plate on its lot (CarInfoEditWin.SaveCarbitgrantList clones
-        // owner and grant for it) is paged back with both plates, the owner and the department.
+        // owner and grant for it) is paged back with both plates, the owner and the department; the
+        // checks of CarInfoEditWin/AddPlateWin: a plate with a grant in the park is taken, and once
+        // the grant is cancelled its plate record is deleted so the number can be registered again.
         [Fact]
         public void VehicleWithTwoPlatesIsPagedBack()
         {
-            string pkid = NewId(), lot = "A区" + NewId().Substring(0, 4), plate1 = NewPlate(), plate2 = NewPlate();
+            string lot = "A区" + NewId().Substring(0, 4), plate1 = NewPlate(), plate2 = NewPlate();
             var dept = new BaseDept { DeptName = "保卫科", DeptNo = "01" };
             Assert.True(BaseDeptServices.Add(dept));
-            ParkCarType month = CarType(pkid, BaseCarType.Month);
+            ParkCarType month = CarType(BaseCarType.Month);
             ParkGrant first = Vehicle(pkid, plate1, month, lot, deptId: dept.DeptID, name: "李四");
             var employee = BaseEmployeeServices.QueryByEmployeeId(EmployeePlateServices.Query(first.PlateID).EmployeeID);
             var second = new ParkGrant();
@@ -99,27 +103,15 @@ namespace ParkSetting.Tests
             Assert.Equal(DateTime.Today.AddDays(10), view.EndDate);
             Assert.Equal(new[] { plate1, plate2 }, ParkGrantServices.GetCardgrantsByLot(pkid, lot, out _).Select(g => g.PlateNo));
 
+            string error = "";
+            Assert.Equal(first.PlateID, EmployeePlateServices.GetEmployeePlateNumberByPlateNumber(plate1, ref error).PlateID);
+            Assert.NotEmpty(ParkGrantServices.GetParkGrantByPlateNumberID(pkid, first.PlateID, out _));
+            Assert.Empty(ParkGrantServices.GetParkGrantByPlateNumberID(NewId(), first.PlateID, out _));
             Assert.True(ParkGrantServices.CancelParkGrant(first.GID));
             Assert.Equal(second.GID, Page(new ParkGrantCondition { ParkingId = pkid, RegbookType = -1 }).Single().GID);
             Assert.Empty(ParkGrantServices.GetParkGrantByPlateNumberID(pkid, first.PlateID, out _));
-        }
-
-        // J46: the checks of CarInfoEditWin/AddPlateWin: a plate with a grant in the park is taken;
-        // a plate record without one is deleted so the number can be registered again.
-        [Fact]
-        public void RegisteredPlateIsTakenAndAGrantlessPlateIsFreed()
-        {
-            string pkid = NewId(), plateNo = NewPlate(), error = "";
-            ParkGrant grant = Vehicle(pkid, plateNo, CarType(pkid, BaseCarType.Month));
-            EmployeePlate found = EmployeePlateServices.GetEmployeePlateNumberByPlateNumber(plateNo, ref error);
-            Assert.Equal(grant.PlateID, found.PlateID);
-            Assert.NotEmpty(ParkGrantServices.GetParkGrantByPlateNumberID(pkid, found.PlateID, out _));
-            Assert.Empty(ParkGrantServices.GetParkGrantByPlateNumberID(NewId(), found.PlateID, out _));
-
-            Assert.True(ParkGrantServices.CancelParkGrant(grant.GID));
-            Assert.Empty(ParkGrantServices.GetParkGrantByPlateNumberID(pkid, found.PlateID, out _));
-            EmployeePlateServices.Delete(found.PlateID);
-            Assert.Null(EmployeePlateServices.GetEmployeePlateNumberByPlateNumber(plateNo, ref error));
+            EmployeePlateServices.Delete(first.PlateID);
+            Assert.Null(EmployeePlateServices.GetEmployeePlateNumberByPlateNumber(plate1, ref error));
             Assert.Equal("", error);
         }
 
@@ -133,15 +125,16 @@ namespace ParkSetting.Tests
             public string Dept { get; set; }
         }
 
-        // J47: rows of an Excel file, read as CarImportWin reads them, become owner, plate and grant;
-        // a row without a plate is refused and a plate already registered is reused.
+        // J47, J48: the vehicle export writes an Excel file; its rows, read as CarImportWin reads them,
+        // become owner, plate and grant; a row without a plate is refused and a plate already
+        // registered is reused.
         [Fact]
         public void ImportedExcelRowsBecomeVehicles()
         {
-            string pkid = NewId(), plate1 = NewPlate(), plate2 = NewPlate();
+            string plate1 = NewPlate(), plate2 = NewPlate();
             var dept = new BaseDept { DeptName = "财务部" + NewId().Substring(0, 4), DeptNo = "02" };
             Assert.True(BaseDeptServices.Add(dept));
-            ParkCarType month = CarType(pkid, BaseCarType.Month);
+            ParkCarType month = CarType(BaseCarType.Month);
             ParkGrant existing = Vehicle(NewId(), plate2, month);
             string path = Path.Combine(Path.GetTempPath(), NewId() + ".xls");
             var titles = new Dictionary<string, string> { { "Name", "车主姓名" }, { "Phone", "车主电话" }, { "Plate", "车牌号" },
@@ -187,8 +180,8 @@ namespace ParkSetting.Tests
         [Fact]
         public void MonthlyRenewalMovesValidityAndWritesOrder()
         {
-            string pkid = NewId(), carbit = NewId(), user = NewId();
-            ParkCarType month = CarType(pkid, BaseCarType.Month);
+            string carbit = NewId(), user = NewId();
+            ParkCarType month = CarType(BaseCarType.Month);
             ParkGrant grant = Vehicle(pkid, NewPlate(), month, carbit: carbit);
             ParkGrant sharer = Vehicle(pkid, NewPlate(), month, carbit: carbit);
             ParkGrant other = Vehicle(pkid, NewPlate(), month);
@@ -222,8 +215,7 @@ namespace ParkSetting.Tests
         [Fact]
         public void StoredValueTopUpAndRefundChangeTheBalance()
         {
-            string pkid = NewId();
-            ParkGrant grant = Vehicle(pkid, NewPlate(), CarType(pkid, BaseCarType.Value));
+            ParkGrant grant = Vehicle(pkid, NewPlate(), CarType(BaseCarType.Value));
             DateTime end = grant.EndDate;
             Assert.True(ParkGrantServices.RenewalsOrRecharge(grant.GID, 0, 100m, NewId(), DateTime.Now, DateTime.Now.AddYears(1), ""));
             Assert.True(ParkGrantServices.RenewalsOrRecharge(grant.GID, 0, -30m, NewId(), DateTime.Now, DateTime.Now.AddYears(1), ""));
@@ -240,8 +232,8 @@ namespace ParkSetting.Tests
         [Fact]
         public void BatchEndDateChangeReachesTheCarBitSharers()
         {
-            string pkid = NewId(), carbit = NewId();
-            ParkCarType month = CarType(pkid, BaseCarType.Month), temp = CarType(pkid, BaseCarType.Temporary);
+            string carbit = NewId();
+            ParkCarType month = CarType(BaseCarType.Month), temp = CarType(BaseCarType.Temporary);
             ParkGrant grant = Vehicle(pkid, NewPlate(), month, carbit: carbit);
             ParkGrant sharer = Vehicle(pkid, NewPlate(), month, carbit: carbit);
             ParkGrant tempSharer = Vehicle(pkid, NewPlate(), temp, carbit: carbit);
@@ -260,8 +252,7 @@ namespace ParkSetting.Tests
         [Fact]
         public void StopAndReEnableShowInTheStatusFilter()
         {
-            string pkid = NewId();
-            ParkCarType month = CarType(pkid, BaseCarType.Month);
+            ParkCarType month = CarType(BaseCarType.Month);
             ParkGrant grant = Vehicle(pkid, NewPlate(), month);
             ParkGrant expired = Vehicle(pkid, NewPlate(), month);
             Assert.True(ParkGrantServices.UpdateEndTime(new List<ParkGrant> { new ParkGrant { GID = expired.GID, EndDate = DateTime.Today.AddDays(-1) } }));
@@ -284,8 +275,7 @@ namespace ParkSetting.Tests
         [Fact]
         public void GateRightsAreSetForACarType()
         {
-            string pkid = NewId();
-            ParkCarType month = CarType(pkid, BaseCarType.Month), temp = CarType(pkid, BaseCarType.Temporary);
+            ParkCarType month = CarType(BaseCarType.Month), temp = CarType(BaseCarType.Temporary);
             ParkGrant a = Vehicle(pkid, NewPlate(), month), b = Vehicle(pkid, NewPlate(), month), c = Vehicle(pkid, NewPlate(), temp);
             Assert.True(ParkGrantServices.ModifyGatePurviews(month.CarTypeID, "G1,G2"));
             Assert.Equal(new[] { "G1,G2", "G1,G2", null }, new[] { a, b, c }.Select(g => ParkGrantServices.QueryByGrantId(g.GID).GateID));
@@ -296,8 +286,8 @@ namespace ParkSetting.Tests
         [Fact]
         public void MonthTurnedTemporaryUnpaidOrdersAreListedUntilSettled()
         {
-            string pkid = NewId(), msg = "";
-            ParkCarType month = CarType(pkid, BaseCarType.Month), temp = CarType(pkid, BaseCarType.Temporary);
+            string msg = "";
+            ParkCarType month = CarType(BaseCarType.Month), temp = CarType(BaseCarType.Temporary);
             DateTime now = DateTime.Now;
             var unpaid = new ParkOrder { PKID = pkid, CarTypeID = month.CarTypeID, Amount = 12, UnPayAmount = 12, OrderTime = now,
                 EntranceTime = now.AddHours(-26).AddMinutes(-5), ExitTime = now };
@@ -336,7 +326,6 @@ namespace ParkSetting.Tests
         [Fact]
         public void DepartmentTreeIsSavedAndDeleted()
         {
-            string pkid = NewId();
             var root = new BaseDept { DeptName = "总部" + NewId(), DeptNo = "1" };
             Assert.True(BaseDeptServices.Add(root));
             var child = new BaseDept { DeptName = "分部", DeptNo = "1-1", MasterID = root.DeptID, SurplusQuantity = 5 };
@@ -351,7 +340,7 @@ namespace ParkSetting.Tests
             Assert.True(BaseDeptServices.Update(child));
             Assert.Equal(new object[] { "二部", 8 }, new object[] { BaseDeptServices.QueryDeptByDeptID(child.DeptID).DeptName, BaseDeptServices.QueryDeptByDeptID(child.DeptID).SurplusQuantity });
 
-            Vehicle(pkid, NewPlate(), CarType(pkid, BaseCarType.Month), deptId: child.DeptID);
+            Vehicle(pkid, NewPlate(), CarType(BaseCarType.Month), deptId: child.DeptID);
             var employee = new BaseEmployee { EmployeeName = "周八", DeptID = child.DeptID, RegTime = DateTime.Now };
             Assert.True(ParkGrantServices.Add(employee, new EmployeePlate { PlateNo = NewPlate() }, new ParkGrant { PKID = pkid }));
             Assert.Contains(DoorEmployeeServices.QueryEmployeeByDeptID(child.DeptID), e => e.EmployeeID == employee.EmployeeID);
@@ -385,8 +374,8 @@ namespace ParkSetting.Tests
         [Fact]
         public void FamilyCarRuleWithItsCars()
         {
-            string pkid = NewId(), plateNo = NewPlate();
-            ParkGrant grant = Vehicle(pkid, plateNo, CarType(pkid, BaseCarType.Month), name: "吴九");
+            string plateNo = NewPlate();
+            ParkGrant grant = Vehicle(pkid, plateNo, CarType(BaseCarType.Month), name: "吴九");
             EmployeePlate owner = FamilyCarInOutNumServices.SearchOwernPlateNo(pkid).Single();
             Assert.Equal(new[] { plateNo, grant.GID }, new[] { owner.PlateNo, owner.GID });
 
@@ -413,7 +402,7 @@ namespace ParkSetting.Tests
         [Fact]
         public void BlacklistEntryAndItsHistory()
         {
-            string pkid = NewId(), plateNo = NewPlate(), error = "";
+            string plateNo = NewPlate(), error = "";
             var first = new ParkBlacklist { PKID = pkid, PlateNumber = plateNo, Remark = "逃费", Status = BlackListStatus.NoInNoOut, EndTime = DateTime.Today.AddMonths(1) };
             Assert.True(ParkBlacklistServices.Add(first));
             ParkBlacklist current = ParkBlacklistServices.GetBlacklist(pkid, plateNo, ref error);

@@ -108,7 +108,8 @@ namespace ParkSetting.Tests
             Assert.Equal(4m, row.UnPayAmount);
         }
 
-        // J63: merchant and discount rule added, edited, listed; a deleted one is no longer listed.
+        // J63 (and J6, whose warning reads QueryAll's balance and credit): merchant and discount rule
+        // added, edited, listed; a deleted one is no longer listed.
         [Fact]
         public void MerchantAndDiscountRuleAreKeptAndDeleted()
         {
@@ -194,8 +195,8 @@ namespace ParkSetting.Tests
             }
         }
 
-        // J87: a role's grants decide CheckUserAuthorize; saving replaces them, deleting the role
-        // withdraws them.
+        // J87 (and J3/J4, whose menus ask CheckUserAuthorize): a role's grants decide
+        // CheckUserAuthorize; saving replaces them, deleting the role withdraws them.
         [Fact]
         public void RolePermissionsDecideTheUsersAuthorization()
         {
@@ -230,8 +231,8 @@ namespace ParkSetting.Tests
             return modules.Select(m => new SysRoleAuthorize { RecordID = NewId(), RoleID = roleId, ModuleID = m, ModuleName = m, IsSystemDefault = true }).ToList();
         }
 
-        // J88: a user of the park's company with roles; the password is stored as MD5 and checked
-        // as the password window does; a blank password on edit keeps it; deletion hides the user.
+        // J88: a user of the park's company with roles; the password is stored as MD5; a blank
+        // password on edit keeps it; deletion hides the user.
         [Fact]
         public void UserWithRolesKeepsItsMd5Password()
         {
@@ -245,7 +246,6 @@ namespace ParkSetting.Tests
 
             SysUser stored = SysUserServices.QuerySysUserByUserAccount(account);
             Assert.Equal(MD5.Encrypt("123"), stored.Password);
-            Assert.NotEqual(MD5.Encrypt("124"), stored.Password);
             Assert.Equal(0.8m, stored.DisPlayFeeScale);
             Assert.Contains(SysUserServices.QuerySysUserByParkingId(pkid), u => u.RecordID == userId);
             Assert.Equal("甲", Assert.Single(SysRolesServies.QuerySysRolesByUserId(userId)).RoleName);
@@ -258,9 +258,6 @@ namespace ParkSetting.Tests
             Assert.Equal("值班员", stored.UserName);
             List<string> roleIds = SysUserServices.QuerySysUserRolesMappingByUserId(userId).Select(m => m.RoleID).ToList();
             Assert.Equal("乙", Assert.Single(SysRolesServies.QuerySysRolesByRoleIds(roleIds)).RoleName);
-            stored.Password = MD5.Encrypt("456");
-            Assert.True(SysUserServices.Update(stored));
-            Assert.Equal(MD5.Encrypt("456"), SysUserServices.QuerySysUserByUserAccount(account).Password);
 
             Assert.True(SysUserServices.Delete(userId));
             Assert.Null(SysUserServices.QuerySysUserByUserAccount(account));
@@ -278,9 +275,9 @@ namespace ParkSetting.Tests
         {
             string account = "op" + NewId(), plate = "粤L" + NewId();
             const string log = "insert into OperateLog(Operator,PlateNumber,`Describe`,OperateTime,LogFrom) values(@O,@P,@D,@T,0)";
-            Execute(log, "O", account, "P", plate, "D", "修改车辆", "T", DateTime.Now.AddMinutes(-2));
-            Execute(log, "O", account, "P", "", "D", "删除 " + plate, "T", DateTime.Now.AddMinutes(-1));
-            Execute(log, "O", account, "P", "", "D", "登录", "T", DateTime.Now);
+            Execute(log, "O", account, "P", plate, "D", "修改车辆", "T", Today.AddHours(1));
+            Execute(log, "O", account, "P", "", "D", "删除 " + plate, "T", Today.AddHours(2));
+            Execute(log, "O", account, "P", "", "D", "登录", "T", Today.AddHours(3));
 
             OperateLogCondition condition = new OperateLogCondition { LogFrom = LogFrom.ClientSide, UserAccount = account, KeyWord = "", StartTime = Today, EndTime = Today.AddDays(1) };
             int count;

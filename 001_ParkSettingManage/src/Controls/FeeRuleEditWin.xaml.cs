@@ -46,8 +46,8 @@ namespace ParkSettingManage.Controls
             // Only these base types may carry a fee rule. Model02 qualifies only when it bills as
             // a monthly card.
             this.cbCarType.ItemsSource = ShareData.CarTypes.Values.FindCollection(c =>
-                c.BaseTypeID == BaseCarType.Temporary ||
-               c.BaseTypeID == BaseCarType.Value ||
+                c.BaseTypeID == BaseCarType.Value ||
+               c.BaseTypeID == BaseCarType.Temporary ||
                (c.BaseTypeID == BaseCarType.Month && c.IsBillingmonthlycard));
             this.cbArea.ItemsSource = ShareData.Areas.Values;
             // A new rule starts on the car model flagged as default. If none is flagged, Find

@@ -68,7 +68,7 @@ namespace ParkSettingManage.Controls
                 Decimal? intPayMoney = this.txtChargeMoney.Text.ToDecimal();
                 // The same call handles top-up and refund by the sign of the amount; the date
                 // range passed is now to one year ahead.
-                bool isSuccess = ParkGrantServices.RenewalsOrRecharge(entityGuid, 0, intPayMoney.Value, ShareData.LoginUser.RecordID, DateTime.Now, DateTime.Now.AddYears(1), "");
+                bool isSuccess = ParkGrantServices.RenewalsOrRecharge(entityGuid, (int)EmployeeType.Other, intPayMoney.Value, ShareData.LoginUser.RecordID, DateTime.Now, DateTime.Now.AddYears(1), "");
                 if (!isSuccess)
                 {
                     if (intPayMoney < 0)

@@ -10,7 +10,7 @@ namespace Common.Services
     /// </summary>
     public static class OperateLogServices
     {
-        /// <summary>The operator of the logs written from now on: the program sets it at login.</summary>
+        /// <summary>The operator of the logs written from now on: ShareData.LoginUser sets it at login.</summary>
         public static SysUser LoginUser { get; set; }
 
         /// <summary>Writes a client-side log of the logged-in user, stamped now.</summary>
@@ -32,10 +32,9 @@ values(@RecordID,@Operator,@OperatorName,@ModuleName,@TableName,@OperateType,@De
             string from = " from OperateLog where LogFrom=@LogFrom and OperateTime>=@StartTime and OperateTime<@EndTime"
                 + (condition.UserAccount.IsEmpty() ? "" : " and Operator=@UserAccount")
                 + (condition.KeyWord.IsEmpty() ? "" : " and (PlateNumber like @KeyWord or `Describe` like @KeyWord)");
-            object[] ps = { "LogFrom", condition.LogFrom, "StartTime", condition.StartTime, "EndTime", condition.EndTime, "UserAccount", condition.UserAccount,
-                "KeyWord", "%" + condition.KeyWord + "%", "Start", (currentPage - 1) * pageSize, "Size", pageSize };
-            pagecount = EntitySql.Count("select count(1)" + from, ps);
-            return EntitySql.Query<OperateLog>("select *" + from + " order by OperateTime desc,ID desc limit @Start,@Size", ps);
+            List<object> ps = new List<object> { "LogFrom", condition.LogFrom, "StartTime", condition.StartTime, "EndTime", condition.EndTime, "UserAccount", condition.UserAccount,
+                "KeyWord", "%" + condition.KeyWord + "%" };
+            return EntitySql.Page<OperateLog>("*", from, "OperateTime desc,ID desc", pageSize, currentPage, out pagecount, ps);
         }
     }
 }

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Linq;
 using Common.Entities;
 using Common.Utilities;
 using Framework.Utils.Helpers;
@@ -38,10 +37,9 @@ update SysRoles set DataStatus=1,HaveUpdate=1,LastUpdateTime=now() where RecordI
 
         public static List<SysRoles> QuerySysRolesByRoleIds(List<string> roleIds)
         {
-            if (roleIds.Count == 0) return new List<SysRoles>();
-            object[] ps = roleIds.SelectMany((id, i) => new object[] { "R" + i, id }).ToArray();
-            return EntitySql.Query<SysRoles>("select * from SysRoles where DataStatus=0 and RecordID in (@"
-                + string.Join(",@", roleIds.Select((id, i) => "R" + i)) + ") order by ID", ps);
+            List<object> ps = new List<object>();
+            string ids = EntitySql.In("RecordID", "R", roleIds, ps);
+            return ids.Length == 0 ? new List<SysRoles>() : EntitySql.Query<SysRoles>("select * from SysRoles where DataStatus=0" + ids + " order by ID", ps.ToArray());
         }
 
         /// <summary>The roles the user is mapped to.</summary>

@@ -23,15 +23,8 @@ namespace Common.Services.Park
         /// <summary>The registered (not deleted) plate with this number, or null; a failure is told in errormsg.</summary>
         public static EmployeePlate GetEmployeePlateNumberByPlateNumber(string plateNumber, ref string errormsg)
         {
-            try
-            {
-                return EntitySql.QueryFirst<EmployeePlate>("select * from EmployeePlate where PlateNo=@PlateNo and DataStatus=0 order by ID desc", "PlateNo", plateNumber);
-            }
-            catch (System.Exception ex)
-            {
-                errormsg = ex.Message;
-                return null;
-            }
+            return EntitySql.Try(() => EntitySql.QueryFirst<EmployeePlate>("select * from EmployeePlate where PlateNo=@PlateNo and DataStatus=0 order by ID desc",
+                "PlateNo", plateNumber), null, ref errormsg);
         }
 
         /// <summary>Every registered plate with its owner's name, by plate number; a failure is told in errormsg.</summary>

@@ -33,15 +33,7 @@ namespace Common.Services.Park
         /// <summary>The current entry of a plate in a park, or null; a failure is told in error.</summary>
         public static ParkBlacklist GetBlacklist(string pkid, string plateNumber, ref string error)
         {
-            try
-            {
-                return Query(pkid, plateNumber);
-            }
-            catch (System.Exception ex)
-            {
-                error = ex.Message;
-                return null;
-            }
+            return EntitySql.Try(() => Query(pkid, plateNumber), null, ref error);
         }
 
         /// <summary>The current entry of a plate in a park, or null.</summary>

@@ -51,15 +51,13 @@ and (ifnull(e.EmployeeName,'') like @Emp or ifnull(e.MobilePhone,'') like @Emp) 
 and (@DeptID='' or g.DeptID=@DeptID) and (@CarbitID='' or g.CarbitID=@CarbitID) and (@State not in (1,2) or g.State=@State-1)
 and (@State<>3 or g.EndDate<now()) and (@State<>4 or g.EndDate>=now()) and (@RegbookType<0 or (ct.EnterRegManageBook=1 and ct.RegbookType=@RegbookType))
 and (@LimitEnd is null or g.EndDate<@LimitEnd)";
-            object[] parameters = { "PKID", condition.ParkingId, "PlateNo", Like(condition.PlateNumber), "FamilyAddr", Like(condition.HomeAddress),
+            List<object> parameters = new List<object> { "PKID", condition.ParkingId, "PlateNo", Like(condition.PlateNumber), "FamilyAddr", Like(condition.HomeAddress),
                 "PKLot", Like(condition.ParkingLot), "Emp", Like(condition.EmployeeNameOrMoblie), "CarTypeID", condition.CarTypeId ?? "",
                 "CarModelID", condition.CarModelId ?? "", "DeptID", condition.DeptID ?? "", "CarbitID", condition.CarBitID ?? "", "State", condition.State,
-                "RegbookType", condition.RegbookType, "LimitEnd", condition.LimitStart == null ? (DateTime?)null : condition.LimitStart.Value.Date.AddDays(1),
-                "Start", Math.Max(currentPage - 1, 0) * pageSize, "Size", pageSize };
-            totalcount = EntitySql.Count("select count(1)" + from, parameters);
-            return EntitySql.Query<ParkGrantView>(@"select g.GID,g.PlateID,p.PlateNo,p.Color,p.Balance,e.EmployeeName,e.MobilePhone,e.FamilyAddr,e.CertifNo,e.Remark,
-d.DeptName,g.CarTypeID,g.CarModelID,g.GateID,g.PKLot,g.PKLotNum,g.CarbitID,g.BeginDate,g.EndDate,g.GrantTime,g.State,ct.BaseTypeID as BaseCarType"
-                + from + " order by g.ID desc limit @Start,@Size", parameters);
+                "RegbookType", condition.RegbookType, "LimitEnd", condition.LimitStart == null ? (DateTime?)null : condition.LimitStart.Value.Date.AddDays(1) };
+            return EntitySql.Page<ParkGrantView>(@"g.GID,g.PlateID,p.PlateNo,p.Color,p.Balance,e.EmployeeName,e.MobilePhone,e.FamilyAddr,e.CertifNo,e.Remark,
+d.DeptName,g.CarTypeID,g.CarModelID,g.GateID,g.PKLot,g.PKLotNum,g.CarbitID,g.BeginDate,g.EndDate,g.GrantTime,g.State,ct.BaseTypeID as BaseCarType", from,
+                "g.ID desc", pageSize, currentPage, out totalcount, parameters);
         }
 
         /// <summary>The SQL like pattern for "contains the text" (empty text: anything).</summary>
@@ -116,15 +114,7 @@ d.DeptName,g.CarTypeID,g.CarModelID,g.GateID,g.PKLot,g.PKLotNum,g.CarbitID,g.Beg
         /// <summary>The grants (not deleted) on a car bit in a park; a failure is told in errormsg.</summary>
         public static List<ParkGrant> GetCardgrantsByCarbit(string pkid, string carbitId, ref string errormsg)
         {
-            try
-            {
-                return QueryGrants("PKID=@PKID and CarbitID=@CarbitID", "PKID", pkid, "CarbitID", carbitId);
-            }
-            catch (Exception ex)
-            {
-                errormsg = ex.Message;
-                return null;
-            }
+            return EntitySql.Try(() => QueryGrants("PKID=@PKID and CarbitID=@CarbitID", "PKID", pkid, "CarbitID", carbitId), null, ref errormsg);
         }
 
         /// <summary>Saves every column of the grant by GID.</summary>
@@ -185,10 +175,8 @@ d.DeptName,g.CarTypeID,g.CarModelID,g.GateID,g.PKLot,g.PKLotNum,g.CarbitID,g.Beg
         {
             string where = " where CarBitNo like @CarBitNo" + (condition.CarBitType >= 0 ? " and CarBitType=@CarBitType" : "")
                 + (condition.BitLocation >= 0 ? " and CarBitLocation=@CarBitLocation" : "") + (condition.CanUserCarbit ? " and ifnull(GroupID,'')=''" : "");
-            object[] parameters = { "CarBitNo", "%" + condition.CarBitNo + "%", "CarBitType", condition.CarBitType, "CarBitLocation", condition.BitLocation,
-                "Start", Math.Max(currentPage - 1, 0) * pageSize, "Size", pageSize };
-            recordCount = EntitySql.Count("select count(1) from ParkCarBit" + where, parameters);
-            return EntitySql.Query<ParkCarBit>("select * from ParkCarBit" + where + " order by CarBitNo limit @Start,@Size", parameters);
+            List<object> parameters = new List<object> { "CarBitNo", "%" + condition.CarBitNo + "%", "CarBitType", condition.CarBitType, "CarBitLocation", condition.BitLocation };
+            return EntitySql.Page<ParkCarBit>("*", "from ParkCarBit" + where, "CarBitNo", pageSize, currentPage, out recordCount, parameters);
         }
 
         /// <summary>Adds a car bit group; a new RecordID is given when it has none.</summary>
@@ -229,10 +217,8 @@ update ParkCarBitGroup set DataStatus=1,HaveUpdate=1,LastUpdateTime=now() where 
         /// <summary>One page of the groups whose name contains carBitName.</summary>
         public static List<ParkCarBitGroup> QueryCarBitGroupPage(string carBitName, int pageSize, int currentPage, ref int recordCount)
         {
-            object[] parameters = { "CarBitName", "%" + carBitName + "%", "Start", Math.Max(currentPage - 1, 0) * pageSize, "Size", pageSize };
-            const string where = " where DataStatus=0 and CarBitName like @CarBitName";
-            recordCount = EntitySql.Count("select count(1) from ParkCarBitGroup" + where, parameters);
-            return EntitySql.Query<ParkCarBitGroup>("select * from ParkCarBitGroup" + where + " order by CarBitName limit @Start,@Size", parameters);
+            return EntitySql.Page<ParkCarBitGroup>("*", "from ParkCarBitGroup where DataStatus=0 and CarBitName like @CarBitName", "CarBitName", pageSize, currentPage,
+                out recordCount, new List<object> { "CarBitName", "%" + carBitName + "%" });
         }
         #endregion
 

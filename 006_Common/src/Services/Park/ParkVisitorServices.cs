@@ -37,9 +37,7 @@ namespace Common.Services.Park
         {
             string from = " from VisitorInfo v" + Where(condition) + " and v.EndDate>=@StartTime and v.BeginDate<@EndTime"
                 + (condition.VisitorState > 0 ? " and v.VisitorState=@VisitorState" : "");
-            object[] ps = Parameters(condition, pageSize, currentPage);
-            pagecount = EntitySql.Count("select count(1)" + from, ps);
-            return EntitySql.Query<VisitorInfo>("select v.*" + from + " order by v.BeginDate desc,v.ID desc limit @Start,@Size", ps);
+            return EntitySql.Page<VisitorInfo>("v.*", from, "v.BeginDate desc,v.ID desc", pageSize, currentPage, out pagecount, Parameters(condition));
         }
 
         /// <summary>
@@ -52,12 +50,10 @@ namespace Common.Services.Park
             string from = " from VisitorInfo v inner join ParkIORecord r on r.PlateNumber=v.PlateNumber and r.EntranceTime>=v.BeginDate and r.EntranceTime<=v.EndDate"
                 + Where(condition) + " and r.DataStatus=0 and r.EntranceTime>=@StartTime and r.EntranceTime<@EndTime";
             const string orders = " from ParkOrder o where o.TagID=r.RecordID and o.Status<>-1)";
-            object[] ps = Parameters(condition, pageSize, currentPage);
-            pagecount = EntitySql.Count("select count(1)" + from, ps);
-            return EntitySql.Query<VisitorInfo>(@"select v.RecordID,v.VisitorNo,v.VisitorName,v.VisitorMobilePhone,v.CertifNo,v.PlateNumber,v.CarModelID,
+            return EntitySql.Page<VisitorInfo>(@"v.RecordID,v.VisitorNo,v.VisitorName,v.VisitorMobilePhone,v.CertifNo,v.PlateNumber,v.CarModelID,
 v.FromDeptName,v.ToDeptName,v.ToEmpName,v.Remark,v.VisitorCount,v.VisitorState,v.BeginDate,v.EndDate,
 (select ifnull(sum(o.Amount),0)" + orders + " as Amount,(select ifnull(sum(o.PayAmount),0)" + orders + " as PayAmount,(select ifnull(sum(o.UnPayAmount),0)" + orders
-                + " as UnPayAmount" + from + " order by r.EntranceTime desc,r.ID desc limit @Start,@Size", ps);
+                + " as UnPayAmount", from, "r.EntranceTime desc,r.ID desc", pageSize, currentPage, out pagecount, Parameters(condition));
         }
 
         private static string Where(VisitorInfoCondition condition)
@@ -68,11 +64,11 @@ v.FromDeptName,v.ToDeptName,v.ToEmpName,v.Remark,v.VisitorCount,v.VisitorState,v
                 + (condition.VisitorName.IsEmpty() ? "" : " and v.VisitorName like @VisitorName");
         }
 
-        private static object[] Parameters(VisitorInfoCondition condition, int pageSize, int currentPage)
+        private static List<object> Parameters(VisitorInfoCondition condition)
         {
-            return new object[] { "VisitorMobilePhone", "%" + condition.VisitorMobilePhone + "%", "PlateNumber", "%" + condition.PlateNumber + "%",
+            return new List<object> { "VisitorMobilePhone", "%" + condition.VisitorMobilePhone + "%", "PlateNumber", "%" + condition.PlateNumber + "%",
                 "VisitorName", "%" + condition.VisitorName + "%", "VisitorState", condition.VisitorState, "StartTime", condition.StartTime,
-                "EndTime", condition.EndTime, "Start", (currentPage - 1) * pageSize, "Size", pageSize };
+                "EndTime", condition.EndTime };
         }
     }
 }
