@@ -14,6 +14,7 @@ using Framework.Common.Model;
 using Framework.Common.PlatformDataSync;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using Platform;
 using uPLibrary.Networking.M2Mqtt;
 using WebSocketSharp;
 using WebSocketSharp.Server;

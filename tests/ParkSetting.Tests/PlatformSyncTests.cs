@@ -5,6 +5,7 @@ using System.Threading;
 using Common.DataAccess;
 using Common.Entities;
 using Framework.Common.PlatformDataSync;
+using Platform;
 using Xunit;
 
 namespace ParkSetting.Tests
@@ -44,16 +45,20 @@ namespace ParkSetting.Tests
             return done();
         }
 
-        // J99: every parking type is fetched, paged types page by page (400 a page), and the rows
-        // are stored as synced (HaveUpdate=0) whatever the platform sent.
+        // J99: every parking type of the site is fetched, paged types page by page (400 a page), and
+        // the rows are stored with their values as synced (HaveUpdate=0) whatever the platform sent;
+        // a type the platform answers with a failure code is left out without stopping the run.
         [Fact]
-        public void FullDownloadStoresEveryPageAsSynced()
+        public void FullDownloadStoresEveryPageAsSyncedAndSkipsARefusedType()
         {
-            using (var server = new PlatformServer())
+            using (var server = new PlatformServer(PlatformServer.FreePort()))
             {
-                string area = NewId(), employee = NewId();
-                server.Offer("ParkArea", "AreaID", new { AreaID = area, AreaName = "A区", PKID = "P1", HaveUpdate = 1 });
-                server.Offer("EmployeePlate", "PlateID", Enumerable.Range(0, 401)
+                string area = NewId(), otherSite = NewId(), village = NewId(), employee = NewId();
+                server.Offer("P1", "ParkArea", "AreaID", new { AreaID = area, AreaName = "A区", PKID = "P1", HaveUpdate = 1 });
+                server.Offer("P2", "ParkArea", "AreaID", new { AreaID = otherSite, AreaName = "别处", PKID = "P2" });
+                server.Offer("P1", "BaseVillage", "VID", new { VID = village, VName = "小区" });
+                server.Refuse("BaseVillage");
+                server.Offer("P1", "EmployeePlate", "PlateID", Enumerable.Range(0, 401)
                     .Select(i => (object)new { PlateID = NewId(), EmployeeID = employee, PlateNo = "粤B" + i.ToString("00000"), HaveUpdate = 1 }).ToArray());
                 var task = new DownloadBasedataTask();
                 var progress = new List<string>();
@@ -64,6 +69,9 @@ namespace ParkSetting.Tests
 
                 Assert.True(done.Wait(120000));
                 Assert.Equal(0, Convert.ToInt32(Scalar("select HaveUpdate from ParkArea where AreaID=@id", area)));
+                Assert.Equal("A区", Scalar("select AreaName from ParkArea where AreaID=@id", area));
+                Assert.Null(Scalar("select AreaName from ParkArea where AreaID=@id", otherSite));
+                Assert.Null(Scalar("select VName from BaseVillage where VID=@id", village));
                 Assert.Equal(401L, Convert.ToInt64(Scalar("select count(*) from EmployeePlate where EmployeeID=@id and HaveUpdate=0", employee)));
                 Assert.Contains("/apiEmployeePlate/listPageByProxyNo", server.Requests);
                 Assert.All(progress, Assert.Empty);
@@ -71,14 +79,15 @@ namespace ParkSetting.Tests
         }
 
         // J100: changes are fetched only once the platform approves the site; stored rows are
-        // confirmed back by their sync key.
+        // confirmed back by their sync key. One table asked for (DownloadCurrTableData) is fetched
+        // and confirmed at once, approval or not.
         [Fact]
         public void IncrementalDownloadWaitsForApprovalThenStoresAndConfirms()
         {
-            using (var server = new PlatformServer())
+            using (var server = new PlatformServer(PlatformServer.FreePort()))
             {
-                string area = NewId();
-                server.Offer("ParkArea", "AreaID", new { AreaID = area, AreaName = "B区", PKID = "P1", HaveUpdate = 1 });
+                string area = NewId(), carType = NewId();
+                server.Offer("P1", "ParkArea", "AreaID", new { AreaID = area, AreaName = "B区", PKID = "P1", HaveUpdate = 1 });
                 server.Approved = false;
                 var waiting = new DownloadNeedUpdateBasedataTask();
                 var refused = new ManualResetEventSlim();
@@ -86,6 +95,12 @@ namespace ParkSetting.Tests
                 waiting.Start(server.Url, "P1", 40);
                 Assert.True(refused.Wait(10000));
                 Assert.DoesNotContain(server.Requests, r => r.EndsWith("listLatestByProxyNo"));
+
+                server.Offer("P1", "ParkCarType", "CarTypeID", new { CarTypeID = carType, CarTypeName = "月租车", PKID = "P1" });
+                waiting.DownloadCurrTableData("ParkCarType");
+                Assert.True(WaitFor(() => server.Confirmed.Contains(carType), 30));
+                Assert.Equal("月租车", Scalar("select CarTypeName from ParkCarType where CarTypeID=@id", carType));
+                Assert.DoesNotContain(area, server.Confirmed);
 
                 server.Approved = true;
                 var task = new DownloadNeedUpdateBasedataTask();
@@ -104,7 +119,7 @@ namespace ParkSetting.Tests
         [Fact]
         public void UploadPostsChangedRowsThenMarksThemSynced()
         {
-            using (var server = new PlatformServer())
+            using (var server = new PlatformServer(PlatformServer.FreePort()))
             {
                 string area = NewId(), village = NewId();
                 Execute("insert into ParkArea(AreaID,AreaName,HaveUpdate,LastUpdateTime) values(@id,'C区',1,now() - interval 1 minute)", area);

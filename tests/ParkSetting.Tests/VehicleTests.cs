@@ -18,6 +18,7 @@ using Common.Services.Statistics;
 using Common.Utilities;
 using Framework.Utils.Helpers;
 using Newtonsoft.Json.Linq;
+using Platform;
 using ParkSettingManage.Task;
 using Xunit;
 

@@ -1,3 +1,7 @@
+// Stand-in for the cloud platform's HTTP API (the platform itself cannot be had), written from the
+// calls of the sync tasks in 004 (DownloadBasedataTask, DownloadNeedUpdateBasedataTask,
+// UploadBasedataTask) and of 001 (ModifyVillageNameWin, CarInfoDisplayControl's renewal QR code).
+// It serves the tests and examples/PlatformSync on 127.0.0.1 and keeps everything in memory.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -9,29 +13,34 @@ using System.Threading;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
-namespace ParkSetting.Tests
+namespace Platform
 {
     /// <summary>
-    /// Test stand-in for the cloud platform's HTTP API on 127.0.0.1: POST biz_content=&lt;json&gt; to
-    /// /api{Type}/{action}; replies {code,msg,subCode,subMsg,datas}, success subCode "1000".
-    /// Records put in Offered are served by listByProxyNo / listPageByProxyNo (all of them) and
-    /// by listLatestByProxyNo (those not confirmed yet through updateStatusByIds); upload stores
-    /// the posted records in Uploaded; whetherToExamine answers Approved.
+    /// HttpListener on 127.0.0.1:port. The tasks POST biz_content=&lt;json&gt; to /api{Type}/{action};
+    /// replies are PlatformResultModel JSON {code,msg,subCode,subMsg,datas}, success subCode "1000".
+    /// Records put in with Offer are kept per type and site (proxy number): listByProxyNo /
+    /// listPageByProxyNo serve all of the asking site's rows of the type, listLatestByProxyNo those
+    /// not confirmed yet through updateStatusByIds; upload keeps the posted records per type (its
+    /// body names no site); whetherToExamine answers Approved; a refused type answers a failure
+    /// code. GET /apiBaseVillage/getdic gives this server's address as the payment service, whose
+    /// /SystemApi/CheckSupportOnlinePay?pid= is true for a car park the platform holds a
+    /// BaseParkinfo row of.
     /// </summary>
     public sealed class PlatformServer : IDisposable
     {
         private readonly HttpListener listener = new HttpListener();
         private readonly Dictionary<string, List<JObject>> Offered = new Dictionary<string, List<JObject>>();
         private readonly Dictionary<string, List<JObject>> Uploaded = new Dictionary<string, List<JObject>>();
+        private readonly HashSet<string> refused = new HashSet<string>();
         public readonly List<string> Confirmed = new List<string>();
         private readonly Dictionary<string, string> keys = new Dictionary<string, string>();
         public readonly List<string> Requests = new List<string>();
         public bool Approved = true;
         public string Url { get; }
 
-        public PlatformServer()
+        public PlatformServer(int port)
         {
-            Url = "http://127.0.0.1:" + FreePort();
+            Url = "http://127.0.0.1:" + port;
             listener.Prefixes.Add(Url + "/");
             listener.Start();
             new Thread(Serve) { IsBackground = true }.Start();
@@ -47,15 +56,21 @@ namespace ParkSetting.Tests
             return port;
         }
 
-        /// <summary>Offers records of a type; key names the sync key that confirmations carry.</summary>
-        public void Offer(string type, string key, params object[] records)
+        /// <summary>Offers records of a type to a site; key names the sync key that confirmations carry.</summary>
+        public void Offer(string proxyNo, string type, string key, params object[] records)
         {
             lock (this)
             {
-                if (!Offered.ContainsKey(type)) Offered[type] = new List<JObject>();
+                if (!Offered.ContainsKey(proxyNo + "/" + type)) Offered[proxyNo + "/" + type] = new List<JObject>();
                 keys[type] = key;
-                Offered[type].AddRange(records.Select(JObject.FromObject));
+                Offered[proxyNo + "/" + type].AddRange(records.Select(JObject.FromObject));
             }
+        }
+
+        /// <summary>From now on every call for the type answers a failure code.</summary>
+        public void Refuse(string type)
+        {
+            lock (this) refused.Add(type);
         }
 
         public List<JObject> UploadedOf(string type)
@@ -77,7 +92,7 @@ namespace ParkSetting.Tests
                 lock (this)
                 {
                     Requests.Add(ctx.Request.Url.AbsolutePath);
-                    try { reply = Answer(path[0].Substring(3), path[1], content); }
+                    try { reply = Answer(path[0], path[1], content, ctx.Request.QueryString["pid"]); }
                     catch (Exception ex) { reply = new { code = "500", msg = "", subCode = "500", subMsg = ex.Message, datas = (object)null }; }
                 }
                 byte[] bytes = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(reply));
@@ -87,11 +102,22 @@ namespace ParkSetting.Tests
             }
         }
 
-        private object Answer(string type, string action, string content)
+        private object Answer(string api, string action, string content, string pid)
         {
-            List<JObject> offered = Offered.ContainsKey(type) ? Offered[type] : new List<JObject>();
+            // The payment service that getdic names: CheckSupportOnlinePay answers PayStatus {result,msg,data}.
+            if (api == "SystemApi")
+                return new { result = Offered.Where(o => o.Key.EndsWith("/BaseParkinfo")).SelectMany(o => o.Value).Any(r => (string)r["PKID"] == pid), msg = "", data = (object)null };
+            string type = api.Substring(3);
+            if (refused.Contains(type))
+                return new { code = "200", msg = "", subCode = "2002", subMsg = "接口未开通", datas = (object)null };
+            // Download and approval bodies are {"proxyNo":...}; confirmations and uploads are arrays.
+            string site = content.StartsWith("{") ? (string)JObject.Parse(content)["proxyNo"] : "";
+            List<JObject> offered = Offered.ContainsKey(site + "/" + type) ? Offered[site + "/" + type] : new List<JObject>();
             switch (action)
             {
+                case "getdic":
+                    // The caller reads code (not subCode) and takes datas as the payment service's address.
+                    return new { code = "1000", msg = "", subCode = "1000", subMsg = "成功", datas = Url };
                 case "whetherToExamine":
                     return Approved ? Ok(null) : new { code = "200", msg = "", subCode = "2001", subMsg = "未开通", datas = (object)null };
                 case "listByProxyNo":
