@@ -61,7 +61,7 @@ namespace Framework.Controls
             DependencyProperty.Register("ValueMemberPath", typeof(string), typeof(BaseAutoCompleteBox), new PropertyMetadata(null));
 
         /// <summary>
-        /// 项显示文字所在的属性（可用 a.b 形式）
+        /// 项显示文字所在的属性
         /// </summary>
         public string ValueMemberPath
         {
@@ -176,17 +176,8 @@ namespace Framework.Controls
             {
                 return item.ToString();
             }
-            object value = item;
-            foreach (string name in ValueMemberPath.Split('.'))
-            {
-                var property = value.GetType().GetProperty(name);
-                value = property == null ? null : property.GetValue(value, null);
-                if (value == null)
-                {
-                    return "";
-                }
-            }
-            return value.ToString();
+            object value = item.GetType().GetProperty(ValueMemberPath)?.GetValue(item, null);
+            return value == null ? "" : value.ToString();
         }
 
         private void Commit(object item)

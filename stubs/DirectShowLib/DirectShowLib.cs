@@ -38,31 +38,17 @@ namespace DirectShowLib
         public IntPtr formatPtr;
     }
 
-    [StructLayout(LayoutKind.Sequential)]
+    /// <summary>The fields WebcamSource reads; never filled, as no format block is ever connected.</summary>
     public struct BitmapInfoHeader
     {
-        public int Size;
         public int Width;
         public int Height;
-        public short Planes;
-        public short BitCount;
-        public int Compression;
         public int ImageSize;
-        public int XPelsPerMeter;
-        public int YPelsPerMeter;
-        public int ClrUsed;
-        public int ClrImportant;
     }
 
     [StructLayout(LayoutKind.Sequential)]
     public class VideoInfoHeader
     {
-        public long SrcRect;
-        public long SrcRect2;
-        public long TargetRect;
-        public long TargetRect2;
-        public int BitRate;
-        public int BitErrorRate;
         public long AvgTimePerFrame;
         public BitmapInfoHeader BmiHeader;
     }

@@ -8,24 +8,18 @@ using System.Windows.Media;
 namespace LiveCharts
 {
     /// <summary>
-    /// Which points a tooltip shows.
+    /// Which points a tooltip shows (the caller only holds the value the chart sets).
     /// </summary>
     public enum TooltipSelectionMode
     {
-        Auto,
-        OnlySender,
-        SharedXValues,
-        SharedYValues
     }
 
     /// <summary>
-    /// One point of a series; Instance is the bound item.
+    /// One point of a series (the tooltip shows its Y).
     /// </summary>
     public class ChartPoint
     {
-        public double X { get; set; }
         public double Y { get; set; }
-        public object Instance { get; set; }
     }
 }
 

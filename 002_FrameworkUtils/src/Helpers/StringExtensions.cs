@@ -131,9 +131,7 @@ namespace Framework.Utils.Helpers
         public static string ToPinYin(this string str)
         {
             if (str == null) return "";
-            Encoding gb;
-            try { gb = Encoding.GetEncoding("GB2312"); }
-            catch { return str.ToLowerInvariant(); }
+            Encoding gb = Encoding.GetEncoding("GB2312");
             StringBuilder sb = new StringBuilder();
             foreach (char c in str)
             {

@@ -11,10 +11,6 @@ namespace Common.PKFeeUtility.Model
             : base(areaName)
         { }
         /// <summary>
-        /// 区域类型,名称找不到规则时按类型匹配
-        /// </summary>
-        public string AreaType { get; set; }
-        /// <summary>
         /// 跨时段后的计费方式
         /// </summary>
         public EnumParkingFeeDuringCalcMode CrossPhaseRegionalCalcMode { get; set; }

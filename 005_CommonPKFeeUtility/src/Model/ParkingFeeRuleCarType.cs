@@ -26,12 +26,11 @@ namespace Common.PKFeeUtility.Model
         public bool CrossDayBorrow { get; set; }
 
         /// <summary>
-        /// 取区域规则:先按区域名称,没有则取同区域类型的规则;都没有返回null(该区域不收费)
+        /// 按区域名称取区域规则,没有返回null(该区域不收费);区域规则不分类型,areaType 不参与匹配
         /// </summary>
         public ParkingFeeRuleArea GetAreaRule(string areaName, string areaType)
         {
-            return this.MinRules.FirstOrDefault(a => a.Name == areaName)
-                ?? this.MinRules.FirstOrDefault(a => a.AreaType != null && a.AreaType == areaType);
+            return this.MinRules.FirstOrDefault(a => a.Name == areaName);
         }
     }
 }

@@ -38,7 +38,7 @@ namespace Common.Core
         public static string GetLngValue(string key, string defaultText)
         {
             string text;
-            return key != null && _Texts.TryGetValue(key, out text) ? text : defaultText;
+            return _Texts.TryGetValue(key, out text) ? text : defaultText;
         }
     }
 }

@@ -14,7 +14,7 @@ namespace Common.Core
     {
         private static readonly object WriteLock = new object();
 
-        public string Name { get; private set; }
+        private readonly string Name;
 
         internal Logger(string name)
         {
@@ -22,15 +22,12 @@ namespace Common.Core
         }
 
         public void Debug(object message) { Write("DEBUG", message, null); }
-        public void Debug(object message, Exception ex) { Write("DEBUG", message, ex); }
         public void Info(object message) { Write("INFO", message, null); }
-        public void Info(object message, Exception ex) { Write("INFO", message, ex); }
         public void Warn(object message) { Write("WARN", message, null); }
         public void Warn(object message, Exception ex) { Write("WARN", message, ex); }
         public void Error(object message) { Write("ERROR", message, null); }
         public void Error(object message, Exception ex) { Write("ERROR", message, ex); }
         public void Fatal(object message) { Write("FATAL", message, null); }
-        public void Fatal(object message, Exception ex) { Write("FATAL", message, ex); }
 
         private void Write(string level, object message, Exception ex)
         {

@@ -8,7 +8,7 @@ namespace Common.DataAccess
     /// <summary>
     /// Builds a T from the current row of a reader: each column goes to the writable public
     /// property of the same name (case ignored), converted to its type (enums from numbers or
-    /// names, Nullable&lt;&gt; types, bool from 0/1). NULL leaves the property at its default;
+    /// names, Nullable&lt;&gt; types). NULL leaves the property at its default;
     /// columns without a property are skipped.
     /// </summary>
     public static class DataReaderToModel<T> where T : new()
@@ -36,8 +36,6 @@ namespace Common.DataAccess
                 return value is string ? Enum.Parse(type, (string)value, true) : Enum.ToObject(type, Convert.ToInt64(value));
             }
             if (type == typeof(string)) return value is byte[] ? System.Text.Encoding.UTF8.GetString((byte[])value) : Convert.ToString(value);
-            if (type == typeof(Guid)) return new Guid(value.ToString());
-            if (type == typeof(bool) && value is string) return ((string)value) == "1" || ((string)value).Equals("true", StringComparison.OrdinalIgnoreCase);
             return Convert.ChangeType(value, type);
         }
 

@@ -37,38 +37,28 @@ namespace Common.DataAccess
         /// <summary>Close (or dispose) the reader before the next statement on this DbOperator.</summary>
         public DbDataReader ExecuteReader(string sql)
         {
-            Prepare(sql, null);
+            Prepare(sql, 30);
             return _Command.ExecuteReader();
         }
 
         /// <summary>Rows affected; sql may hold several statements separated by ";".</summary>
-        public int ExecuteNonQuery(string sql)
-        {
-            return ExecuteNonQuery(sql, null);
-        }
-
-        public int ExecuteNonQuery(string sql, int timeoutSeconds)
-        {
-            return ExecuteNonQuery(sql, (int?)timeoutSeconds);
-        }
-
-        /// <summary>The first column of the first row (a count), or null when there is no row.</summary>
-        public object ExecuteScalar(string sql)
-        {
-            Prepare(sql, null);
-            return _Command.ExecuteScalar();
-        }
-
-        private int ExecuteNonQuery(string sql, int? timeoutSeconds)
+        public int ExecuteNonQuery(string sql, int timeoutSeconds = 30)
         {
             Prepare(sql, timeoutSeconds);
             return _Command.ExecuteNonQuery();
         }
 
-        private void Prepare(string sql, int? timeoutSeconds)
+        /// <summary>The first column of the first row (a count), or null when there is no row.</summary>
+        public object ExecuteScalar(string sql)
+        {
+            Prepare(sql, 30);
+            return _Command.ExecuteScalar();
+        }
+
+        private void Prepare(string sql, int timeoutSeconds)
         {
             _Command.CommandText = sql;
-            _Command.CommandTimeout = timeoutSeconds ?? 30;
+            _Command.CommandTimeout = timeoutSeconds;
         }
 
         public void Dispose()

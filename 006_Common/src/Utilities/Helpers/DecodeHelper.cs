@@ -1,5 +1,3 @@
-using System.Net;
-
 namespace Common.Utilities.Helpers
 {
     public static class DecodeHelper
@@ -7,7 +5,7 @@ namespace Common.Utilities.Helpers
         /// <summary>The text form-encoded in UTF-8 (space as +), for query strings sent to the devices.</summary>
         public static string UrlEncode(string text)
         {
-            return WebUtility.UrlEncode(text ?? "");
+            return HttpHelper.UrlEncode(text, true);
         }
     }
 }
