@@ -8,7 +8,7 @@ namespace DBUpdataTool
 {
     /// <summary>
     /// 执行 UpdataDBSql.xml 中的升级脚本：脚本按版本号升序，语句按 Index 升序，全部在同一个连接上执行，
-    /// 所以前面语句设置的 @变量 后面的语句还能用（连接串需 AllowUserVariables=true，数据库设置保存时已加上）。
+    /// 所以前面语句设置的 @变量 后面的语句还能用（连接总是以 AllowUserVariables=true 打开，命令行传入的连接串也一样）。
     /// 已执行到哪个版本不做记录，每次执行全部脚本；失败的语句记入报告后继续执行下一条。
     /// </summary>
     public class ScriptRunner {
@@ -18,7 +18,8 @@ namespace DBUpdataTool
         /// </summary>
         public static List<string> Run(string connectionString, string xmlName) {
             List<string> report = new List<string>();
-            using (MySqlConnection conn = new MySqlConnection(connectionString)) {
+            MySqlConnectionStringBuilder builder = new MySqlConnectionStringBuilder(connectionString) { AllowUserVariables = true };
+            using (MySqlConnection conn = new MySqlConnection(builder.ConnectionString)) {
                 conn.Open();
                 // OrderBy is stable, so equal versions and equal indexes keep their file order.
                 foreach (SqlContent sc in Load(xmlName).OrderBy(o => o.Version)) {
@@ -33,7 +34,7 @@ namespace DBUpdataTool
                         }
                         catch (Exception ex) {
                             failed++;
-                            report.Add(string.Format("版本[{0}]第[{1}]条语句执行失败：{2}", sc.Version, si.Index, ex.Message));
+                            report.Add(string.Format("版本[{0}]第[{1}]条语句执行失败：{2}", sc.Version, si.Index, (ex.InnerException ?? ex).Message));
                         }
                     }
                     report.Add(string.Format("版本[{0}]{1}：执行{2}条，失败{3}条", sc.Version, sc.Name, sc.SqlItems.Count, failed));

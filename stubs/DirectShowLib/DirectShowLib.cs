@@ -127,15 +127,18 @@ namespace DirectShowLib
         int GetConnectedMediaType(AMMediaType mediaType);
     }
 
-    /// <summary>The system device enumerator of a machine with no video input device.</summary>
+    /// <summary>
+    /// The system device enumerator of a machine with no video input device: as DirectShow does
+    /// for an empty category, it succeeds with S_FALSE and gives no enumerator.
+    /// </summary>
     public class CreateDevEnum : ICreateDevEnum
     {
-        private const int VFW_E_NOT_FOUND = unchecked((int)0x80040216);
+        private const int S_FALSE = 1;
 
         public int CreateClassEnumerator(Guid type, out IEnumMoniker enumMoniker, CDef flags)
         {
             enumMoniker = null;
-            return VFW_E_NOT_FOUND;
+            return S_FALSE;
         }
     }
 

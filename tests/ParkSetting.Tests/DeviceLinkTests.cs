@@ -299,6 +299,7 @@ namespace ParkSetting.Tests
             Assert.Equal(0, (int)JObject.Parse(new Framework.Common.JLSDK.JLSDK("127.0.0.1", port, "").Mdelete("s", "p"))["Code"]);
             Assert.Equal(-1, (int)JObject.Parse(new Framework.Common.RLLC.RLLCSDK("127.0.0.1", port, "").MopenDoorControl("1"))["status"]);
             Assert.Equal(-1, (int)JObject.Parse(new Framework.Common.RLYF.RLYFSDK("127.0.0.1", port, "").MSgetDeviceKey())["result"]);
+            Assert.Equal("", new Framework.Common.FaceSdk.WQH.RLWQHSDK("127.0.0.1", port, "").OpenDoorControl());
             using (var t = new Terminal("busy", 500))
             {
                 Assert.Equal("", new Framework.Common.YHT.YHT_FaceSDK(t.Address, t.Port, "a", "b").DeleteAllUser());

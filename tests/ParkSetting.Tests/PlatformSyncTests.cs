@@ -53,7 +53,8 @@ namespace ParkSetting.Tests
         {
             using (var server = new PlatformServer(PlatformServer.FreePort()))
             {
-                string area = NewId(), otherSite = NewId(), village = NewId(), employee = NewId();
+                string area = NewId(), otherSite = NewId(), village = NewId(), employee = NewId(), dept = NewId();
+                server.Offer("P1", "BaseDept", "DeptID", new { DeptID = dept, DeptName = "保安部" });
                 server.Offer("P1", "ParkArea", "AreaID", new { AreaID = area, AreaName = "A区", PKID = "P1", HaveUpdate = 1 });
                 server.Offer("P2", "ParkArea", "AreaID", new { AreaID = otherSite, AreaName = "别处", PKID = "P2" });
                 server.Offer("P1", "BaseVillage", "VID", new { VID = village, VName = "小区" });
@@ -72,6 +73,7 @@ namespace ParkSetting.Tests
                 Assert.Equal("A区", Scalar("select AreaName from ParkArea where AreaID=@id", area));
                 Assert.Null(Scalar("select AreaName from ParkArea where AreaID=@id", otherSite));
                 Assert.Null(Scalar("select VName from BaseVillage where VID=@id", village));
+                Assert.Equal("保安部", Scalar("select DeptName from BaseDept where DeptID=@id", dept));
                 Assert.Equal(401L, Convert.ToInt64(Scalar("select count(*) from EmployeePlate where EmployeeID=@id and HaveUpdate=0", employee)));
                 Assert.Contains("/apiEmployeePlate/listPageByProxyNo", server.Requests);
                 Assert.All(progress, Assert.Empty);

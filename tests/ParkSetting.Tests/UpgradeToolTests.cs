@@ -13,8 +13,8 @@ namespace ParkSetting.Tests
     public class UpgradeToolTests : IDisposable
     {
         private const string Server = "server=127.0.0.1;port=3307;user id=park;password=park;SslMode=Disabled;";
-        // As DataBaseSettingWin stores it: user variables allowed.
-        private const string ConnectionString = Server + "database=upgrade_tool_test;AllowUserVariables=true";
+        // As the command line passes it (App.Application_Startup): no AllowUserVariables, which the scripts' @n needs.
+        private const string ConnectionString = Server + "database=upgrade_tool_test";
         private readonly string _xmlName = Path.Combine(Path.GetTempPath(), "UpdataDBSql_" + Guid.NewGuid().ToString("N") + ".xml");
 
         public UpgradeToolTests()

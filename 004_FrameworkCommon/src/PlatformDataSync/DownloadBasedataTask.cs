@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Linq;
 using System.Text;
 using System.Threading;
 using Common.Core;
@@ -491,8 +492,8 @@ namespace Framework.Common.PlatformDataSync
         private void UpdateStatus<T>(List<T> listmodel)
         {
             UpdateModelStateService service = new UpdateModelStateService();
-            // The list is dispatched on the exact runtime type of T. A T with no branch here is
-            // downloaded and parsed but never saved.
+            // The list is dispatched on the exact runtime type of T; every type that the parking
+            // and door-access paths download has a branch here.
             if (typeof(T) == typeof(ParkDevice))
             {
                 List<ParkDevice> list = new List<ParkDevice>();
@@ -829,6 +830,19 @@ namespace Framework.Common.PlatformDataSync
                 }
                 service.UpdateParkPlateExpand(list);
             }
+            else if (typeof(T) == typeof(BaseDept)) service.UpdateBaseDept(listmodel.Cast<BaseDept>().ToList());
+            else if (typeof(T) == typeof(DoorArea)) service.UpdateDoorArea(listmodel.Cast<DoorArea>().ToList());
+            else if (typeof(T) == typeof(DoorGate)) service.UpdateDoorGate(listmodel.Cast<DoorGate>().ToList());
+            else if (typeof(T) == typeof(DoorDevice)) service.UpdateDoorDevice(listmodel.Cast<DoorDevice>().ToList());
+            else if (typeof(T) == typeof(DoorDeviceParam)) service.UpdateDoorDeviceParam(listmodel.Cast<DoorDeviceParam>().ToList());
+            else if (typeof(T) == typeof(DoorTimePeriod)) service.UpdateDoorTimePeriod(listmodel.Cast<DoorTimePeriod>().ToList());
+            else if (typeof(T) == typeof(DmWeekLmt3)) service.UpdateDmWeekLmt3(listmodel.Cast<DmWeekLmt3>().ToList());
+            else if (typeof(T) == typeof(DmPeriod)) service.UpdateDmPeriod(listmodel.Cast<DmPeriod>().ToList());
+            else if (typeof(T) == typeof(DoorEmployee)) service.UpdateDoorEmployee(listmodel.Cast<DoorEmployee>().ToList());
+            else if (typeof(T) == typeof(DoorEmployeePhoto)) service.UpdateDoorEmployeePhoto(listmodel.Cast<DoorEmployeePhoto>().ToList());
+            else if (typeof(T) == typeof(DoorEmployeeFollow)) service.UpdateDoorEmployeeFollow(listmodel.Cast<DoorEmployeeFollow>().ToList());
+            else if (typeof(T) == typeof(VisitorInfo)) service.UpdateVisitorInfo(listmodel.Cast<VisitorInfo>().ToList());
+            else if (typeof(T) == typeof(VisitorInfoPhoto)) service.UpdateDoorVisitorInfoPhoto(listmodel.Cast<VisitorInfoPhoto>().ToList());
 
         }
     }

@@ -29,6 +29,7 @@ namespace Framework.Common.PlatformDataSync
         public List<UploadResult> UpdateDoorArea(List<DoorArea> listmodel) { return Upsert(listmodel, "AreaID"); }
         public List<UploadResult> UpdateDoorDevGrant(List<DoorDevGrant> listmodel) { return Upsert(listmodel, "GrantID"); }
         public List<UploadResult> UpdateDoorDevice(List<DoorDevice> listmodel) { return Upsert(listmodel, "DeviceID"); }
+        public List<UploadResult> UpdateDoorDeviceParam(List<DoorDeviceParam> listmodel) { return Upsert(listmodel, "RecordID"); }
         public List<UploadResult> UpdateDoorEmployee(List<DoorEmployee> listmodel) { return Upsert(listmodel, "EmpID"); }
         public List<UploadResult> UpdateDoorEmployeeFollow(List<DoorEmployeeFollow> listmodel) { return Upsert(listmodel, "RecordId"); }
         public List<UploadResult> UpdateDoorEmployeePhoto(List<DoorEmployeePhoto> listmodel) { return Upsert(listmodel, "RecordID"); }

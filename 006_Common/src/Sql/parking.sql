@@ -1119,7 +1119,9 @@ CREATE TABLE IF NOT EXISTS `DoorDeviceParam` (
   `HaveUpdate` int NOT NULL DEFAULT 0,
   `LastUpdateTime` datetime NULL DEFAULT CURRENT_TIMESTAMP,
   `DataStatus` int NOT NULL DEFAULT 0,
-  PRIMARY KEY (`ID`)
+  `RecordID` varchar(64) NULL,
+  PRIMARY KEY (`ID`),
+  KEY `IX_DoorDeviceParam_RecordID` (`RecordID`)
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
 
 CREATE TABLE IF NOT EXISTS `DoorDevGrant` (

@@ -41,13 +41,13 @@ namespace Framework.Common.FaceSdk.WQH
             // This is the same path that FaceipAdd posts to, but here it is sent as a GET with no
             // body.
             string url = @"http://" + _IP + ":" + _Port.ToString() + @"/api/faceipAdd";
-            return HttpHelper.Get(url, 30000, "");
+            try { return HttpHelper.Get(url, 30000, ""); } catch (Exception) { return ""; }
         }
 
         public string OpenDoorControl()
         {
             string url = @"http://" + _IP + ":" + _Port.ToString() + @"/api/openwe";
-            return HttpHelper.Get(url, 30000, "");
+            try { return HttpHelper.Get(url, 30000, ""); } catch (Exception) { return ""; }
         }
 
         /// <summary>

@@ -5,6 +5,7 @@ namespace Common.Entities.Door
     /// </summary>
     public class DoorDeviceParam : SyncEntity
     {
+        public string RecordID { get; set; }
         public int DataStatus { get; set; }
     }
 }
