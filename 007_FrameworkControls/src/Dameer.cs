@@ -9,8 +9,10 @@ namespace Framework.Controls
 {
     /// <summary>
     /// 日期时间选择框：文本框可直接输入（yyyy-MM-dd HH:mm:ss），下拉中选日期和时、分、秒。
-    /// 清空文本即无值（Value 为 null，Checked 为 false）。用户改了值时引发 SelectValueChanged
+    /// 初始值为当前时间，清空文本即无值（Value 为 null）。Checked 为前面勾选框的状态，初始不勾选。
+    /// 用户改了值时引发 SelectValueChanged
     /// </summary>
+    [TemplatePart(Name = "PART_Check", Type = typeof(CheckBox))]
     [TemplatePart(Name = "PART_Text", Type = typeof(TextBox))]
     [TemplatePart(Name = "PART_Calendar", Type = typeof(Calendar))]
     [TemplatePart(Name = "PART_Hour", Type = typeof(ComboBox))]
@@ -19,6 +21,7 @@ namespace Framework.Controls
     public class Dameer : Control
     {
         private const string Format = "yyyy-MM-dd HH:mm:ss";
+        private CheckBox _check;
         private TextBox _text;
         private Calendar _calendar;
         private ComboBox _hour, _minute, _second;
@@ -27,6 +30,11 @@ namespace Framework.Controls
         static Dameer()
         {
             DefaultStyleKeyProperty.OverrideMetadata(typeof(Dameer), new FrameworkPropertyMetadata(typeof(Dameer)));
+        }
+
+        public Dameer()
+        {
+            Value = DateTime.Now;
         }
 
         public static readonly DependencyProperty ValueProperty =
@@ -40,11 +48,11 @@ namespace Framework.Controls
         }
 
         /// <summary>
-        /// 是否选了值（文本清空后为 false）
+        /// 勾选框是否勾选
         /// </summary>
         public bool Checked
         {
-            get { return Value.HasValue; }
+            get { return _check != null && _check.IsChecked == true; }
         }
 
         public static readonly RoutedEvent SelectValueChangedEvent =
@@ -59,6 +67,7 @@ namespace Framework.Controls
         public override void OnApplyTemplate()
         {
             base.OnApplyTemplate();
+            _check = GetTemplateChild("PART_Check") as CheckBox;
             _text = GetTemplateChild("PART_Text") as TextBox;
             _calendar = GetTemplateChild("PART_Calendar") as Calendar;
             _hour = GetTemplateChild("PART_Hour") as ComboBox;

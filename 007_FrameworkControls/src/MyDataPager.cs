@@ -15,6 +15,8 @@ namespace Framework.Controls
     public class MyDataPager : Control
     {
         private Button _first, _previous, _next, _last;
+        // PageSize 和 CurrentPage 的副本，供后台线程读取
+        private int _pageSize = 20, _currentPage = 1;
 
         static MyDataPager()
         {
@@ -28,7 +30,7 @@ namespace Framework.Controls
 
         public int PageSize
         {
-            get { return (int)GetValue(PageSizeProperty); }
+            get { return _pageSize; }
             set { SetValue(PageSizeProperty, value); }
         }
 
@@ -37,7 +39,7 @@ namespace Framework.Controls
 
         public int CurrentPage
         {
-            get { return (int)GetValue(CurrentPageProperty); }
+            get { return _currentPage; }
             set { SetValue(CurrentPageProperty, value); }
         }
 
@@ -68,7 +70,16 @@ namespace Framework.Controls
 
         private static void OnCountChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            ((MyDataPager)d).UpdatePages();
+            MyDataPager pager = (MyDataPager)d;
+            if (e.Property == PageSizeProperty)
+            {
+                pager._pageSize = (int)e.NewValue;
+            }
+            else if (e.Property == CurrentPageProperty)
+            {
+                pager._currentPage = (int)e.NewValue;
+            }
+            pager.UpdatePages();
         }
 
         private void UpdatePages()

@@ -76,7 +76,7 @@ namespace ParkSettingManage.Controls.VisitorSetting
                     EndTime = this.EndTime,
                 };
                 int pagecount = 0;
-                // Pager size and current page are read off the UI thread here; pagecount is handed
+                // The pager's size and current page can be read off the UI thread; pagecount is handed
                 // to the pager as the record count.
                 List<Common.Entities.WX.VisitorInfo> models = ParkVisitorServices.QueryPageInOut(condition, this.myDataPager.PageSize, this.myDataPager.CurrentPage, out pagecount);
                 this.Dispatcher.BeginInvoke(new Action(() =>
