@@ -116,13 +116,15 @@ namespace ParkSetting.Tests
         {
             var old = ParkingServices.QueryThirdpartyDockSettingByDockType(ThirdpartyDockType.Bjqj);
             if (old != null) ParkingServices.RemoveThirdpartyDockSetting(old.RecordID);
+            // Param1 holds up to 100 plates, as WhitePlateWin packs them
+            string plates = string.Join(",", Enumerable.Range(0, 100).Select(i => "粤B" + i.ToString("00000")));
             var setting = new ThirdpartyDockSetting { PKID = NewId(), DockType = ThirdpartyDockType.Bjqj, DockName = "北京", URL = "http://127.0.0.1:8080/",
-                Port = 8080, Param1 = "appid", ParamsInfos = "{\"berths\":10}", Remark = "描述" };
+                Port = 8080, Param1 = plates, ParamsInfos = "{\"berths\":10}", Remark = "描述" };
             Assert.True(ParkingServices.AddThirdpartyDockSetting(setting));
             Assert.False(ParkingServices.AddThirdpartyDockSetting(new ThirdpartyDockSetting { DockType = ThirdpartyDockType.Bjqj, URL = "x" }));
 
             var saved = ParkingServices.QueryThirdpartyDockSettingByDockType(ThirdpartyDockType.Bjqj);
-            Assert.Equal(new object[] { setting.RecordID, "http://127.0.0.1:8080/", 8080, "appid", "{\"berths\":10}" },
+            Assert.Equal(new object[] { setting.RecordID, "http://127.0.0.1:8080/", 8080, plates, "{\"berths\":10}" },
                 new object[] { saved.RecordID, saved.URL, saved.Port, saved.Param1, saved.ParamsInfos });
             Assert.Contains(ParkingServices.QueryThirdpartyDockSettings(), s => s.RecordID == setting.RecordID);
 
@@ -306,13 +308,15 @@ namespace ParkSetting.Tests
             enter.IsEnterConfirm = YesOrNo.Y;
             exit.YelowIsInOut = true;
             enterDevice.IpAddr = "127.0.0.22";
+            // with PlatformIP naming the platform host, the board list holds value 12 alone
+            enterDevice.ControllerType = (DeviceTypeBK)global::Common.Utilities.Helpers.EnumHelper.GetEnumContextList(typeof(DeviceTypeBK)).Single(c => c.EnumValue == 12).EnumValue;
             exitDevice.DeviceType = DeviceType.hy;
             Assert.True(ParkDeviceServices.Update(enterDevice) & ParkDeviceServices.Update(exitDevice) & ParkGateServices.Update(enter)
                 & ParkGateServices.Update(exit) & ParkBoxServices.Update(box));
 
             var gates = ParkGateServices.QueryByParkBoxRecordId(box.BoxID);
             Assert.Equal(new object[] { "东门入口", YesOrNo.Y, true }, new object[] { gates[0].GateName, gates[0].IsEnterConfirm, gates[1].YelowIsInOut });
-            Assert.Equal("127.0.0.22", ParkDeviceServices.QueryParkDeviceByGateRecordId(enter.GateID).Single().IpAddr);
+            Assert.Equal(new object[] { "127.0.0.22", DeviceTypeBK.AKCOLOLED }, ParkDeviceServices.QueryParkDeviceByGateRecordId(enter.GateID).Select(d => new object[] { d.IpAddr, d.ControllerType }).Single());
             Assert.Equal(DeviceType.hy, ParkDeviceServices.QueryParkDeviceByGateRecordId(exit.GateID).Single().DeviceType);
             Assert.Equal("127.0.0.30", ParkBoxServices.QueryByParkAreaId(box.AreaID).Single().ComputerIP);
             Assert.Equal(1, Convert.ToInt32(Scalar("select HaveUpdate from ParkGate where GateID=@id", enter.GateID)));

@@ -73,12 +73,14 @@ namespace ParkSetting.Tests
         [Fact]
         public void J38_CarTypes_AddListUpdateDelete()
         {
-            var type = new ParkCarType { PKID = pkid, CarTypeName = "月卡A", BaseTypeID = BaseCarType.Month, Amount = 200, AffirmIn = YesOrNo.Y, IsBillingmonthlycard = true,
-                AffirmBegin = "00:00", AffirmEnd = "23:59", AffirmSpanTime = "08:00-09:00;18:00-19:00", MaxMonth = 6 };
+            // five confirm periods, as many as CarTypeEditWin allows; a name with a four-byte character
+            const string spans = "08:00-09:00;10:00-11:00;12:00-13:00;14:00-15:00;18:00-19:00";
+            var type = new ParkCarType { PKID = pkid, CarTypeName = "月卡𠮷", BaseTypeID = BaseCarType.Month, Amount = 200, AffirmIn = YesOrNo.Y, IsBillingmonthlycard = true,
+                AffirmBegin = "00:00", AffirmEnd = "23:59", AffirmSpanTime = spans, MaxMonth = 6 };
             Assert.True(ParkCarTypeServices.Add(type));
             Assert.False(string.IsNullOrEmpty(type.CarTypeID));
             ParkCarType stored = ParkCarTypeServices.QueryParkCarTypeByParkingId(pkid).Single();
-            Assert.Equal(new object[] { "月卡A", BaseCarType.Month, 200m, YesOrNo.Y, true, "08:00-09:00;18:00-19:00", 6 },
+            Assert.Equal(new object[] { "月卡𠮷", BaseCarType.Month, 200m, YesOrNo.Y, true, spans, 6 },
                 new object[] { stored.CarTypeName, stored.BaseTypeID, stored.Amount, stored.AffirmIn, stored.IsBillingmonthlycard, stored.AffirmSpanTime, stored.MaxMonth });
 
             stored.CarTypeName = "月卡B";
@@ -192,14 +194,16 @@ namespace ParkSetting.Tests
         public void J43_Holidays_AddFirstUpdate()
         {
             Assert.Null(ParkHolidayDateServices.QueryFirstParkHolidayDateByParkingID(pkid));
-            var holiday = new ParkHolidayDate { ParkingID = pkid, HolidayDate = "2024-05-01,2024-05-02", ContainSunday = true };
+            // a year's holidays, joined as HolidaySettingWin joins the calendar's dates
+            string dates = string.Join(",", Enumerable.Range(0, 28).Select(i => new DateTime(2024, 1, 1).AddDays(i * 13).ToString("yyyy-MM-dd")));
+            var holiday = new ParkHolidayDate { ParkingID = pkid, HolidayDate = dates, ContainSunday = true };
             Assert.True(ParkHolidayDateServices.Add(holiday));
             ParkHolidayDate stored = ParkHolidayDateServices.QueryFirstParkHolidayDateByParkingID(pkid);
-            Assert.Equal("2024-05-01,2024-05-02", stored.HolidayDate);
+            Assert.Equal(dates, stored.HolidayDate);
             Assert.True(stored.ContainSunday);
-            stored.ExcludeDate = "2024-05-11";
+            stored.ExcludeDate = dates;
             Assert.True(ParkHolidayDateServices.Update(stored));
-            Assert.Equal("2024-05-11", ParkHolidayDateServices.QueryFirstParkHolidayDateByParkingID(pkid).ExcludeDate);
+            Assert.Equal(dates, ParkHolidayDateServices.QueryFirstParkHolidayDateByParkingID(pkid).ExcludeDate);
         }
 
         /// <summary>TestFeeWin on an area rule of the new rules: free time, first-hour tier, then per hour, area cap, a holiday.</summary>

@@ -194,30 +194,36 @@ namespace ParkSetting.Tests
             string newFolder = Path.Combine(imagePath, "P14", recent.ToString("yyyyMMdd"));
             Directory.CreateDirectory(oldFolder);
             Directory.CreateDirectory(newFolder);
-            ShareData.Parkinfo = new BaseParkinfo { PKID = "P", PKName = "P14", ImagePath = imagePath };
             ShareData.AutoClearDbDataSaveMonth = 3;
-            ShareData.LastClearDbDataTime = "";
-            string error = "";
-            ManualResetEventSlim done = new ManualResetEventSlim();
-            Action<bool, string, string> onProcess = (isdown, msg, err) =>
+            Action<string> clear = path =>
             {
-                if (!string.IsNullOrEmpty(err)) error = err;
-                if (isdown) done.Set();
+                ShareData.Parkinfo = new BaseParkinfo { PKID = "P", PKName = "P14", ImagePath = path };
+                ShareData.LastClearDbDataTime = "";
+                string error = "";
+                ManualResetEventSlim done = new ManualResetEventSlim();
+                Action<bool, string, string> onProcess = (isdown, msg, err) =>
+                {
+                    if (!string.IsNullOrEmpty(err)) error = err;
+                    if (isdown) done.Set();
+                };
+                DBDataAutoClearTask.GetInstance().ShowClearProcess += onProcess;
+                try
+                {
+                    DBDataAutoClearTask.GetInstance().ClearData();
+                    Assert.True(done.Wait(TimeSpan.FromMinutes(3)));
+                }
+                finally
+                {
+                    DBDataAutoClearTask.GetInstance().ShowClearProcess -= onProcess;
+                    ShareData.Parkinfo = null;
+                }
+                Assert.Equal("", error);
+                // the time is written just after the last message
+                Assert.True(SpinWait.SpinUntil(() => !string.IsNullOrEmpty(ShareData.LastClearDbDataTime), 5000));
             };
-            DBDataAutoClearTask.GetInstance().ShowClearProcess += onProcess;
-            try
-            {
-                DBDataAutoClearTask.GetInstance().ClearData();
-                Assert.True(done.Wait(TimeSpan.FromMinutes(3)));
-            }
-            finally
-            {
-                DBDataAutoClearTask.GetInstance().ShowClearProcess -= onProcess;
-                ShareData.Parkinfo = null;
-            }
-            Assert.Equal("", error);
-            // the time is written just after the last message
-            Assert.True(SpinWait.SpinUntil(() => !string.IsNullOrEmpty(ShareData.LastClearDbDataTime), 5000));
+            // a park whose image folder is not on this PC (the first-run set-up stores ImagePath "")
+            clear(Path.Combine(imagePath, "missing"));
+            clear(imagePath);
             foreach (string table in new[] { "ParkIORecord", "ParkOrder", "ParkEvent", "ParkChangeshiftrecord" })
             {
                 Assert.Equal(0L, Convert.ToInt64(Scalar("select count(*) from " + table + " where RecordID like @Old", "Old", oldId + "%")));

@@ -4,6 +4,7 @@ using System.Linq;
 using Common.CarInOutValidation;
 using Common.DataAccess;
 using Common.Entities;
+using Common.Entities.Condition;
 using Common.Entities.Other;
 using Common.Entities.Parking;
 using Common.Entities.Statistics;
@@ -94,7 +95,13 @@ namespace ParkSetting.Tests
         private List<ParkIORecord> IORecords(int recordType, string carTypeId, string inGateId, int pageSize = 50, int page = 1)
         {
             return ParkIORecordServices.GetIORecordBySelectTypeWhitPageTab(pkid, pageSize, page, new List<string> { carTypeId }, "", "", new List<string>(), inGateId, "",
-                Day, Day.AddDays(1), ref total, ref msg, recordType, -1, -1, false, -1, "");
+                Day, Day.AddDays(1), ref total, ref msg, recordType, -1, -1, false, AllPlateColors, "");
+        }
+
+        // the plate colour that InOutRecordControl selects when it opens
+        private static int AllPlateColors
+        {
+            get { return global::Common.Utilities.Helpers.EnumHelper.GetEnumContextList(typeof(PlateColor)).Find(c => c.EnumValue == -1).EnumValue; }
         }
 
         // J67: in-park and in/out records filtered by gate, car type and time, paged newest first.
@@ -236,6 +243,11 @@ insert into ParkInterim(RecordID,IORecordID,StartInterimTime) values(@C,@IO,@T3)
             Assert.Equal(2, ParkIORecordExendServices.GetParkIORecordExendWhitPageTab(Day, Day.AddDays(1), "", plate, 0, 50, 1, ref total).Count);
 
             string temp = CarType(BaseCarType.Temporary);
+            Assert.True(ParkGrantServices.Add(new BaseEmployee { EmployeeName = "张三" }, new EmployeePlate { PlateNo = plate },
+                new ParkGrant { PKID = pkid, CarTypeID = temp, BeginDate = Day, EndDate = Day.AddDays(10) }));
+            // the vehicles of the car type, with the condition as TotalStopTimeRecordControl builds it
+            var condition = new ParkGrantCondition { ParkingId = pkid, DeptID = "", EmployeeNameOrMoblie = "", PlateNumber = plate, CarTypeId = temp };
+            Assert.Equal(plate, ParkGrantServices.QueryPage(condition, 50, 1, ref total).Single().PlateNo);
             Out(In(plate, temp, "", Day.AddHours(8)), "", Day.AddHours(10));
             In(plate, temp, "", Day.AddHours(22));
             In(plate, temp, "", Day.AddHours(-1));
@@ -299,6 +311,8 @@ insert into ParkInterim(RecordID,IORecordID,StartInterimTime) values(@C,@IO,@T3)
 
             Assert.Equal(OrderPayWay.StoreCardPay, StatisticsServices.Search_RechargePays(Params(), 50, 1).OrderList.Single().PayWay);
             Assert.Equal(6m, StatisticsServices.Search_RechargePayCount(Params()).SS);
+            // ValueCarPayRecordControl sends 0 for 线上支付 and 1 for 线下支付: a stored-value deduction is offline
+            Assert.Equal(new[] { 0, 1 }, new[] { 0, 1 }.Select(choice => StatisticsServices.Search_RechargePays(Params(onLine: choice), 50, 1).Total));
             Assert.Equal(0, StatisticsServices.Search_TempPays(Params(), 50, 1).Total);
             InParams owner = Params();
             owner.Owner = "王";
@@ -338,12 +352,20 @@ insert into ParkInterim(RecordID,IORecordID,StartInterimTime) values(@C,@IO,@T3)
         {
             string plate = NewPlate();
             In("月" + plate.Substring(1), CarType(BaseCarType.Month), "", Day.AddHours(7));
-            ParkIORecord record = In(plate, CarType(BaseCarType.Temporary), "", Day.AddHours(8));
+            string temp = CarType(BaseCarType.Temporary), area = NewId();
+            ParkIORecord record = In(plate, temp, "", Day.AddHours(8), area);
+            Sql("update ParkIORecord set CarModelID='M1' where RecordID=@R", "R", record.RecordID);
+            // a classic rule for the day: 5 for the first hour, then 2 a half hour
+            Assert.True(ParkFeeRuleServices.Add(new ParkFeeRule { ParkingID = pkid, AreaID = area, CarTypeID = temp, CarModelID = "M1", RuleName = "标准", FeeType = FeeType.DayAndNight,
+                FeeRuleDetails = new List<ParkFeeRuleDetail> { new ParkFeeRuleDetail { StartTime = "08:00", EndTime = "20:00", LoopType = LoopType.ExcludeFreeAndFirst,
+                    FreeTime = 15, FirstTime = 60, FirstFee = 5, Loop1PerTime = 30, Loop1PerFee = 2, MaxFee = 20 } } }));
             ParkIORecord found = ParkIORecordServices.QueryInCarTempIORecordByLikePlateNumber(pkid, plate.Substring(1));
             Assert.Equal(record.RecordID, found.RecordID);
-            Assert.NotNull(RateProcesser.GetRateResult(found, new ParkGate { IoState = IoState.In }, Day.AddHours(10), found.CarModelID).Rate);
+            // the amount BuildArrearsOrderWin puts on the order: the fee up to the tail-gating event
+            decimal arrears = RateProcesser.GetRateResult(found, new ParkGate { IoState = IoState.In }, Day.AddHours(10), found.CarModelID).Rate.UnPayAmount;
+            Assert.Equal(9m, arrears);
 
-            var order = new ParkOrder { TagID = found.RecordID, PayWay = OrderPayWay.PayCash, Amount = 20, PayAmount = 20, Status = 0, OrderSource = OrderSource.人工录入,
+            var order = new ParkOrder { TagID = found.RecordID, PayWay = OrderPayWay.PayCash, Amount = arrears, PayAmount = arrears, Status = 0, OrderSource = OrderSource.人工录入,
                 OrderTime = Day.AddHours(10), Remark = "跟车车辆，人工生成欠费订单", OrderType = OrderType.车费单, PKID = pkid, DataStatus = DataStatus.正常 };
             Assert.NotNull(ParkOrderServices.AddOrder(order, found.PlateNumber, ref msg));
             Assert.Equal(plate, StatisticsServices.Search_TempPays(Params(true), 50, 1).OrderList.Single().PlateNumber);
@@ -374,6 +396,8 @@ insert into ParkInterim(RecordID,IORecordID,StartInterimTime) values(@C,@IO,@T3)
             Assert.Equal(16m, ParkOrderServices.GetOrdersByBoxID(pkid, booth[0], start, end).Sum(o => o.PayAmount));
             OnDutyFL breakdown = ParkChangeshiftrecordServices.GetOnDutyByUserID(user, start, end).Single();
             Assert.Equal(new object[] { "Temporary", 2, 16m }, new object[] { breakdown.CardType, breakdown.CarNum, breakdown.SSJE });
+            // the shift still open: ReportOndutyFLWin passes its empty end time
+            Assert.Equal(16m, ParkChangeshiftrecordServices.GetOnDutyByUserID(user, start, DateTime.MinValue).Single().SSJE);
         }
 
         // J85 and J86 (J5's home page reads the same figures): the daily and monthly report figures of

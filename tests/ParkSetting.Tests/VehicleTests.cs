@@ -151,7 +151,8 @@ namespace ParkSetting.Tests
             Assert.Equal(3, table.Rows.Count);
             var depts = BaseDeptServices.QueryDeptAll();
             int saved = 0;
-            foreach (DataRow dr in table.Rows)
+            // the sheet imported twice: the second pass updates the same vehicles
+            foreach (DataRow dr in table.Rows.Cast<DataRow>().Concat(table.Rows.Cast<DataRow>()))
             {
                 string plateNo = dr["车牌号"].ToString().ToPlateNo().Trim(), error = "";
                 if (plateNo.IsEmpty()) continue;
@@ -166,7 +167,7 @@ namespace ParkSetting.Tests
                 saved++;
             }
 
-            Assert.Equal(2, saved);
+            Assert.Equal(4, saved);
             var views = Page(new ParkGrantCondition { ParkingId = pkid, RegbookType = -1 });
             Assert.Equal(new[] { plate2, plate1 }, views.Select(v => v.PlateNo));
             Assert.Equal(new DateTime(2025, 12, 31), views[1].EndDate);

@@ -159,8 +159,8 @@ namespace ParkSettingManage.Task
                 sql = string.Format("OPTIMIZE TABLE parkorder");
                 DoExecuteNonQuery(sql);
 
-                //清理图片
-				
+                //清理图片（本机没有该车场的图片目录时跳过）
+                if (Directory.Exists(Path.Combine(ShareData.Parkinfo.ImagePath, ShareData.Parkinfo.PKName)))
                 foreach (string item in System.IO.Directory.GetDirectories(Path.Combine(ShareData.Parkinfo.ImagePath, ShareData.Parkinfo.PKName)))
                 {
                     DirectoryInfo di = new DirectoryInfo(item);

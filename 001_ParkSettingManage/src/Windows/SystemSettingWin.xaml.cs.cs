@@ -647,8 +647,8 @@ namespace ParkSettingManage.Windows
 
                 #region 图片
 
-                //清理图片
-                if (clearimage)
+                //清理图片（本机没有该车场的图片目录时跳过）
+                if (clearimage && Directory.Exists(System.IO.Path.Combine(ShareData.Parkinfo.ImagePath, ShareData.Parkinfo.PKName)))
                 {
                    
                     // Each subfolder under ImagePath\PKName is expected to be named as a date. It

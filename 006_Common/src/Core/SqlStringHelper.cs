@@ -16,7 +16,7 @@ namespace Common.Core
             sb.Database = db;
             sb.UserID = user;
             sb.Password = pwd;
-            sb.CharacterSet = "utf8";
+            sb.CharacterSet = "utf8mb4";
             return sb;
         }
     }

@@ -16,6 +16,8 @@ namespace Common.Entities
         [Description("黑色")]
         Black = 3,
         [Description("绿色")]
-        Green = 4
+        Green = 4,
+        [Description("全部")]
+        All = -1
     }
 }

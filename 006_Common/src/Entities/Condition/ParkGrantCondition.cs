@@ -17,7 +17,7 @@ namespace Common.Entities.Condition
         public string ParkingLot { get; set; }
         public string CarBitID { get; set; }
         public int State { get; set; }
-        public int RegbookType { get; set; }
+        public int RegbookType { get; set; } = -1;
         public DateTime? LimitStart { get; set; }
     }
 }

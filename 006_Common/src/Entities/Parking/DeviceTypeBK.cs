@@ -5,7 +5,7 @@ namespace Common.Entities.Parking
     /// </summary>
     public enum DeviceTypeBK
     {
-        AKCOLOLED = 0,
+        AKCOLOLED = 12,
         JH2 = 1,
         东方德安 = 2
     }

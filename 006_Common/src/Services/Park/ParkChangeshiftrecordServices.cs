@@ -24,14 +24,15 @@ namespace Common.Services.Park
 
         /// <summary>
         /// The user's orders made in the shift, per car type: count (CarNum), charged (YSJE),
-        /// paid (SSJE) and discount (XFJM); deleted orders (Status -1) are left out.
+        /// paid (SSJE) and discount (XFJM); deleted orders (Status -1) are left out. A shift still
+        /// open has no end (DateTime.MinValue) and counts up to now.
         /// </summary>
         public static List<OnDutyFL> GetOnDutyByUserID(string userId, DateTime start, DateTime end)
         {
             return EntitySql.Query<OnDutyFL>(@"select ifnull(max(ct.CarTypeName),max(o.CarTypeName)) as CardType,count(1) as CarNum,sum(o.Amount) as YSJE,
 sum(o.PayAmount) as SSJE,sum(o.DiscountAmount) as XFJM from ParkOrder o left join ParkCarType ct on ct.CarTypeID=o.CarTypeID
 where o.UserID=@UserID and o.DataStatus=0 and o.Status<>-1 and o.OrderTime>=@Start and o.OrderTime<@End group by o.CarTypeID order by CardType",
-                "UserID", userId, "Start", start, "End", end);
+                "UserID", userId, "Start", start, "End", end == DateTime.MinValue ? DateTime.Now : end);
         }
 
         private static List<ParkChangeshiftrecord> Shifts(string where, string id, DateTime start, DateTime end)

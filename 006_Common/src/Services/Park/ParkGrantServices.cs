@@ -21,12 +21,18 @@ namespace Common.Services.Park
         /// <summary>
         /// Saves owner, plate and grant, each inserted when new and updated otherwise (by key);
         /// missing keys are created, and the plate is tied to the owner and the grant to the plate.
+        /// A plate has one live grant per park: a grant without GID for a plate that has one (a
+        /// re-imported sheet) updates it.
         /// </summary>
         public static bool Add(BaseEmployee employee, EmployeePlate plate, ParkGrant grant)
         {
             if (employee.EmployeeID.IsEmpty()) employee.EmployeeID = GuidGenerator.GetGuidString();
             if (plate.PlateID.IsEmpty()) plate.PlateID = GuidGenerator.GetGuidString();
-            if (grant.GID.IsEmpty()) grant.GID = GuidGenerator.GetGuidString();
+            if (grant.GID.IsEmpty())
+            {
+                ParkGrant live = QueryGrants("PKID=@PKID and PlateID=@PlateID", "PKID", grant.PKID, "PlateID", plate.PlateID).FirstOrDefault();
+                grant.GID = live == null ? GuidGenerator.GetGuidString() : live.GID;
+            }
             plate.EmployeeID = employee.EmployeeID;
             plate.EmployeeName = employee.EmployeeName;
             grant.PlateID = plate.PlateID;

@@ -108,15 +108,18 @@ where o.PKID=@ParkingID and o.DataStatus=0 and ct.BaseTypeID=" + (int)BaseCarTyp
             return Amounts(PaysFrom(sp, TempPaysWhere), sp);
         }
 
-        /// <summary>As Search_TempPays, for the parking fees of stored-value cars (base type Value).</summary>
+        /// <summary>
+        /// As Search_TempPays, for the parking fees of stored-value cars (base type Value), but with
+        /// OnLineOffLine as ValueCarPayRecordControl sends it: 0 online, 1 offline.
+        /// </summary>
         public static Pagination Search_RechargePays(InParams sp, int pageSize, int currentPage)
         {
-            return PayPage(sp, RechargePaysWhere, pageSize, currentPage);
+            return PayPage(sp, RechargePaysWhere, pageSize, currentPage, 0);
         }
 
         public static AmoutModel Search_RechargePayCount(InParams sp)
         {
-            return Amounts(PaysFrom(sp, RechargePaysWhere), sp);
+            return Amounts(PaysFrom(sp, RechargePaysWhere, 0), sp);
         }
 
         /// <summary>
@@ -153,9 +156,9 @@ where o.PKID=@ParkingID and o.DataStatus=0 and ct.BaseTypeID=" + (int)BaseCarTyp
             + (int)BaseCarType.Value;
         private static readonly string RechargePaysWhere = "ct.BaseTypeID=" + (int)BaseCarType.Value + " and o.OrderType<>" + (int)OrderType.StoredCardRecharge;
 
-        private static Pagination PayPage(InParams sp, string where, int pageSize, int currentPage)
+        private static Pagination PayPage(InParams sp, string where, int pageSize, int currentPage, int online = 1)
         {
-            string from = PaysFrom(sp, where);
+            string from = PaysFrom(sp, where, online);
             Pagination pagination = new Pagination
             {
                 Total = EntitySql.Count("select count(1)" + from, Parameters(sp, pageSize, currentPage)),
@@ -170,10 +173,10 @@ where o.PKID=@ParkingID and o.DataStatus=0 and ct.BaseTypeID=" + (int)BaseCarTyp
             return pagination;
         }
 
-        private static string PaysFrom(InParams sp, string where)
+        private static string PaysFrom(InParams sp, string where, int online = 1)
         {
             return @" from ParkOrder o left join ParkCarType ct on ct.CarTypeID=o.CarTypeID left join ParkIORecord r on r.RecordID=o.TagID
-left join ParkCarModel cm on cm.CarModelID=r.CarModelID" + OrdersWhere(sp, where)
+left join ParkCarModel cm on cm.CarModelID=r.CarModelID" + OrdersWhere(sp, where, online)
                 + " and o.Status" + (sp.IsNoConfirm ? "<>" : "=") + (int)OrderStatus.PayCompleted + (sp.ReleaseType < 0 ? "" : " and o.ReleaseType=@ReleaseType")
                 + (sp.DiffAmount ? " and o.Amount<>o.PayAmount+o.DiscountAmount" : "") + (sp.Zero ? "" : " and o.Amount>0")
                 + (sp.OrderAmount > 0 ? " and o.Amount>=@OrderAmount" : "") + (sp.OutOperator.IsEmpty() ? "" : " and o.UserID=@OutOperator")
@@ -198,12 +201,12 @@ left join BaseEmployee e on e.EmployeeID=p.EmployeeID" + OrdersWhere(sp, "o.Orde
                 + (sp.AdminID.IsEmpty() ? "" : " and o.UserID=@AdminID");
         }
 
-        /// <summary>The park's orders (not deleted) made in the period, with the plate (in part) and online/offline filters.</summary>
-        private static string OrdersWhere(InParams sp, string where)
+        /// <summary>The park's orders (not deleted) made in the period, with the plate (in part) and online/offline filters (online: the value that asks for online payments).</summary>
+        private static string OrdersWhere(InParams sp, string where, int online = 1)
         {
             return " where o.PKID=@ParkingID and o.DataStatus=0 and o.Status<>-1 and o.OrderTime>=@StartTime and o.OrderTime<@EndTime and " + where
                 + (sp.PlateNumber.IsEmpty() ? "" : " and o.PlateNumber like @PlateNumber")
-                + (sp.OnLineOffLine < 0 ? "" : sp.OnLineOffLine == 1 ? " and " + OnlinePayWays : " and not " + OnlinePayWays);
+                + (sp.OnLineOffLine < 0 ? "" : sp.OnLineOffLine == online ? " and " + OnlinePayWays : " and not " + OnlinePayWays);
         }
 
         private static AmoutModel Amounts(string from, InParams sp)
