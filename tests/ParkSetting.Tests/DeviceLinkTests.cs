@@ -238,6 +238,18 @@ namespace ParkSetting.Tests
         }
 
         [Fact]
+        public void RLDXSDKSetsTheTimeWithItsPassword()
+        {
+            using (var t = new Terminal("{\"result\":1}"))
+            {
+                var model = new global::Common.Entities.RLYF.SetTime { curTime = "2016-12-24 08:58:59", pass = "123456" };
+                Assert.Equal("{\"result\":1}", new Framework.Common.RLDX.RLDXSDK(t.Address, t.Port, "pw").MsetTime(model));
+                t.Wait();
+                Assert.Equal("curTime=2016-12-24+08%3A58%3A59&pass=123456", t.Body);
+            }
+        }
+
+        [Fact]
         public void RLYFSDKAsksForTheDeviceKey()
         {
             using (var t = new Terminal("{\"result\":1,\"data\":\"K1\"}"))

@@ -110,25 +110,120 @@ namespace Common.Entities.RLYF
         public string personId { get; set; }
     }
 
-    // 以下请求只由 SDK 整体序列化转发，代码未读写其字段
+    /// <summary>
+    /// 设置设备时间，curTime 为 yyyy-MM-dd HH:mm:ss
+    /// </summary>
+    public class SetTime
+    {
+        public string curTime { get; set; }
+        public string pass { get; set; }
+    }
+
+    /// <summary>
+    /// 重启设备
+    /// </summary>
+    public class RestartDevice
+    {
+        public string pass { get; set; }
+    }
+
+    /// <summary>
+    /// 设备重置（device/reset）
+    /// </summary>
+    public class Reset
+    {
+        public string pass { get; set; }
+    }
+
+    /// <summary>
+    /// 屏幕模式：scrMode 0 部分区域显示，1 全屏显示
+    /// </summary>
+    public class SetScreenMode
+    {
+        public string pass { get; set; }
+        public int scrMode { get; set; }
+        public int dormancy { get; set; }
+    }
+
+    /// <summary>
+    /// 活动屏图片：mode -1 随机广告，-2 部分全屏广告，>=0 指定广告
+    /// </summary>
+    public class SetActScreenImg
+    {
+        public int mode { get; set; }
+    }
+
+    /// <summary>
+    /// 心跳上报，period=0 关闭
+    /// </summary>
+    public class SetDeviceHeartBeat
+    {
+        public uint period { get; set; }
+    }
+
+    /// <summary>
+    /// IC 卡登记，personIds 为卡号，delayTime 为通行延时（秒）
+    /// </summary>
+    public class IcCardRegist
+    {
+        public string pass { get; set; }
+        public string[] personIds { get; set; }
+        public string startTime { get; set; }
+        public string endTime { get; set; }
+        public int delayTime { get; set; }
+        public int direction { get; set; }
+    }
+
+    /// <summary>
+    /// 新增通行时间段，short_time 单位分钟，weekday 如 [{"key":1,"value":[1]}]
+    /// </summary>
+    public class CreatePasstime
+    {
+        public string pass { get; set; }
+        public string short_time { get; set; }
+        public object weekday { get; set; }
+    }
+
+    /// <summary>
+    /// 特征码注册，featureCode 为 base64
+    /// </summary>
+    public class Face_featureReg
+    {
+        public string pass { get; set; }
+        public string personId { get; set; }
+        public string featureCode { get; set; }
+    }
+
+    /// <summary>
+    /// 删除人员的全部人脸：RLDXSDK 按 personId，RLYFSDK 按 personIds 与 primary
+    /// </summary>
+    public class Face_deletePerson
+    {
+        public string pass { get; set; }
+        public string personId { get; set; }
+        public string[] personIds { get; set; }
+        public string primary { get; set; }
+    }
+
+    /// <summary>
+    /// 比对：photo 与 facePage（如 "0,1"、"0-5"），或人脸库 faceIndex（全部为 "-1"）
+    /// </summary>
+    public class PhotoComparison
+    {
+        public string pass { get; set; }
+        public string photo { get; set; }
+        public string facePage { get; set; }
+        public string faceIndex { get; set; }
+    }
+
+    // 以下请求的字段 SDK 未写明，仍为空类：SDK 整体序列化发送的是 {} 或空表单
     public class ChangeLogo { }
     public class SetScreenOrt { }
-    public class SetTime { }
-    public class RestartDevice { }
-    public class Reset { }
     public class OpenDoorControl { }
-    public class SetScreenMode { }
-    public class SetActScreenImg { }
     public class SetIdentifyCallBack { }
     public class SetImgRegCallBack { }
-    public class SetDeviceHeartBeat { }
-    public class IcCardRegist { }
     public class FindByPage { }
-    public class CreatePasstime { }
     public class DeletePasstime { }
-    public class Face_featureReg { }
-    public class Face_deletePerson { }
-    public class PhotoComparison { }
     public class FindRecords { }
     public class FindICRecords { }
     public class DeleteRecords { }
