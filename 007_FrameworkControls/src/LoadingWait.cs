@@ -4,7 +4,7 @@ using System.Windows.Controls;
 namespace Framework.Controls
 {
     /// <summary>
-    /// 加载中遮罩：半透明底上一个转动标志和提示文字，用 Visibility 显示/隐藏
+    /// 加载中遮罩：半透明底上一个转动标志和提示文字，起初隐藏（默认样式），用 Visibility 显示/隐藏
     /// </summary>
     public class LoadingWait : Control
     {

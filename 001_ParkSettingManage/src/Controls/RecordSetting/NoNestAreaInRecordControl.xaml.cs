@@ -150,9 +150,7 @@ namespace ParkSettingManage.Controls.RecordSetting
 
         private void dgincar_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
         {
-            // The grid is bound to ParkIORecord items, so rows only produce a selection here if
-            // they are also ParkTimeseries; otherwise it returns early.
-            var p = dgincarTimes.SelectedItem as ParkTimeseries;
+            var p = dgincarTimes.SelectedItem as ParkIORecord;
             if (p == null)
                 return;
             this.imgInGate.DataContext = p;
@@ -161,27 +159,27 @@ namespace ParkSettingManage.Controls.RecordSetting
 
         private void imgInGate_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
-            var p = dgincarTimes.SelectedItem as ParkTimeseries;
+            var p = dgincarTimes.SelectedItem as ParkIORecord;
             if (p == null)
                 return;
             // The title uses "hh" (12-hour) and "MM" (month) in the time part, so it shows 12-hour
             // hours and the month number where minutes would be.
-            ImageViewWin win = new ImageViewWin(p.EnterImage, p.EnterTime.ToString("yyyy_MM_dd_hh_MM_ss"));
+            ImageViewWin win = new ImageViewWin(p.EntranceImage, p.EntranceTime.ToString("yyyy_MM_dd_hh_MM_ss"));
             win.Owner = ShareData.MainWindow;
             win.ShowDialog();
         }
 
         private void miCopyPlateNumber_Click(object sender, RoutedEventArgs e)
         {
-            var p = dgincarTimes.SelectedItem as ParkTimeseries;
+            var p = dgincarTimes.SelectedItem as ParkIORecord;
             if (p == null)
                 return;
-            Clipboard.SetDataObject(p.IORecord.PlateNumber);
+            Clipboard.SetDataObject(p.PlateNumber);
         }
 
         private void imgOutGate_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
-            var p = dgincarTimes.SelectedItem as ParkTimeseries;
+            var p = dgincarTimes.SelectedItem as ParkIORecord;
             if (p == null || p.ExitImage.IsEmpty())
                 return;
             string filePath = p.ExitImage;

@@ -71,7 +71,7 @@ namespace ParkSettingManage.Controls.RecordSetting
 
         private void miCopyPlateNumber_Click(object sender, RoutedEventArgs e)
         {
-            ParkIORecord data = dgincar.SelectedItem as ParkIORecord;
+            ParkIORecordExend data = dgincar.SelectedItem as ParkIORecordExend;
             if (data == null)
                 return;
             Clipboard.SetDataObject(data.PlateNumber);

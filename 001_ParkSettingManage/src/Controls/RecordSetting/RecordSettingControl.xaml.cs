@@ -13,6 +13,7 @@ using Framework.Utils.Helpers;
 using Framework.Utils.Enums;
 using Common.Utilities;
 using ParkSetting.Common;
+using ParkSettingManage.Controls.DerateSetting;
 
 namespace ParkSettingManage.Controls.RecordSetting
 {
@@ -35,6 +36,8 @@ namespace ParkSettingManage.Controls.RecordSetting
         TempCarChargeRecordControl _TempCarChargeRecordControl = null;
         //次数支付记录
        ValueCarPayRecordControl _ValueCarPayRecordControl = null;
+        //商家减免记录
+        DerateRecordControl _DerateRecordControl = null;
         #endregion
 
         /// <summary>
@@ -213,6 +216,29 @@ namespace ParkSettingManage.Controls.RecordSetting
 
             this.gdContent.Children.Clear();
             this.gdContent.Children.Add(_ValueCarPayRecordControl);
+        }
+
+        /// <summary>
+        /// 商家减免记录
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void BtnSellerDerate_Checked(object sender, RoutedEventArgs e)
+        {
+            // Same permission code as the discount records in the merchant menu.
+            if (!SysRoleAuthorizeServices.CheckUserAuthorize(ShareData.LoginUser.RecordID, "PK010303"))
+            {
+
+                MessageHelper.Show("你无权进行此操作", MessageType.Error, 5);
+                return;
+            }
+            if (_DerateRecordControl == null)
+            {
+                _DerateRecordControl = new DerateRecordControl();
+            }
+
+            this.gdContent.Children.Clear();
+            this.gdContent.Children.Add(_DerateRecordControl);
         }
 
         #endregion

@@ -11,6 +11,7 @@ namespace Common.Entities.Parking
         public string ParkingID { get; set; }
         public string AreaID { get; set; }
         public string PlateNumber { get; set; }
+        public string OldPlateNumber { get; set; }
         public string CarTypeID { get; set; }
         public string CarTypeName { get; set; }
         public string CarModelID { get; set; }
