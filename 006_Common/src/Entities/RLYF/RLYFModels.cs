@@ -216,16 +216,16 @@ namespace Common.Entities.RLYF
         public string faceIndex { get; set; }
     }
 
-    // 以下请求的字段 SDK 未写明，仍为空类：SDK 整体序列化发送的是 {} 或空表单
-    public class ChangeLogo { }
-    public class SetScreenOrt { }
-    public class OpenDoorControl { }
-    public class SetIdentifyCallBack { }
-    public class SetImgRegCallBack { }
-    public class FindByPage { }
-    public class DeletePasstime { }
-    public class FindRecords { }
-    public class FindICRecords { }
-    public class DeleteRecords { }
-    public class DeleteICRecords { }
+    // 以下请求 SDK 只写明了设备密码（RLYFSDK：每个请求的密码取自模型的 pass 字段）
+    public class ChangeLogo { public string pass { get; set; } }
+    public class SetScreenOrt { public string pass { get; set; } }
+    public class OpenDoorControl { public string pass { get; set; } }
+    public class SetIdentifyCallBack { public string pass { get; set; } }
+    public class SetImgRegCallBack { public string pass { get; set; } }
+    public class FindByPage { public string pass { get; set; } }
+    public class DeletePasstime { public string pass { get; set; } }
+    public class FindRecords { public string pass { get; set; } }
+    public class FindICRecords { public string pass { get; set; } }
+    public class DeleteRecords { public string pass { get; set; } }
+    public class DeleteICRecords { public string pass { get; set; } }
 }
