@@ -30,7 +30,7 @@ namespace Common.Services.Park
             if (plate.PlateID.IsEmpty()) plate.PlateID = GuidGenerator.GetGuidString();
             if (grant.GID.IsEmpty())
             {
-                ParkGrant live = QueryGrants("PKID=@PKID and PlateID=@PlateID", "PKID", grant.PKID, "PlateID", plate.PlateID).FirstOrDefault();
+                ParkGrant live = GetParkGrantByPlateNumberID(grant.PKID, plate.PlateID, out _).FirstOrDefault();
                 grant.GID = live == null ? GuidGenerator.GetGuidString() : live.GID;
             }
             plate.EmployeeID = employee.EmployeeID;
