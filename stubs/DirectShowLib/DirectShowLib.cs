@@ -1,7 +1,8 @@
 // Stand-in for DirectShowLib, the DirectShow (COM, Windows) wrapper, holding only the members that
 // Framework.Common's WebcamSource calls. It is a machine without a camera: the device enumerator
-// finds no video input device (VFW_E_NOT_FOUND), so WebcamSource's constructor fails and no graph
-// is ever built or run.
+// answers S_FALSE with no class enumerator, as DirectShow does for an empty category, and no graph
+// is ever built or run. WebcamSource's constructor then stops at Marshal.ReleaseComObject, which
+// refuses this managed enumerator (ArgumentException), before its own no-device branch.
 using System;
 using System.Runtime.InteropServices;
 
