@@ -9,6 +9,8 @@ using Common.Entities.Parking;
 using Common.Services;
 using Xunit;
 
+using static ParkSetting.Tests.TestDb;
+
 namespace ParkSetting.Tests
 {
     /// <summary>
@@ -20,15 +22,6 @@ namespace ParkSetting.Tests
         private readonly string pkid = NewId();
 
         private static string NewId() { return Guid.NewGuid().ToString("N"); }
-
-        private static object Scalar(string sql, string id)
-        {
-            using (DbOperator db = ConnectionManager.CreateReadConnection())
-            {
-                db.AddParameter("id", id);
-                return db.ExecuteScalar(sql);
-            }
-        }
 
         /// <summary>AreaEditWin: a new area under the parent (or none), numbered after the largest id.</summary>
         private static ParkArea Area(string pkid, string name, ParkArea parent = null, int carbits = 10)
@@ -73,18 +66,18 @@ namespace ParkSetting.Tests
             }
             var park = new BaseParkinfo { PKID = pkid, PKName = "新名", ImagePath = @"D:\Images" };
             Assert.True(ParkingServices.Update(park, false));
-            Assert.Equal(0, Convert.ToInt32(Scalar("select HaveUpdate from BaseParkinfo where PKID=@id", pkid)));
+            Assert.Equal(0, Convert.ToInt32(Scalar("select HaveUpdate from BaseParkinfo where PKID=@id", "id", pkid)));
             park.NewFeeUnit = YesOrNo.Y;
             Assert.True(ParkingServices.Update(park, true));
-            Assert.Equal(1, Convert.ToInt32(Scalar("select HaveUpdate from BaseParkinfo where PKID=@id", pkid)));
-            Assert.Equal("新名", Scalar("select PKName from BaseParkinfo where PKID=@id", pkid));
-            Assert.Equal(1, Convert.ToInt32(Scalar("select NewFeeUnit from BaseParkinfo where PKID=@id", pkid)));
+            Assert.Equal(1, Convert.ToInt32(Scalar("select HaveUpdate from BaseParkinfo where PKID=@id", "id", pkid)));
+            Assert.Equal("新名", Scalar("select PKName from BaseParkinfo where PKID=@id", "id", pkid));
+            Assert.Equal(1, Convert.ToInt32(Scalar("select NewFeeUnit from BaseParkinfo where PKID=@id", "id", pkid)));
             Assert.False(ParkingServices.Update(new BaseParkinfo { PKID = NewId(), PKName = "无此车场" }, true));
 
             ParkSetting.Common.ShareData.LoginUser = new SysUser { UserAccount = "admin", UserName = "管理员" };
             string describe = "车场名称:" + pkid;
             OperateLogServices.AddOperateLog("基础信息管理", "停车场信息", OperateType.Update, describe);
-            Assert.Equal("admin", Scalar("select Operator from OperateLog where `Describe`=@id", describe));
+            Assert.Equal("admin", Scalar("select Operator from OperateLog where `Describe`=@id", "id", describe));
         }
 
         // J28: extension parameters are one record per car park; the total berths follow the top-level areas.
@@ -106,7 +99,7 @@ namespace ParkSetting.Tests
             ParkingServices.AddOrUpDateParkExpand(model);
             var saved = ParkingServices.QueryBaseParkinfoExpand(pkid);
             Assert.Equal(new object[] { "440300", 20, 2, "00:00-24:00", 150 }, new object[] { saved.AreaCode, saved.OpenBerthNum, saved.ParkingType, saved.OpenTime, saved.TotalBerthNum });
-            Assert.Equal(1, Convert.ToInt32(Scalar("select count(1) from BaseParkinfoExpand where PKID=@id", pkid)));
+            Assert.Equal(1, Convert.ToInt32(Scalar("select count(1) from BaseParkinfoExpand where PKID=@id", "id", pkid)));
         }
 
         // J29 (and J26, whose white-list plates are the WhitePlateTask setting): one setting per dock
@@ -144,7 +137,7 @@ namespace ParkSetting.Tests
 
             PassRemarkServices.Delete(list[0].RecordID);
             Assert.Equal("临时放行", PassRemarkServices.QueryByParkingId(pkid).Single().Remark);
-            Assert.Equal(1, Convert.ToInt32(Scalar("select HaveUpdate from BasePassRemark where RecordID=@id", list[0].RecordID)));
+            Assert.Equal(1, Convert.ToInt32(Scalar("select HaveUpdate from BasePassRemark where RecordID=@id", "id", list[0].RecordID)));
         }
 
         // J31: areas nest one level; add, edit, list and delete; an area with sub-areas or booths is kept.
@@ -319,7 +312,7 @@ namespace ParkSetting.Tests
             Assert.Equal(new object[] { "127.0.0.22", DeviceTypeBK.AKCOLOLED }, ParkDeviceServices.QueryParkDeviceByGateRecordId(enter.GateID).Select(d => new object[] { d.IpAddr, d.ControllerType }).Single());
             Assert.Equal(DeviceType.hy, ParkDeviceServices.QueryParkDeviceByGateRecordId(exit.GateID).Single().DeviceType);
             Assert.Equal("127.0.0.30", ParkBoxServices.QueryByParkAreaId(box.AreaID).Single().ComputerIP);
-            Assert.Equal(1, Convert.ToInt32(Scalar("select HaveUpdate from ParkGate where GateID=@id", enter.GateID)));
+            Assert.Equal(1, Convert.ToInt32(Scalar("select HaveUpdate from ParkGate where GateID=@id", "id", enter.GateID)));
         }
     }
 }

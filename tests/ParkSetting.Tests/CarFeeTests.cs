@@ -11,6 +11,8 @@ using Common.Services;
 using Common.Services.Park;
 using Xunit;
 
+using static ParkSetting.Tests.TestDb;
+
 namespace ParkSetting.Tests
 {
     /// <summary>
@@ -22,15 +24,6 @@ namespace ParkSetting.Tests
         private static readonly DateTime Day = new DateTime(2024, 5, 15); // a Wednesday
         private readonly string pkid = Guid.NewGuid().ToString("N");
         private readonly string areaId = Guid.NewGuid().ToString("N");
-
-        private static void Sql(string sql, params object[] parameters)
-        {
-            using (DbOperator db = ConnectionManager.CreateReadConnection())
-            {
-                for (int i = 0; i < parameters.Length; i += 2) db.AddParameter((string)parameters[i], parameters[i + 1]);
-                db.ExecuteNonQuery(sql);
-            }
-        }
 
         /// <summary>
         /// The extended rule tree as FeeRuleExEditWin, AreaFeeRuleEditWin, TimePeriodEditWin and SubTimePeriodEditWin
@@ -118,7 +111,7 @@ namespace ParkSetting.Tests
         [Fact]
         public void J40_NewFeeUnitSwitchChoosesTheRules()
         {
-            Sql("insert into BaseParkinfo(PKID,PKName,NewFeeUnit) values(@PKID,'测试车场',0)", "PKID", pkid);
+            Execute("insert into BaseParkinfo(PKID,PKName,NewFeeUnit) values(@PKID,'测试车场',0)", "PKID", pkid);
             SaveClassicRule("T1", "M1");
             SaveRuleTree("T1", "M1");
             var record = new ParkIORecord { RecordID = Guid.NewGuid().ToString(), ParkingID = pkid, AreaID = areaId, CarTypeID = "T1", CarModelID = "M1",
@@ -241,7 +234,7 @@ namespace ParkSetting.Tests
         [Fact]
         public void RateProcesser_SubtractsPaidOrdersAndUsesCoupons()
         {
-            Sql("insert into BaseParkinfo(PKID,PKName,NewFeeUnit) values(@PKID,'测试车场',1)", "PKID", pkid);
+            Execute("insert into BaseParkinfo(PKID,PKName,NewFeeUnit) values(@PKID,'测试车场',1)", "PKID", pkid);
             SaveRuleTree("T1", "M1");
             string plate = "测B" + pkid.Substring(0, 5);
             var record = new ParkIORecord { RecordID = Guid.NewGuid().ToString(), ParkingID = pkid, AreaID = areaId, CarTypeID = "T1", CarModelID = "M1",
@@ -251,7 +244,7 @@ namespace ParkSetting.Tests
             Assert.Null(RateProcesser.VerificationAndGetRateResult("测Z00000" + pkid, areaId, Day.AddHours(12.5)));
 
             Assert.NotNull(ParkOrderServices.AddOrder(new ParkOrder { TagID = record.RecordID, PKID = pkid, Amount = 4, PayAmount = 4, Status = (int)OrderStatus.PayCompleted }, plate, ref err));
-            Sql("insert into ParkCarDerate(CarDerateID,IORecordID,PKID,FreeTime) values(@ID,@IORecordID,@PKID,40)", "ID", Guid.NewGuid().ToString(), "IORecordID", record.RecordID, "PKID", pkid);
+            Execute("insert into ParkCarDerate(CarDerateID,IORecordID,PKID,FreeTime) values(@ID,@IORecordID,@PKID,40)", "ID", Guid.NewGuid().ToString(), "IORecordID", record.RecordID, "PKID", pkid);
             ResultAgs result = RateProcesser.VerificationAndGetRateResult(plate, areaId, Day.AddHours(12.5));
 
             // 11 for 2.5 h, 4 already paid; 40 free minutes make it 8 (5 + 3), a discount of 3
@@ -296,7 +289,7 @@ namespace ParkSetting.Tests
 
             // a grant on the car bit (CarbitManageControl refuses to delete it), moved to the group by EditCarBitGroupWin
             var grant = new ParkGrant { GID = Guid.NewGuid().ToString(), PKID = pkid, CarbitID = bits[0].RecordID, PlateNo = prefix };
-            Sql("insert into ParkGrant(GID,PKID,CarbitID,PlateNo) values(@GID,@PKID,@CarbitID,@PlateNo)", "GID", grant.GID, "PKID", pkid, "CarbitID", grant.CarbitID, "PlateNo", grant.PlateNo);
+            Execute("insert into ParkGrant(GID,PKID,CarbitID,PlateNo) values(@GID,@PKID,@CarbitID,@PlateNo)", "GID", grant.GID, "PKID", pkid, "CarbitID", grant.CarbitID, "PlateNo", grant.PlateNo);
             ParkGrant onBit = ParkGrantServices.GetCardgrantsByCarbit(pkid, bits[0].RecordID, ref err).Single();
             onBit.PKLot = group.CarBitName;
             onBit.PKLotNum = group.CarBitNum;

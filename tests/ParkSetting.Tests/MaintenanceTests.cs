@@ -15,6 +15,8 @@ using ParkSetting.Common;
 using ParkSettingManage.Task;
 using Xunit;
 
+using static ParkSetting.Tests.TestDb;
+
 namespace ParkSetting.Tests
 {
     /// <summary>
@@ -27,24 +29,6 @@ namespace ParkSetting.Tests
         private static string NewId()
         {
             return Guid.NewGuid().ToString("N").Substring(0, 12);
-        }
-
-        private static void Execute(string sql, params object[] parameters)
-        {
-            using (DbOperator db = ConnectionManager.CreateReadConnection())
-            {
-                for (int i = 0; i + 1 < parameters.Length; i += 2) db.AddParameter((string)parameters[i], parameters[i + 1]);
-                db.ExecuteNonQuery(sql);
-            }
-        }
-
-        private static object Scalar(string sql, params object[] parameters)
-        {
-            using (DbOperator db = ConnectionManager.CreateReadConnection())
-            {
-                for (int i = 0; i + 1 < parameters.Length; i += 2) db.AddParameter((string)parameters[i], parameters[i + 1]);
-                return db.ExecuteScalar(sql);
-            }
         }
 
         private static string TempDir()

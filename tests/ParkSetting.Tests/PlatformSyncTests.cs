@@ -8,6 +8,8 @@ using Framework.Common.PlatformDataSync;
 using Platform;
 using Xunit;
 
+using static ParkSetting.Tests.TestDb;
+
 namespace ParkSetting.Tests
 {
     /// <summary>Issue 6: the platform data sync against a local platform (PlatformServer) and the test database.</summary>
@@ -16,24 +18,6 @@ namespace ParkSetting.Tests
         private static string NewId()
         {
             return Guid.NewGuid().ToString("N");
-        }
-
-        private static object Scalar(string sql, string id)
-        {
-            using (DbOperator db = ConnectionManager.CreateReadConnection())
-            {
-                db.AddParameter("id", id);
-                return db.ExecuteScalar(sql);
-            }
-        }
-
-        private static void Execute(string sql, string id)
-        {
-            using (DbOperator db = ConnectionManager.CreateReadConnection())
-            {
-                db.AddParameter("id", id);
-                db.ExecuteNonQuery(sql);
-            }
         }
 
         private static bool WaitFor(Func<bool> done, int seconds)
@@ -69,12 +53,12 @@ namespace ParkSetting.Tests
                 task.Start(server.Url, "P1");
 
                 Assert.True(done.Wait(120000));
-                Assert.Equal(0, Convert.ToInt32(Scalar("select HaveUpdate from ParkArea where AreaID=@id", area)));
-                Assert.Equal("A区", Scalar("select AreaName from ParkArea where AreaID=@id", area));
-                Assert.Null(Scalar("select AreaName from ParkArea where AreaID=@id", otherSite));
-                Assert.Null(Scalar("select VName from BaseVillage where VID=@id", village));
-                Assert.Equal("保安部", Scalar("select DeptName from BaseDept where DeptID=@id", dept));
-                Assert.Equal(401L, Convert.ToInt64(Scalar("select count(*) from EmployeePlate where EmployeeID=@id and HaveUpdate=0", employee)));
+                Assert.Equal(0, Convert.ToInt32(Scalar("select HaveUpdate from ParkArea where AreaID=@id", "id", area)));
+                Assert.Equal("A区", Scalar("select AreaName from ParkArea where AreaID=@id", "id", area));
+                Assert.Null(Scalar("select AreaName from ParkArea where AreaID=@id", "id", otherSite));
+                Assert.Null(Scalar("select VName from BaseVillage where VID=@id", "id", village));
+                Assert.Equal("保安部", Scalar("select DeptName from BaseDept where DeptID=@id", "id", dept));
+                Assert.Equal(401L, Convert.ToInt64(Scalar("select count(*) from EmployeePlate where EmployeeID=@id and HaveUpdate=0", "id", employee)));
                 Assert.Contains("/apiEmployeePlate/listPageByProxyNo", server.Requests);
                 Assert.All(progress, Assert.Empty);
             }
@@ -101,7 +85,7 @@ namespace ParkSetting.Tests
                 server.Offer("P1", "ParkCarType", "CarTypeID", new { CarTypeID = carType, CarTypeName = "月租车", PKID = "P1" });
                 waiting.DownloadCurrTableData("ParkCarType");
                 Assert.True(WaitFor(() => server.Confirmed.Contains(carType), 30));
-                Assert.Equal("月租车", Scalar("select CarTypeName from ParkCarType where CarTypeID=@id", carType));
+                Assert.Equal("月租车", Scalar("select CarTypeName from ParkCarType where CarTypeID=@id", "id", carType));
                 Assert.DoesNotContain(area, server.Confirmed);
 
                 server.Approved = true;
@@ -111,7 +95,7 @@ namespace ParkSetting.Tests
                 task.Start(server.Url, "P1", 40);
 
                 Assert.True(done.Wait(120000));
-                Assert.Equal(0, Convert.ToInt32(Scalar("select HaveUpdate from ParkArea where AreaID=@id", area)));
+                Assert.Equal(0, Convert.ToInt32(Scalar("select HaveUpdate from ParkArea where AreaID=@id", "id", area)));
                 Assert.Contains(area, server.Confirmed);
             }
         }
@@ -124,8 +108,8 @@ namespace ParkSetting.Tests
             using (var server = new PlatformServer(PlatformServer.FreePort()))
             {
                 string area = NewId(), village = NewId();
-                Execute("insert into ParkArea(AreaID,AreaName,HaveUpdate,LastUpdateTime) values(@id,'C区',1,now() - interval 1 minute)", area);
-                Execute("insert into BaseVillage(VID,VName,HaveUpdate,LastUpdateTime) values(@id,'小区',1,now() - interval 1 minute)", village);
+                Execute("insert into ParkArea(AreaID,AreaName,HaveUpdate,LastUpdateTime) values(@id,'C区',1,now() - interval 1 minute)", "id", area);
+                Execute("insert into BaseVillage(VID,VName,HaveUpdate,LastUpdateTime) values(@id,'小区',1,now() - interval 1 minute)", "id", village);
 
                 server.Approved = false;
                 var refused = new UploadBasedataTask();
@@ -133,14 +117,14 @@ namespace ParkSetting.Tests
                 try
                 {
                     Assert.True(WaitFor(() => server.UploadedOf("BaseVillage").Any(r => (string)r["VID"] == village), 30));
-                    Assert.True(WaitFor(() => Convert.ToInt32(Scalar("select HaveUpdate from BaseVillage where VID=@id", village)) == 0, 10));
+                    Assert.True(WaitFor(() => Convert.ToInt32(Scalar("select HaveUpdate from BaseVillage where VID=@id", "id", village)) == 0, 10));
                     Assert.Empty(server.UploadedOf("ParkArea"));
                 }
                 finally
                 {
                     refused.Stop();
                 }
-                Assert.Equal(1, Convert.ToInt32(Scalar("select HaveUpdate from ParkArea where AreaID=@id", area)));
+                Assert.Equal(1, Convert.ToInt32(Scalar("select HaveUpdate from ParkArea where AreaID=@id", "id", area)));
 
                 server.Approved = true;
                 var task = new UploadBasedataTask();
@@ -148,7 +132,7 @@ namespace ParkSetting.Tests
                 try
                 {
                     Assert.True(WaitFor(() => server.UploadedOf("ParkArea").Any(r => (string)r["AreaID"] == area), 30));
-                    Assert.True(WaitFor(() => Convert.ToInt32(Scalar("select HaveUpdate from ParkArea where AreaID=@id", area)) == 0, 10));
+                    Assert.True(WaitFor(() => Convert.ToInt32(Scalar("select HaveUpdate from ParkArea where AreaID=@id", "id", area)) == 0, 10));
                 }
                 finally
                 {
@@ -168,8 +152,8 @@ namespace ParkSetting.Tests
 
             Assert.Equal(area, first.Single().RecordID);
             Assert.Equal(area, second.Single().RecordID);
-            Assert.Equal(1L, Convert.ToInt64(Scalar("select count(*) from ParkArea where AreaID=@id", area)));
-            Assert.Equal("新", Scalar("select AreaName from ParkArea where AreaID=@id", area));
+            Assert.Equal(1L, Convert.ToInt64(Scalar("select count(*) from ParkArea where AreaID=@id", "id", area)));
+            Assert.Equal("新", Scalar("select AreaName from ParkArea where AreaID=@id", "id", area));
         }
     }
 }

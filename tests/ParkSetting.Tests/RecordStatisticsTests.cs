@@ -13,6 +13,8 @@ using Common.Services.Park;
 using Common.Services.Statistics;
 using Xunit;
 
+using static ParkSetting.Tests.TestDb;
+
 namespace ParkSetting.Tests
 {
     /// <summary>
@@ -29,15 +31,6 @@ namespace ParkSetting.Tests
         private static string NewId() { return Guid.NewGuid().ToString("N"); }
 
         private static string NewPlate() { return "测" + NewId().Substring(0, 6).ToUpper(); }
-
-        private static void Sql(string sql, params object[] parameters)
-        {
-            using (DbOperator db = ConnectionManager.CreateReadConnection())
-            {
-                for (int i = 0; i < parameters.Length; i += 2) db.AddParameter((string)parameters[i], parameters[i + 1]);
-                db.ExecuteNonQuery(sql);
-            }
-        }
 
         private string CarType(BaseCarType baseType)
         {
@@ -74,7 +67,7 @@ namespace ParkSetting.Tests
             record.ExitGateID = gateId;
             record.ExitTime = time;
             Assert.True(ParkIORecordServices.ModifyIORecord(record, ref msg));
-            Sql("update ParkIORecord set ReleaseType=@ReleaseType where RecordID=@RecordID", "ReleaseType", releaseType, "RecordID", record.RecordID);
+            Execute("update ParkIORecord set ReleaseType=@ReleaseType where RecordID=@RecordID", "ReleaseType", releaseType, "RecordID", record.RecordID);
             return record;
         }
 
@@ -132,14 +125,14 @@ namespace ParkSetting.Tests
             try
             {
                 Assert.True(ParkIORecordServices.DelParkIORecord(oldest.RecordID));
-                Sql("update ParkIORecord set LastUpdateTime='2000-01-01' where RecordID=@RecordID", "RecordID", oldest.RecordID);
+                Execute("update ParkIORecord set LastUpdateTime='2000-01-01' where RecordID=@RecordID", "RecordID", oldest.RecordID);
                 Assert.Equal(before + 1, ParkIORecordServices.GetRecordCount(ref msg));
                 Assert.Equal(oldest.RecordID, ParkIORecordServices.GetEarliestRecord(ref msg).RecordID);
                 Assert.Equal("", msg);
             }
             finally
             {
-                Sql("delete from ParkIORecord where RecordID=@RecordID", "RecordID", oldest.RecordID);
+                Execute("delete from ParkIORecord where RecordID=@RecordID", "RecordID", oldest.RecordID);
             }
         }
 
@@ -175,7 +168,7 @@ namespace ParkSetting.Tests
             string temp = CarType(BaseCarType.Temporary), plate = NewPlate(), ended = NewId(), open = NewId();
             ParkIORecord record = In(plate, temp, NewId(), Day.AddHours(8));
             ParkIORecord outside = In(NewPlate(), temp, NewId(), Day.AddHours(9));
-            Sql(@"insert into ParkTimeseries(TimeseriesID,IORecordID,EnterTime,ExitTime,IsExit) values(@A,@IO,@T1,@T2,1);
+            Execute(@"insert into ParkTimeseries(TimeseriesID,IORecordID,EnterTime,ExitTime,IsExit) values(@A,@IO,@T1,@T2,1);
 insert into ParkTimeseries(TimeseriesID,IORecordID,EnterTime,IsExit) values(@B,@IO,@T3,0);
 insert into ParkInterim(RecordID,IORecordID,StartInterimTime) values(@C,@IO,@T3)", "A", ended, "B", open, "C", NewId(), "IO", record.RecordID,
                 "T1", Day.AddHours(9), "T2", Day.AddHours(10), "T3", Day.AddHours(11));
@@ -201,7 +194,7 @@ insert into ParkInterim(RecordID,IORecordID,StartInterimTime) values(@C,@IO,@T3)
         {
             string temp = CarType(BaseCarType.Temporary), goods = "煤" + NewId();
             ParkIORecord record = In(NewPlate(), temp, NewId(), Day.AddHours(8));
-            Sql(@"insert into ParkIORecordManagebook(IORecordID,PlateNumber,GoodsName,EntranceTime,TrafficVolume) values(@IO,@P,@G,@T,3)",
+            Execute(@"insert into ParkIORecordManagebook(IORecordID,PlateNumber,GoodsName,EntranceTime,TrafficVolume) values(@IO,@P,@G,@T,3)",
                 "IO", record.RecordID, "P", record.PlateNumber, "G", goods, "T", Day.AddHours(8));
             Func<string, List<ParkIORecordManagebook>> ledger = carTypeId => ParkIORecordExendServices.GetRecordManagebookWhitPageTab(Day, Day.AddDays(1), "", "", goods,
                 "", carTypeId, 50, 1, ref total);
@@ -237,7 +230,7 @@ insert into ParkInterim(RecordID,IORecordID,StartInterimTime) values(@C,@IO,@T3)
         public void HealthChecksByResultAndStaysOfAPlate()
         {
             string plate = NewPlate();
-            Sql(@"insert into ParkIORecordExend(IORecordID,PlateNumber,EntranceTime,NucleicAcidTime) values(@IO,@P,@T,24),(@IO,@P,@T,48)",
+            Execute(@"insert into ParkIORecordExend(IORecordID,PlateNumber,EntranceTime,NucleicAcidTime) values(@IO,@P,@T,24),(@IO,@P,@T,48)",
                 "IO", NewId(), "P", plate, "T", Day.AddHours(8));
             Assert.Equal(24, ParkIORecordExendServices.GetParkIORecordExendWhitPageTab(Day, Day.AddDays(1), "", plate, 24, 50, 1, ref total).Single().NucleicAcidTime);
             Assert.Equal(2, ParkIORecordExendServices.GetParkIORecordExendWhitPageTab(Day, Day.AddDays(1), "", plate, 0, 50, 1, ref total).Count);
@@ -260,7 +253,7 @@ insert into ParkInterim(RecordID,IORecordID,StartInterimTime) values(@C,@IO,@T3)
         public void OverstayFeesByPaymentState()
         {
             string zone = NewId(), paidIO = NewId(), unpaidIO = NewId();
-            Sql(@"insert into ChargeSeizeSeatFee(iorecordId,plateNo,zoneId,enterTime,eventType,totalTimeoutFee) values(@A,'测A1',@Z,@T,1,8),(@B,'测B1',@Z,@T,0,3)",
+            Execute(@"insert into ChargeSeizeSeatFee(iorecordId,plateNo,zoneId,enterTime,eventType,totalTimeoutFee) values(@A,'测A1',@Z,@T,1,8),(@B,'测B1',@Z,@T,0,3)",
                 "A", paidIO, "B", unpaidIO, "Z", zone, "T", Day.AddHours(8));
             Order(paidIO, OrderType.Temporary, OrderPayWay.PayWechat, 8, Day.AddHours(9));
             Func<int, int, List<ChargeSeizeSeatFee>> fees = (states, eventType) => ParkEventServices.GetChargeSeizeSeatFeeWhitPageTab(Day, Day.AddDays(1), "", "", zone,
@@ -329,7 +322,7 @@ insert into ParkInterim(RecordID,IORecordID,StartInterimTime) values(@C,@IO,@T3)
         public void EventsByTypeAndCorrectedPlates()
         {
             string gate = Booth()[1], deny = NewId();
-            Sql(@"insert into ParkEvent(RecordID,GateID,PlateNumber,EventID,RecTime) values(@A,@G,'测A1',@Pass,@T),(@B,@G,'测A2',@Pass,@T),(@C,@G,'测A3',@Deny,@T)",
+            Execute(@"insert into ParkEvent(RecordID,GateID,PlateNumber,EventID,RecTime) values(@A,@G,'测A1',@Pass,@T),(@B,@G,'测A2',@Pass,@T),(@C,@G,'测A3',@Deny,@T)",
                 "A", NewId(), "B", NewId(), "C", deny, "G", gate, "Pass", (int)ResultCode.VALID_PASS, "Deny", (int)ResultCode.DENY_CAR_IN, "T", Day.AddHours(8));
             Func<int, List<ParkEvent>> events = eventId => ParkEventServices.GetEventRecWhitPageTab(pkid, 50, 1, "", "", "", gate, eventId, Day, Day.AddDays(1), -1, "", ref total);
             Assert.Equal(3, events(-1).Count);
@@ -341,7 +334,7 @@ insert into ParkInterim(RecordID,IORecordID,StartInterimTime) values(@C,@IO,@T3)
             string temp = CarType(BaseCarType.Temporary);
             ParkIORecord corrected = In(NewPlate(), temp, gate, Day.AddHours(8));
             In(NewPlate(), temp, gate, Day.AddHours(8));
-            Sql("update ParkIORecord set OldPlateNumber='测Z9' where RecordID=@RecordID", "RecordID", corrected.RecordID);
+            Execute("update ParkIORecord set OldPlateNumber='测Z9' where RecordID=@RecordID", "RecordID", corrected.RecordID);
             Assert.Equal(corrected.RecordID, ParkIORecordServices.GetModifyIORecordWhitPageTab(pkid, Day, Day.AddDays(1), "", 50, 1, ref total, ref msg).Single().RecordID);
         }
 
@@ -354,7 +347,7 @@ insert into ParkInterim(RecordID,IORecordID,StartInterimTime) values(@C,@IO,@T3)
             In("月" + plate.Substring(1), CarType(BaseCarType.Month), "", Day.AddHours(7));
             string temp = CarType(BaseCarType.Temporary), area = NewId();
             ParkIORecord record = In(plate, temp, "", Day.AddHours(8), area);
-            Sql("update ParkIORecord set CarModelID='M1' where RecordID=@R", "R", record.RecordID);
+            Execute("update ParkIORecord set CarModelID='M1' where RecordID=@R", "R", record.RecordID);
             // a classic rule for the day: 5 for the first hour, then 2 a half hour
             Assert.True(ParkFeeRuleServices.Add(new ParkFeeRule { ParkingID = pkid, AreaID = area, CarTypeID = temp, CarModelID = "M1", RuleName = "标准", FeeType = FeeType.DayAndNight,
                 FeeRuleDetails = new List<ParkFeeRuleDetail> { new ParkFeeRuleDetail { StartTime = "08:00", EndTime = "20:00", LoopType = LoopType.ExcludeFreeAndFirst,
@@ -379,7 +372,7 @@ insert into ParkInterim(RecordID,IORecordID,StartInterimTime) values(@C,@IO,@T3)
             string[] booth = Booth();
             string user = NewId(), temp = CarType(BaseCarType.Temporary), month = CarType(BaseCarType.Month);
             DateTime start = Day.AddHours(8), end = Day.AddHours(16);
-            Sql("insert into ParkChangeshiftrecord(RecordID,BoxID,UserID,UserName,StartWorkTime,EndWorkTime) values(@R,@B,@U,'值班员',@S,@E)",
+            Execute("insert into ParkChangeshiftrecord(RecordID,BoxID,UserID,UserName,StartWorkTime,EndWorkTime) values(@R,@B,@U,'值班员',@S,@E)",
                 "R", NewId(), "B", booth[0], "U", user, "S", start, "E", end);
             ParkIORecord left = Out(In(NewPlate(), temp, booth[1], Day.AddHours(9)), booth[2], Day.AddHours(10), 1);
             In(NewPlate(), month, booth[1], Day.AddHours(11));

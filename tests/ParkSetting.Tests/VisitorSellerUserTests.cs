@@ -17,6 +17,8 @@ using Common.Services.Park;
 using Common.Services.Statistics;
 using Xunit;
 
+using static ParkSetting.Tests.TestDb;
+
 namespace ParkSetting.Tests
 {
     /// <summary>
@@ -30,16 +32,6 @@ namespace ParkSetting.Tests
         private static string NewId()
         {
             return Guid.NewGuid().ToString("N").Substring(0, 12);
-        }
-
-        /// <summary>Runs SQL with parameters given as name, value, name, value…</summary>
-        private static void Execute(string sql, params object[] parameters)
-        {
-            using (DbOperator db = ConnectionManager.CreateReadConnection())
-            {
-                for (int i = 0; i + 1 < parameters.Length; i += 2) db.AddParameter((string)parameters[i], parameters[i + 1]);
-                db.ExecuteNonQuery(sql);
-            }
         }
 
         private static VisitorInfo NewVisitor(string plate, string name)
