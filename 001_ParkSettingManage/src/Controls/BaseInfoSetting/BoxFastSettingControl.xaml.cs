@@ -37,6 +37,7 @@ namespace ParkSettingManage.Controls.BaseInfoSetting
         /// </summary>
         ObservableCollection<EnumContext> _Devicetypes = new ObservableCollection<EnumContext>();
         ObservableCollection<EnumContext> _Bktypes = new ObservableCollection<EnumContext>();
+        bool _Initializing = false;
 
         public BoxFastSettingControl()
         {
@@ -93,9 +94,8 @@ namespace ParkSettingManage.Controls.BaseInfoSetting
         private void LoadData()
         {
             IsEnabled = false;
-            // A site with no booth passes this check, so only more than one booth is rejected
-            // here.
-            if (ShareData.Boxs.Count > 1)
+            // Exactly one booth is required.
+            if (ShareData.Boxs.Count != 1)
             {
                 MessageHelper.Show("参数错误，请使用标准配置",MessageType.Error,5);
                 return;
@@ -142,7 +142,15 @@ namespace ParkSettingManage.Controls.BaseInfoSetting
             _OutGate = lstGate.Find(c => c.IoState == IoState.Out);
             _EnterDevice = enterdevices[0];
             _OutDevice = outdevices[0];
-            InitData();
+            _Initializing = true;
+            try
+            {
+                InitData();
+            }
+            finally
+            {
+                _Initializing = false;
+            }
         }
 
         private void InitData()
@@ -186,8 +194,8 @@ namespace ParkSettingManage.Controls.BaseInfoSetting
             {
                 return;
             }
-            // Skips selections made by the constructor and by InitData before the device is known.
-            if (_OutDevice == null)
+            // Skips selections made by the constructor before the device is known, and by InitData.
+            if (_OutDevice == null || _Initializing)
             {
                 return;
             }
@@ -201,7 +209,7 @@ namespace ParkSettingManage.Controls.BaseInfoSetting
             {
                 return;
             }
-            if (_EnterDevice == null)
+            if (_EnterDevice == null || _Initializing)
             {
                 return;
             }
@@ -283,10 +291,11 @@ namespace ParkSettingManage.Controls.BaseInfoSetting
             _EnterGate.BlueIsInOut = chkEnterBlueNoallow.IsChecked.Value;
             _EnterDevice.IpAddr = txtEnterCamaraIP.Text;
             _EnterDevice.IsSVoice = chkEnterSmartVoice.IsChecked.Value;
-            // Assumes a type is selected in each combo box; a null selection throws here, after
-            // earlier fields were already copied onto the objects.
-            _EnterDevice.DeviceType = (DeviceType)(cbEnterDeviceType.SelectedItem as EnumContext).EnumValue;
-            _EnterDevice.ControllerType = (DeviceTypeBK)(cbEnterBkType.SelectedItem as EnumContext).EnumValue;
+            // A combo box with no selection keeps the stored type.
+            if (cbEnterDeviceType.SelectedItem != null)
+                _EnterDevice.DeviceType = (DeviceType)(cbEnterDeviceType.SelectedItem as EnumContext).EnumValue;
+            if (cbEnterBkType.SelectedItem != null)
+                _EnterDevice.ControllerType = (DeviceTypeBK)(cbEnterBkType.SelectedItem as EnumContext).EnumValue;
             _EnterGate.IsEnterConfirm = chkEnterAutoConfirm.IsChecked.Value ? YesOrNo.Y : YesOrNo.N;
 
             _OutGate.GateName = txtOutGateName.Text;
@@ -298,8 +307,10 @@ namespace ParkSettingManage.Controls.BaseInfoSetting
             _OutGate.BlueIsInOut = chkOutBlueNoallow.IsChecked.Value;
             _OutDevice.IpAddr = txtOutCamaraIP.Text;
             _OutDevice.IsSVoice = chkOutSmartVoice.IsChecked.Value;
-            _OutDevice.DeviceType = (DeviceType)(cbOutDeviceType.SelectedItem as EnumContext).EnumValue;
-            _OutDevice.ControllerType = (DeviceTypeBK)(cbOutBkType.SelectedItem as EnumContext).EnumValue;
+            if (cbOutDeviceType.SelectedItem != null)
+                _OutDevice.DeviceType = (DeviceType)(cbOutDeviceType.SelectedItem as EnumContext).EnumValue;
+            if (cbOutBkType.SelectedItem != null)
+                _OutDevice.ControllerType = (DeviceTypeBK)(cbOutBkType.SelectedItem as EnumContext).EnumValue;
             _OutGate.IsEnterConfirm = chkOutAutoConfirm.IsChecked.Value ? YesOrNo.Y : YesOrNo.N;
             // The five updates run independently, so one failure does not stop the others and a
             // partial save is possible; every failure message is joined into one string.
