@@ -216,7 +216,7 @@ namespace ParkSettingManage.Controls
                 // After a successful charge the fine is appended to the reason and the end date
                 // moves 30 days later; both only take effect when the user then saves.
                 this.txtReason.Text = this.txtReason.Text + "罚款:"+  txtChargeFee.Text.ToDecimal().ToString()+"元";
-                if (this.dtEndTime != null)
+                if (this.dtEndTime != null && this.dtEndTime.Value != null)
                 {
                     dtEndTime.Value = dtEndTime.Value.Value.AddDays(30);
                 }
