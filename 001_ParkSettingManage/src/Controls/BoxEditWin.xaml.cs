@@ -240,12 +240,12 @@ namespace ParkSettingManage.Controls
 
         /// <summary>
         /// Only the change to ticked is confirmed; unticking passes silently. The
-        /// hardware-acceleration box is also wired to this handler, but it tests only
-        /// chkSameInOutRev.
+        /// hardware-acceleration box is also wired to this handler, but only clicks on
+        /// chkSameInOutRev are acted on.
         /// </summary>
         private void chkSameInOutRev_Click(object sender, RoutedEventArgs e)
         {
-            if (this.chkSameInOutRev.IsChecked.Value == false)
+            if (sender != this.chkSameInOutRev || this.chkSameInOutRev.IsChecked.Value == false)
             {
                 return;
             }
