@@ -107,6 +107,7 @@ namespace ParkSettingManage.Controls
             this.FilePath = txtPath.Text;
             this.CarModelID = item.CarModelID;
             this.CarTypeID = cari.CarTypeID;
+            this.GateVisible = spGate.Visibility == Visibility.Visible;
 
             Thread t = new Thread(new ThreadStart(DoTask));
             // A background thread does not keep the process alive if the application closes during
@@ -119,9 +120,10 @@ namespace ParkSettingManage.Controls
         string FilePath = "";
         string CarModelID = "";
         string CarTypeID = "";
+        bool GateVisible = false;
 
         /// <summary>
-        /// Runs on a background thread, so it reads only the file path and IDs copied in
+        /// Runs on a background thread, so it reads only the file path, IDs and gate flag copied in
         /// btnSave_Click and reaches controls only through Dispatcher.BeginInvoke. Each row is
         /// handled on its own: a failure is logged for that row and the loop moves on to the next
         /// one.
@@ -297,7 +299,7 @@ namespace ParkSettingManage.Controls
 
             string gateid = "";
 
-            if (spGate.Visibility == Visibility.Visible)
+            if (this.GateVisible)
             {
                 // Gates are stored only when the panel is visible, which happens only for
                 // temporary car types. The checked gate IDs are joined with commas, and an empty
