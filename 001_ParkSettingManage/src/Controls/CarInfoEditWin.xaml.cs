@@ -756,6 +756,10 @@ namespace ParkSettingManage.Controls
             {
                 model.CarbitID = _currParkCarBit.RecordID;
             }
+            else
+            {
+                model.CarbitID = "";
+            }
             BaseDept selectDept = cbdepts.SelectedItem as BaseDept;
             // The end date is read from the picker even when editing, where its row is hidden;
             // there it keeps the loaded EndDate unless the car type handler reset it to now.
@@ -1205,8 +1209,7 @@ namespace ParkSettingManage.Controls
 
         private void btnDeleteCarbit_Click(object sender, RoutedEventArgs e)
         {
-            // The lot fields stay locked and filled after removal; CarbitID is no longer set on
-            // save, but a value loaded into the model stays.
+            // The lot fields stay locked and filled after removal; CarbitID is cleared on save.
             _currParkCarBit = null;
             lbbelongCarbit.Text = "";
         }
