@@ -164,7 +164,7 @@ namespace ParkSettingManage.Controls.CarManageSetting
             //绑定
             int totalcount = 0;
             // The pager supplies page size and page number. totalcount comes back by ref and
-            // drives the pager's page count. Later "export all" calls reuse that RecordCount.
+            // drives the pager's page count.
             var data = ParkGrantServices.QueryPage(GetQueryCondition(), myDataPager.PageSize, myDataPager.CurrentPage, ref totalcount);
             myDataPager.RecordCount = totalcount;
             foreach (var item in data)
@@ -876,10 +876,11 @@ namespace ParkSettingManage.Controls.CarManageSetting
         {
             ObservableCollection<ParkGrantView> _lstview = new ObservableCollection<ParkGrantView>();
             int totalcount = 0;
-            // Page size is set to the record count from the last LoadData, and the page number is
-            // 1. This fetches every matching row in one page, but it uses the count as of the last
-            // query.
-            var data = ParkGrantServices.QueryPage(GetQueryCondition(), myDataPager.RecordCount, 1, ref totalcount);
+            // The current filter is counted first, then page size is set to that count and the
+            // page number is 1. This fetches every matching row in one page.
+            var exportCondition = GetQueryCondition();
+            ParkGrantServices.QueryPage(exportCondition, 1, 1, ref totalcount);
+            var data = ParkGrantServices.QueryPage(exportCondition, Math.Max(totalcount, 1), 1, ref totalcount);
             foreach (var item in data)
             {
                 var model = this._ParkCarModels.Find(c => c.CarModelID == item.CarModelID);
@@ -1128,7 +1129,9 @@ namespace ParkSettingManage.Controls.CarManageSetting
             ObservableCollection<ParkGrantView> _lstview = new ObservableCollection<ParkGrantView>();
             int totalcount = 0;
             // Same single-page fetch as btnExportAll, restricted to register type 0.
-            var data = ParkGrantServices.QueryPage(GetQueryCondition(0), myDataPager.RecordCount, 1, ref totalcount);
+            var exportCondition = GetQueryCondition(0);
+            ParkGrantServices.QueryPage(exportCondition, 1, 1, ref totalcount);
+            var data = ParkGrantServices.QueryPage(exportCondition, Math.Max(totalcount, 1), 1, ref totalcount);
             foreach (var item in data)
             {
                 var type = this._ParkCarTypes.Find(c => c.CarTypeID == item.CarTypeID);
@@ -1223,7 +1226,9 @@ namespace ParkSettingManage.Controls.CarManageSetting
             ObservableCollection<ParkGrantView> _lstview = new ObservableCollection<ParkGrantView>();
             int totalcount = 0;
             // Same single-page fetch, restricted to register type 1.
-            var data = ParkGrantServices.QueryPage(GetQueryCondition(1), myDataPager.RecordCount, 1, ref totalcount);
+            var exportCondition = GetQueryCondition(1);
+            ParkGrantServices.QueryPage(exportCondition, 1, 1, ref totalcount);
+            var data = ParkGrantServices.QueryPage(exportCondition, Math.Max(totalcount, 1), 1, ref totalcount);
             foreach (var item in data)
             {
                 var type = this._ParkCarTypes.Find(c => c.CarTypeID == item.CarTypeID);
