@@ -288,10 +288,15 @@ namespace ParkSettingManage.Controls.CarManageSetting
         }
 
         /// <summary>
-        /// Adding and editing groups perform no permission check here, unlike the space actions.
+        /// Adding and editing groups use the same permission codes as the space actions.
         /// </summary>
         private void btnAddGroup_Click(object sender, RoutedEventArgs e)
         {
+            if (!SysRoleAuthorizeServices.CheckUserAuthorize(ShareData.LoginUser.RecordID, "PK01020601"))
+            {
+                MessageHelper.Show(Common.Core.LanguagerManager.GetLngValue("ln_ctr_nopermissiontoedit", "你无权进行此操作"), Framework.Utils.Enums.MessageType.Error);
+                return;
+            }
             EditCarBitGroupWin win = new EditCarBitGroupWin();
             win.Owner = ShareData.MainWindow;
             win.ShowDialog();
@@ -300,6 +305,11 @@ namespace ParkSettingManage.Controls.CarManageSetting
 
         private void btnModifyGroup_Click(object sender, RoutedEventArgs e)
         {
+            if (!SysRoleAuthorizeServices.CheckUserAuthorize(ShareData.LoginUser.RecordID, "PK01020602"))
+            {
+                MessageHelper.Show(Common.Core.LanguagerManager.GetLngValue("ln_ctr_nopermissiontoedit", "你无权进行此操作"), Framework.Utils.Enums.MessageType.Error);
+                return;
+            }
             // Only the first selected group is edited.
             if (this.lblotGroup.SelectedItem == null) return;
             var curobj = this.lblotGroup.SelectedItem as ParkCarBitGroup;
