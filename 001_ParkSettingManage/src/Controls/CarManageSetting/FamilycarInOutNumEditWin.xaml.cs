@@ -104,12 +104,18 @@ namespace ParkSettingManage.Controls.CarManageSetting
                 return;
             }
 
+            if (!dateStart.Value.HasValue || !datesEnd.Value.HasValue)
+            {
+                MessageHelper.Show("请选择开始和结束日期");
+                return;
+            }
+
             if (_FamilyCarInOutNum == null)
             {
                 FamilyCarInOutNum familyCarInOutNum = new FamilyCarInOutNum();
                 familyCarInOutNum.PKID = ShareData.Parkinfo.PKID;
                 familyCarInOutNum.GID = plate.GID;
-                // Value.Value assumes both date pickers hold a date and throws if one is cleared.
+                // Both date pickers were checked above to hold a date.
                 familyCarInOutNum.StartDate =dateStart.Value.Value;
                 familyCarInOutNum.EndDate = datesEnd.Value.Value;
                 familyCarInOutNum.InOutNum = txtCanEnterday.Text.ToInt();
