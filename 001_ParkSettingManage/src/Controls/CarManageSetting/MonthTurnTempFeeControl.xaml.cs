@@ -171,6 +171,15 @@ namespace ParkSettingManage.Controls.CarManageSetting
             orders.OrderType = OrderType.缴费;
             orders.UserID = ShareData.LoginUser.RecordID;
             orders.Remark = "月卡转临停后结算";
+            // The row holds display-scaled amounts; store them at their original scale.
+            var feeScale = ShareData.LoginUser.DisPlayFeeScale;
+            if (feeScale != 0)
+            {
+                orders.Amount = orders.Amount / feeScale;
+                orders.DiscountAmount = orders.DiscountAmount / feeScale;
+                orders.UnPayAmount = orders.UnPayAmount / feeScale;
+                orders.PayAmount = orders.PayAmount / feeScale;
+            }
             string message = "";
             bool result = ParkOrderServices.ModifyOrder(orders, ref message);
             if (result)
