@@ -81,9 +81,15 @@ namespace ParkSettingManage.Controls
             else
             {
                 // Gate ids are joined with commas, for example "3,7,12". If "all" is unticked and
-                // no gate is checked, the list is also empty and goes out in the same form as
-                // "all".
+                // no gate is checked, the list would be empty like "all", so the user is asked to
+                // choose a gate instead.
                 gateIds = _ParkGates.FindCollection(g => g.IsChecked).Join(",", g => g.GateID);
+                if (string.IsNullOrEmpty(gateIds))
+                {
+                    this.IsEnabled = true;
+                    MessageHelper.Show(LanguagerManager.GetLngValue("ln_ctr_PleaseChoosegate", "请选择通道."), MessageType.Error);
+                    return;
+                }
             }
 
             if (MessageHelper.MessageYesNo(ShareData.MainWindow, LanguagerManager.GetLngValue("ln_ctr_suretocontinue", "确定要批量设置通道权限么吗？")) != MessageBoxResult.Yes)
