@@ -71,7 +71,11 @@ namespace ParkSettingManage.Controls.DerateSetting
         private void BindData()
         {
             _ParkOrders.Clear();
-            // Value.Value throws if a date picker is cleared.
+            // A cleared date picker leaves no range to query.
+            if (!datestart.Value.HasValue || !dateend.Value.HasValue)
+            {
+                return;
+            }
             dateStart = datestart.Value.Value;
             dateEnd = dateend.Value.Value;
 
