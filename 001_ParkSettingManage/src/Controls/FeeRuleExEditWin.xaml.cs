@@ -219,6 +219,7 @@ namespace ParkSettingManage.Controls
             model.CarTypeId = (cbCarType.SelectedItem as ParkCarType).CarTypeID;
             model.CrossRegionalRule = (CalculateParkingFeeRule)(cbCrossAreeChType.SelectedItem as EnumContext).EnumValue;
             model.CrossUnitDayRule = (CalculateParkingFeeRule)(cbCrossUtilDayChType.SelectedItem as EnumContext).EnumValue;
+            model.CrossUnitDayPattern = (FeeType)(cbCrossDayModel.SelectedItem as EnumContext).EnumValue;
             // Index 0 (否) maps to no, and any other index maps to yes.
             model.CrossUnitDayFillTime = cbCrossUtilDayBushi.SelectedIndex == 0 ? YesOrNo.N : YesOrNo.Y;
         }
