@@ -33,6 +33,7 @@ namespace ParkSettingManage.Controls
                 // IoState.Enter is 1 and Exit is 2; UpdateModel reverses it by index 0 → Enter,
                 // anything else → Exit.
                 cbIoState.SelectedIndex = (int)model.IoState - 1;
+                txtGateName.Text = model.GateName;
                 chkTempInout.IsChecked = model.IsTempInOut == YesOrNo.Y;
                 chkAuthID.IsChecked = model.IsNeedCapturePaper;
                 chkAutoConfirm.IsChecked = model.IsEnterConfirm == YesOrNo.Y;
@@ -229,6 +230,7 @@ namespace ParkSettingManage.Controls
 
             // The name is only replaced while it is empty or still begins with the booth name, so
             // a custom name typed by the user is kept.
+            chkAutoConfirmrelease.Visibility = cbIoState.SelectedIndex == 0 ? Visibility.Collapsed : Visibility.Visible;
             if (!(this.txtGateName.Text.StartsWith(txtBoxName.Text) || txtGateName.Text.IsEmpty()))
             {
                 return;
