@@ -30,6 +30,7 @@ namespace ParkSettingManage.Controls.LogSetting
         int currentPage;
         SysUser operatorUser;
         String platenumber = "";
+        Thread queryThread;
         public OperatorLogControl()
         {
             InitializeComponent();
@@ -65,8 +66,13 @@ namespace ParkSettingManage.Controls.LogSetting
 
         private void BindData()
         {
+            // Both date pickers must hold a value; otherwise the query does not run.
+            if (!datestart.Value.HasValue || !dateend.Value.HasValue)
+            {
+                MessageHelper.Show("请选择开始时间和结束时间");
+                return;
+            }
             _OperateLogs.Clear();
-            // Both date pickers must hold a value, or .Value throws InvalidOperationException.
             this.dateStart = datestart.Value.Value;
             this.dateEnd = dateend.Value.Value;
             this.pageSize = this.myDataPager.PageSize;
@@ -78,10 +84,12 @@ namespace ParkSettingManage.Controls.LogSetting
             // A background thread does not keep the process alive after the window closes.
             Thread th = new Thread(DoBindData);
             th.IsBackground = true;
+            queryThread = th;
             th.Start();
         }
         private void DoBindData()
         {
+            Thread current = Thread.CurrentThread;
             try
             {
                 int pagecount = 0;
@@ -92,6 +100,7 @@ namespace ParkSettingManage.Controls.LogSetting
                (
                    delegate
                    {
+                       if (queryThread != current) return;
                        myDataPager.RecordCount = pagecount;
                    }
                ));
@@ -103,6 +112,7 @@ namespace ParkSettingManage.Controls.LogSetting
                          {
                              // This runs on the UI thread because _SysUsers belongs to it. A log
                              // whose account matches no user keeps its existing OperatorName.
+                             if (queryThread != current) return;
                              SysUser user = _SysUsers.Find(c => c.UserAccount == item.Operator);
                              if (user != null)
                                  item.OperatorName = user.UserName;
@@ -114,6 +124,7 @@ namespace ParkSettingManage.Controls.LogSetting
                  (
                      delegate
                      {
+                         if (queryThread != current) return;
                          logingwait.Visibility = Visibility.Collapsed;
                      }
                  ));
@@ -126,6 +137,7 @@ namespace ParkSettingManage.Controls.LogSetting
                      (
                          delegate
                          {
+                             if (queryThread != current) return;
                              logingwait.Visibility = Visibility.Collapsed;
                          }
                      ));
