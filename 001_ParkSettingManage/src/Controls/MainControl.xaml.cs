@@ -113,11 +113,11 @@ namespace ParkSettingManage.Controls
 
 
 
-                    // One hour between checks. The sleep is inside the try, so after an exception
-                    // the next pass starts without this wait.
+                    // One hour between checks. After an exception the catch waits the same hour
+                    // before the next pass.
                     Thread.Sleep(3600000);
                 }
-                catch { }
+                catch { Thread.Sleep(3600000); }
 
             }
 
