@@ -88,6 +88,7 @@ namespace ParkSettingManage.Controls.RecordSetting
         #endregion
         private string carBitNo = "";
         private int states = 0;
+        private Thread _bindThread;
         private void button1_Click(object sender, RoutedEventArgs e)
         {
             BindData();
@@ -117,11 +118,13 @@ namespace ParkSettingManage.Controls.RecordSetting
             // first; the worker must not read controls that belong to the UI thread.
             Thread th = new Thread(DoBindData);
             th.IsBackground = true;
+            _bindThread = th;
             th.Start();
         }
         private void DoBindData()
         {
 
+            var self = Thread.CurrentThread;
             int pageCount = 0;
             var jllist = ParkEventServices.GetChargeSeizeSeatFeeWhitPageTab(dateStart, dateEnd, carBitNo, platenumber, zonedid, states, eventType, pageSize, currentPage,
                 ref pageCount);
@@ -129,6 +132,7 @@ namespace ParkSettingManage.Controls.RecordSetting
             // count.
             Dispatcher.BeginInvoke(new Action(() =>
             {
+                if (self != _bindThread) return;
                 myDataPager.RecordCount = pageCount;
             }));
             string ex = "";
@@ -148,6 +152,7 @@ namespace ParkSettingManage.Controls.RecordSetting
                 // ObservableCollection bound to the grid may only change on the dispatcher thread.
                 Dispatcher.BeginInvoke(new Action(() =>
                 {
+                    if (self != _bindThread) return;
                     _ChargeSeizeSeatFees.Add(item);
                 }));
             }
@@ -155,6 +160,7 @@ namespace ParkSettingManage.Controls.RecordSetting
             // the dispatcher queue.
             Dispatcher.BeginInvoke(new Action(() =>
             {
+                if (self != _bindThread) return;
                 logingwait.Visibility = Visibility.Collapsed;
             }));
         }
