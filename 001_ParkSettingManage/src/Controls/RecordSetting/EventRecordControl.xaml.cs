@@ -434,6 +434,10 @@ namespace ParkSettingManage.Controls.RecordSetting
         /// </summary>
         private void btnExportAll_Click(object sender, RoutedEventArgs e)
         {
+            if (carType == null || carModel == null || currinGate == null)
+            {
+                return;
+            }
             int pageCount = 0;
             List<ParkEvent> ParkEvents = ParkEventServices.GetEventRecWhitPageTab(ParkSetting.Common.ShareData.Parkinfo.PKID, myDataPager.RecordCount, 1, carType.CarTypeID, carModel.CarModelID, "", currinGate.GateID, eventID, dateStart, dateEnd,-1, platenumber, ref pageCount);
             foreach (var item in ParkEvents)
@@ -676,6 +680,10 @@ namespace ParkSettingManage.Controls.RecordSetting
         /// </summary>
         private void btnHandExportAll_Click(object sender, RoutedEventArgs e)
         {
+            if (currinGateHand == null)
+            {
+                return;
+            }
             int pageCount = 0;
             int eventType = (int)ResultCode.BARRIER_GATE_OPEN;
             if (!isHandOpen)
