@@ -805,6 +805,11 @@ namespace ParkSettingManage.Controls.RecordSetting
 
         private void btnExportAllModifyPlate_Click(object sender,RoutedEventArgs e)
         {
+            if (currinGate == null || currOutGate == null || carType == null || carModel == null)
+            {
+                MessageHelper.Show("请先查询",MessageType.Info);
+                return;
+            }
             int pageCount = 0;
             string errormsg = "";
             string currInGateId = "";
@@ -934,6 +939,11 @@ namespace ParkSettingManage.Controls.RecordSetting
 
         private void btnExportConDept_Click(object sender,RoutedEventArgs e)
         {
+            if (currinGate == null || currOutGate == null || carType == null || carModel == null)
+            {
+                MessageHelper.Show("请先查询",MessageType.Info);
+                return;
+            }
             int pageCount = 0;
             string errormsg = "";
             string currInGateId = "";
