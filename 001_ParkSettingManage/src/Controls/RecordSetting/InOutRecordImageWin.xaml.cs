@@ -45,11 +45,11 @@ namespace ParkSettingManage.Controls.RecordSetting
         private void LoadEnterImage(string path)
         {
             // A leading backslash would make Path.Combine treat the path as rooted and drop the
-            // image folder. The Substring also removes the last character, so "\a\b.jpg" becomes
-            // "a\b.jp".
+            // image folder. The Substring removes only that backslash, so "\a\b.jpg" becomes
+            // "a\b.jpg".
             if (path.StartsWith("\\"))
             {
-                path = path.Substring(1, path.Length - 2);
+                path = path.Substring(1, path.Length - 1);
             }
             string picpath = System.IO.Path.Combine(ShareData.Parkinfo.ImagePath, path.Replace("\\", "\\"));
             // A missing file is skipped without error, and the image keeps whatever source it had
@@ -66,11 +66,10 @@ namespace ParkSettingManage.Controls.RecordSetting
         /// <param name="path"></param>
         private void LoadExitImage(string path)
         {
-            // Same trimming as for the entry image: the leading backslash and also the final
-            // character are removed.
+            // Same trimming as for the entry image: only the leading backslash is removed.
             if (path.StartsWith("\\"))
             {
-                path = path.Substring(1, path.Length - 2);
+                path = path.Substring(1, path.Length - 1);
             }
             string picpath = System.IO.Path.Combine(ShareData.Parkinfo.ImagePath, path.Replace("\\", "\\"));
             if (File.Exists(picpath))
