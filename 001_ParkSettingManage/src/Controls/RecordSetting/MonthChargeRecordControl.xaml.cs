@@ -165,9 +165,8 @@ namespace ParkSettingManage.Controls.RecordSetting
                             p.CarTypeName = ShareData.CarTypes[p.CarTypeID].CarTypeName;
                         }
                         p.PayWayName = EnumHelper.GetDescription(p.PayWay);
-                        // Amounts are scaled for display in place. That means the page export
-                        // writes scaled values, while export-all writes the service values
-                        // unscaled.
+                        // Amounts are scaled for display in place, so the page export writes
+                        // scaled values, as export-all does.
                         p.Amount = p.Amount * ShareData.LoginUser.DisPlayFeeScale;
                         p.DiscountAmount= p.DiscountAmount * ShareData.LoginUser.DisPlayFeeScale;
                         p.UnPayAmount = p.UnPayAmount * ShareData.LoginUser.DisPlayFeeScale;
@@ -245,14 +244,18 @@ namespace ParkSettingManage.Controls.RecordSetting
             // Asks for one page sized to the last known record count, which should return every
             // match. If no search has run yet, the count and filters are still at their defaults.
             var pag = StatisticsServices.Search_CardExtension(s, myDataPager.RecordCount, 1);
-            // Only the car type name is filled in here. Pay-way names and fee scaling are not
-            // applied, unlike the grid.
+            // Car type names, pay-way names and fee scaling are applied the same way as the grid.
             foreach (var p in pag.OrderList)
             {
                 if (!StringExtensions.IsEmpty(p.CarTypeID) && ShareData.CarTypes.ContainsKey(p.CarTypeID))
                 {
                     p.CarTypeName = ShareData.CarTypes[p.CarTypeID].CarTypeName;
                 }
+                p.PayWayName = EnumHelper.GetDescription(p.PayWay);
+                p.Amount = p.Amount * ShareData.LoginUser.DisPlayFeeScale;
+                p.DiscountAmount = p.DiscountAmount * ShareData.LoginUser.DisPlayFeeScale;
+                p.UnPayAmount = p.UnPayAmount * ShareData.LoginUser.DisPlayFeeScale;
+                p.PayAmount = p.PayAmount * ShareData.LoginUser.DisPlayFeeScale;
             }
             ExportToexcel(pag.OrderList);
         }
