@@ -235,6 +235,10 @@ namespace ParkSettingManage.Controls.RecordSetting
             {
                 return;
             }
+            if (item.IORecord == null)
+            {
+                return;
+            }
             Clipboard.SetDataObject(item.IORecord.PlateNumber);
         }
 
