@@ -128,7 +128,7 @@ namespace ParkSettingManage.Controls.RecordSetting
 
         /// <summary>
         /// Runs on a background thread and reaches the UI only through Dispatcher.BeginInvoke.
-        /// Every path queues hiding the wait indicator, except an exception thrown by the query
+        /// Every path queues hiding the wait indicator, including an exception thrown by the query
         /// itself.
         /// </summary>
         private void DoBindData()
@@ -149,7 +149,19 @@ namespace ParkSettingManage.Controls.RecordSetting
             }
 
             // pageCount is filled by ref and handed to the pager as RecordCount.
-            List<ParkIORecordExend> ioRecord = ParkIORecordExendServices.GetParkIORecordExendWhitPageTab(dateStart, dateEnd, GateID, platenumber, NucleacidTime, pageSize, currentPage, ref pageCount);
+            List<ParkIORecordExend> ioRecord;
+            try
+            {
+                ioRecord = ParkIORecordExendServices.GetParkIORecordExendWhitPageTab(dateStart, dateEnd, GateID, platenumber, NucleacidTime, pageSize, currentPage, ref pageCount);
+            }
+            catch
+            {
+                this.Dispatcher.BeginInvoke(new Action(() =>
+                {
+                    this.logingwait.Visibility = System.Windows.Visibility.Hidden;
+                }));
+                return;
+            }
             this.Dispatcher.BeginInvoke(new Action(() =>
             {
                 this.myDataPager.RecordCount = pageCount;
