@@ -360,7 +360,8 @@ namespace ParkSettingManage.Controls.RecordSetting
                 DiffAmount = IsDifforder,
                 OutOperator = operatorid,
                 ReleaseType = releaseType,
-                ReportType = ReportType.TempPay
+                ReportType = ReportType.TempPay,
+                OrderAmount = AmountMoney
             };
             // Uses the record count of the last search as the page size and asks for page 1, so
             // every matching row comes back in one page. The filters come from the fields captured
@@ -368,6 +369,10 @@ namespace ParkSettingManage.Controls.RecordSetting
             Pagination pagination = StatisticsServices.Search_TempPays(Params, myDataPager.RecordCount, 1);
             foreach (ParkOrder item in pagination.OrderList)
             {
+                item.Amount = item.Amount * ShareData.LoginUser.DisPlayFeeScale;
+                item.DiscountAmount = item.DiscountAmount * ShareData.LoginUser.DisPlayFeeScale;
+                item.UnPayAmount = item.UnPayAmount * ShareData.LoginUser.DisPlayFeeScale;
+                item.PayAmount = item.PayAmount * ShareData.LoginUser.DisPlayFeeScale;
                 if (item.ReleaseType == 0)
                 {
                     item.StrReleaseType = "正常放行";
@@ -459,6 +464,10 @@ namespace ParkSettingManage.Controls.RecordSetting
             Pagination pagination = StatisticsServices.Search_TempPays(Params, myDataPagerex.RecordCount, 1);
             foreach (ParkOrder item in pagination.OrderList)
             {
+                item.Amount = item.Amount * ShareData.LoginUser.DisPlayFeeScale;
+                item.DiscountAmount = item.DiscountAmount * ShareData.LoginUser.DisPlayFeeScale;
+                item.UnPayAmount = item.UnPayAmount * ShareData.LoginUser.DisPlayFeeScale;
+                item.PayAmount = item.PayAmount * ShareData.LoginUser.DisPlayFeeScale;
                 item.PayWayName = EnumHelper.GetDescription(item.PayWay);
                 if (item.PayAmount <= 0 && item.DiscountAmount > 0)
                 {
