@@ -317,6 +317,10 @@ namespace ParkSettingManage.Controls.RecordSetting
             Common.Entities.Other.Pagination Pagination = Common.Services.Statistics.StatisticsServices.Search_RechargePays(ins, myDataPager.RecordCount, 1);
             foreach (var item in Pagination.OrderList)
             {
+                item.Amount = item.Amount * ShareData.LoginUser.DisPlayFeeScale;
+                item.DiscountAmount = item.DiscountAmount * ShareData.LoginUser.DisPlayFeeScale;
+                item.UnPayAmount = item.UnPayAmount * ShareData.LoginUser.DisPlayFeeScale;
+                item.PayAmount = item.PayAmount * ShareData.LoginUser.DisPlayFeeScale;
                 if (item.ReleaseType == 0)
                 {
                     item.StrReleaseType = "正常放行";
@@ -355,8 +359,8 @@ namespace ParkSettingManage.Controls.RecordSetting
             headerMappings.Add("CarModelName", "车型");
             headerMappings.Add("Operator", "操作人");
             headerMappings.Add("Remark", "备注");
-            // Amounts here are exported as returned by the service, without the DisPlayFeeScale
-            // multiplication applied to the grid, so they can differ from what the screen shows.
+            // Amounts here are exported with the same DisPlayFeeScale multiplication applied to
+            // the grid, so they match what the screen shows.
             ExcelHelperEx.ExportToExcel(Pagination.OrderList, headerMappings.ToList(), "储值车缴费", null);
 
         }
