@@ -160,7 +160,7 @@ namespace ParkSettingManage.Controls.RecordSetting
                             item.PayWayName = EnumHelper.GetDescription(item.PayWay);
                             // The amounts are scaled only for display. For example, an Amount of
                             // 100 with DisPlayFeeScale 0.01 shows as 1. The export-all path reads
-                            // fresh data and never applies this scale.
+                            // fresh data and applies the same scale itself.
                             item.Amount = item.Amount*ShareData.LoginUser.DisPlayFeeScale;
                             item.DiscountAmount = item.DiscountAmount * ShareData.LoginUser.DisPlayFeeScale;
                             item.UnPayAmount = item.UnPayAmount * ShareData.LoginUser.DisPlayFeeScale;
@@ -245,6 +245,14 @@ namespace ParkSettingManage.Controls.RecordSetting
             // holds every matching row. The filters are the values captured by the last BindData,
             // not what the controls currently show.
             Pagination page = StatisticsServices.Search_CardRecharge(inParams, this.myDataPager.RecordCount, 1);
+            foreach (var item in page.OrderList)
+            {
+                item.PayWayName = EnumHelper.GetDescription(item.PayWay);
+                item.Amount = item.Amount * ShareData.LoginUser.DisPlayFeeScale;
+                item.DiscountAmount = item.DiscountAmount * ShareData.LoginUser.DisPlayFeeScale;
+                item.UnPayAmount = item.UnPayAmount * ShareData.LoginUser.DisPlayFeeScale;
+                item.PayAmount = item.PayAmount * ShareData.LoginUser.DisPlayFeeScale;
+            }
 
             // Keys are property names of the exported orders, and values are the Excel column
             // headers. The order of entries sets the column order.
