@@ -83,8 +83,9 @@ namespace ParkSettingManage.Controls.StatisticsSetting
             // from an earlier one.
             _Statistics_Gathers.Clear();
             // The picker values are copied into fields on the UI thread, because the worker thread
-            // cannot read the controls. A cleared picker makes .Value throw here before the thread
+            // cannot read the controls. A cleared picker ends the query here before the thread
             // starts.
+            if (!datestart.Value.HasValue || !dateend.Value.HasValue) return;
             dateStart = datestart.Value.Value;
             dateEnd = dateend.Value.Value;
             logingwait.Visibility = System.Windows.Visibility.Visible;
