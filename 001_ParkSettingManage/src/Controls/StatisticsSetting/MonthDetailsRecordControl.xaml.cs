@@ -24,6 +24,7 @@ namespace ParkSettingManage.Controls.StatisticsSetting
         private DateTime dateStart;
         private DateTime dateEnd;
         private ObservableCollection<Statistics_Gather> _Statistics_Gathers = new ObservableCollection<Statistics_Gather>();
+        private bool _querying;
 
         public MonthDetailsRecordControl()
         {
@@ -66,6 +67,9 @@ namespace ParkSettingManage.Controls.StatisticsSetting
         }
         private void BindData()
         {
+            if (_querying) return;
+            if (!datestart.Value.HasValue || !dateend.Value.HasValue) return;
+            _querying = true;
             // The old rows are cleared before the new query starts, so results from two queries do
             // not mix in one grid.
             _Statistics_Gathers.Clear();
@@ -97,6 +101,7 @@ namespace ParkSettingManage.Controls.StatisticsSetting
                     this.Dispatcher.BeginInvoke(new Action(() =>
                     {
                         logingwait.Visibility = Visibility.Collapsed;
+                        _querying = false;
                         MessageHelper.Show("查询时间跨度不能超过一年", Framework.Utils.Enums.MessageType.Question, 5);
                     }));
                     return;
@@ -131,6 +136,7 @@ namespace ParkSettingManage.Controls.StatisticsSetting
             this.Dispatcher.BeginInvoke(new Action(() =>
             {
                 logingwait.Visibility = Visibility.Collapsed;
+                _querying = false;
             }));
         }
         /// <summary>
