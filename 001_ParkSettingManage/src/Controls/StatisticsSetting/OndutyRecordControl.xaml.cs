@@ -122,8 +122,12 @@ namespace ParkSettingManage.Controls.StatisticsSetting
         void BindData()
         {
             _Statistics_ChangeShifts.Clear();
-            // Value.Value assumes both pickers hold a date. This follows from the constructor
-            // defaults unless the user clears a picker.
+            // Both pickers must hold a date. A cleared picker stops the query here.
+            if (!datestart.Value.HasValue || !dateend.Value.HasValue)
+            {
+                MessageHelper.Show("请选择查询时间", MessageType.Tip, 5);
+                return;
+            }
             dateStart = datestart.Value.Value;
             dateEnd = dateend.Value.Value;
             logingwait.Visibility = Visibility.Visible;
