@@ -102,7 +102,7 @@ namespace ParkSettingManage.Controls.UserSetting
             }
 
             var chkuser = SysUserServices.QuerySysUserByUserAccount(this.txtAccount.Text);
-            if (chkuser != null && _model == null)
+            if (chkuser != null && (_model == null || chkuser.RecordID != _model.RecordID))
             {
                 MessageHelper.Show("账号已经存在",Framework.Utils.Enums.MessageType.Tip, 5);
                 return;
