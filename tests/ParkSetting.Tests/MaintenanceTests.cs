@@ -251,6 +251,30 @@ namespace ParkSetting.Tests
             Assert.Equal(0, events);
         }
 
+        [Fact]
+        public void BackupWhoseFolderCannotBeMadeLeavesTheNextPollFree()
+        {
+            string file = Path.Combine(TempDir(), "file");
+            File.WriteAllText(file, "");
+            int starts = 0;
+            Action<bool, string, string> count = (isdown, msg, err) => { if (msg == "数据库备份中....") starts++; };
+            DBAutoBackupTask.GetInstance().ShowBackUpProcess += count;
+            try
+            {
+                ShareData.BackUpMysqlDataPath = Path.Combine(file, "backup");
+                ShareData.MySqlBackupType = 0;
+                ShareData.LastBackUpDataBaseTime = "";
+                DBAutoBackupTask.GetInstance().BackUpdata();
+                DBAutoBackupTask.GetInstance().BackUpdata();
+            }
+            finally
+            {
+                DBAutoBackupTask.GetInstance().ShowBackUpProcess -= count;
+                ShareData.BackUpMysqlDataPath = "";
+            }
+            Assert.Equal(2, starts);
+        }
+
         private static SysUser AddUser(string password)
         {
             SysUser user = new SysUser { RecordID = NewId(), UserAccount = "u" + NewId(), UserName = "值班员", Password = MD5.Encrypt(password), CPID = "C", AddUserRecordId = "", EditVisitorCarModelID = "", DisPlayFeeScale = 1 };

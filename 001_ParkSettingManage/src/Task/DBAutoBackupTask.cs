@@ -123,7 +123,7 @@ namespace ParkSettingManage.Task
             try
             {
                 // Set before the thread starts so that polls arriving during the backup return
-                // early. Only DoAutoBackupData clears it.
+                // early. DoAutoBackupData clears it, or the catch below if setup fails.
                 IsRunBackuping = true;
                 DoShowBackUpProcess(false,"数据库备份中....","");
                 if (!Directory.Exists(ShareData.BackUpMysqlDataPath))
@@ -141,6 +141,7 @@ namespace ParkSettingManage.Task
             catch(Exception ex)
             {
                 Common.Utilities.Helpers.LogerHelper.Loger.Error("AutoBackupData:",ex);
+                IsRunBackuping = false;
             }
             
         }
