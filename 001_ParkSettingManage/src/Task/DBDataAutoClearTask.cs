@@ -195,6 +195,7 @@ namespace ParkSettingManage.Task
                     ShowClearProcess(false, ex.Message, ex.Message);
                 // Keeps the error on screen for 20 s before signalling the end.
                 Thread.Sleep(20000);
+                IsRunClearing = false;
                 if (ShowClearProcess != null)
                     ShowClearProcess(true, "数据清理完成....", "");
             }
