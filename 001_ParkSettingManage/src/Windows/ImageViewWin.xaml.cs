@@ -191,8 +191,13 @@ namespace ParkSettingManage.Windows
 				}
 				else
 				{
+					BitmapSource source = img.Source as BitmapSource;
+					if (source == null)
+					{
+						return;
+					}
 					BitmapEncoder encoder = new JpegBitmapEncoder();
-					encoder.Frames.Add(BitmapFrame.Create(img.Source as BitmapImage));
+					encoder.Frames.Add(BitmapFrame.Create(source));
 					FileStream output = new FileStream(sfd.FileName, FileMode.Create);
 					encoder.Save(output);
 					output.Close();
