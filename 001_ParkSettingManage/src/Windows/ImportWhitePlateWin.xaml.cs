@@ -119,6 +119,14 @@ namespace ParkSettingManage.Windows
                             }));
                             continue;
                         }
+                        if (WhitePlates.Count >= 500)
+                        {
+                            this.Dispatcher.BeginInvoke(new Action(() =>
+                            {
+                                this.txtProgress.AppendText("第" + proindex + "行,[" + platenumber + "]导入失败:车牌数量超过500.\r\n");
+                            }));
+                            continue;
+                        }
                         WhitePlates.Add(platenumber);
 
                         this.Dispatcher.BeginInvoke(new Action(() =>
