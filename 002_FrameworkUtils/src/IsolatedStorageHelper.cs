@@ -22,8 +22,8 @@ namespace Framework.Utils
 
         /// <summary>
         /// Returns the file's text with surrounding whitespace trimmed. Returns an empty string
-        /// when the file does not exist or any storage or read error occurs. Callers treat an empty
-        /// result as "no settings yet".
+        /// when the file does not exist, and null when any storage or read error occurs. Callers
+        /// treat an empty result as "no settings yet".
         /// </summary>
         private static string ReadSettings()
         {
@@ -49,7 +49,7 @@ namespace Framework.Utils
                 }
             }
             catch 
-            { }
+            { return null; }
             // The trim removes the trailing newline that SaveSettings adds through WriteLine.
             return str.Trim();
         }
@@ -87,6 +87,8 @@ namespace Framework.Utils
             try
             {
                 string str = ReadSettings();
+                if (str == null)
+                    return false;
                 // An absent or empty file starts a fresh document whose root is "Option". Readers
                 // do not check the root name, but they expect sections directly under it.
                 if (string.IsNullOrEmpty(str))
