@@ -109,6 +109,8 @@ namespace DBUpdataTool
         }
 
         private void btnAdd_Click(object sender, RoutedEventArgs e) {
+            // A file that did not load is left as it is rather than replaced by a new document.
+            if (_XDocument == null) return;
             SqlEditWin siw = new SqlEditWin(this._SqlContentes);
             siw.Owner = this;
             // Closing the dialog without OK makes ShowDialog return false.
