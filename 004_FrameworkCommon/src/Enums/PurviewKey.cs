@@ -153,7 +153,7 @@ namespace Framework.Common.Enums
         [Description("车场授权")]
         PropertyManage_GaveManage_ParkingGave = 50402,
         [Description("卡片注销")]
-        PropertyManage_GaveManage_CardLogout = 50402,
+        PropertyManage_GaveManage_CardLogout = 50403,
         [Description("商家管理")]
         SellerManage = 6,
         [Description("添加商家")]
