@@ -250,6 +250,20 @@ namespace ParkSetting.Tests
         }
 
         [Fact]
+        public void RLYFSDKSendsThePersonAsOneFormField()
+        {
+            using (var t = new Terminal("{\"result\":1}"))
+            {
+                var model = new global::Common.Entities.RLYF.Create { pass = "123", person = new { id = "p1", name = "A&B+C%" } };
+                new Framework.Common.RLYF.RLYFSDK(t.Address, t.Port, "pw").Mcreate(model);
+                t.Wait();
+                string[] fields = t.Body.Split('&');
+                Assert.Equal(2, fields.Length);
+                Assert.Equal("A&B+C%", (string)JObject.Parse(WebUtility.UrlDecode(fields[1].Substring("person=".Length)))["name"]);
+            }
+        }
+
+        [Fact]
         public void RLYFSDKAsksForTheDeviceKey()
         {
             using (var t = new Terminal("{\"result\":1,\"data\":\"K1\"}"))

@@ -187,7 +187,7 @@ namespace Framework.Common.RLYF
             body.Add("pass", model.pass);
             // The person object is serialized to a JSON string and sent as the single form field
             // "person".
-            body.Add("person", JsonHelper.GetJsonString(model.person));
+            body.Add("person", WebUtility.UrlEncode(JsonHelper.GetJsonString(model.person)));
             return PostData(string.Format("http://{0}:{1}/person/update", _IP, _Port), body);
         }
 
@@ -269,7 +269,7 @@ namespace Framework.Common.RLYF
             body.Add("pass", model.pass);
             // The person object is serialized to a JSON string and sent as the single form field
             // "person".
-            body.Add("person", JsonHelper.GetJsonString(model.person));
+            body.Add("person", WebUtility.UrlEncode(JsonHelper.GetJsonString(model.person)));
             return PostData(string.Format("http://{0}:{1}/person/create", _IP, _Port), body);
         }
 
