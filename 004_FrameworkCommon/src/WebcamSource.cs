@@ -22,6 +22,7 @@ namespace Framework.Common
         private ICaptureGraphBuilder2 myCaptureGraphBuilder;
         private ISampleGrabber mySampleGrabber;
         private FilterGraph myFilterGraph;
+        private IBaseFilter mySourceFilter;
 
         private int videoWidth;
         private int videoHeight;
@@ -105,6 +106,7 @@ namespace Framework.Common
 
                 // Get the SourceFilter
                 IBaseFilter sourceFilter = (IBaseFilter)source;
+                mySourceFilter = sourceFilter;
 
                 // Add Capture filter to our graph.
                 GraphBuilder.AddFilter(sourceFilter, "SourceFilter");
@@ -220,15 +222,15 @@ namespace Framework.Common
         }
 
         /// <summary>
-        /// The graph is paused, Stop is queued to the thread pool, and Abort is called without
-        /// waiting, so Stop may run after this returns.
+        /// The graph is paused, Abort is called, and Stop is queued to the thread pool without
+        /// waiting, so Stop, which also releases the COM objects, may run after this returns.
         /// </summary>
         public void Dispose()
         {
             // Stop the graph
             this.MediaControl.Pause();
-            ThreadPool.QueueUserWorkItem(new WaitCallback(Stop));
             this.GraphBuilder.Abort();
+            ThreadPool.QueueUserWorkItem(new WaitCallback(Stop));
         }
 
         public void Pause()
@@ -244,6 +246,11 @@ namespace Framework.Common
         private void Stop(object stateinfo)
         {
             this.MediaControl.Stop();
+            mySampleGrabber.SetCallback(null, 1);
+            Marshal.ReleaseComObject(mySourceFilter);
+            Marshal.ReleaseComObject(myCaptureGraphBuilder);
+            Marshal.ReleaseComObject(mySampleGrabber);
+            Marshal.ReleaseComObject(myFilterGraph);
         }
 
         /// <summary>
