@@ -248,6 +248,7 @@ namespace Common.PKFeeUtility
                 retParkingFeeResultArea.RemainDuration = duringResult.RemainDuration;
                 if (retParkingFeeResultArea.CalcFee > 0)
                 {
+                    freeTimeDisable = true;
                     if(duringRule.MinRules!=null && duringRule.MinRules.Count>0 && duringRule.MinRules[0].Fee>0)
                     {
                         if (rule.CrossPhaseRegionalCalcMode == EnumParkingFeeDuringCalcMode.PerCostMode)

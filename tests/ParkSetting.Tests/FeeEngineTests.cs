@@ -74,6 +74,17 @@ namespace ParkSetting.Tests
         }
 
         [Fact]
+        public void BandFreeTimeNoLongerAppliesOnceTheAreaHasCharged()
+        {
+            ParkingFeeRuleDuring night = Band("20:00", "08:00", 1);
+            night.Freetime = 1800;
+            Register(Area("A", Band("08:00", "20:00", 2), night));
+
+            // 18:00-20:20: two day hours, then 20 minutes of the night band, charged as one hour
+            Assert.Equal(5f, Fee(ParkingFeeCalcDayFirst.Current, Stay(("A", 18, 20 + 20 / 60.0))));
+        }
+
+        [Fact]
         public void MinimumTiersThenPerInterval()
         {
             ParkingFeeRuleDuring band = Band("00:00", "00:00", 3);
