@@ -62,8 +62,12 @@ namespace ParkSettingManage.Controls.CarManageSetting
             currentPageex = myDataPagerex.CurrentPage;
             // The filters are copied into fields here, on the UI thread, because the worker thread
             // cannot read the controls. Export reads the same fields, so it follows the last
-            // search, not unsubmitted edits. An empty date box throws here, before any thread
-            // starts.
+            // search, not unsubmitted edits. An empty date box ends the query here, before any
+            // thread starts.
+            if (!datestartex.Value.HasValue || !dateendex.Value.HasValue)
+            {
+                return;
+            }
             dateStartex = datestartex.Value.Value;
             dateEndex = dateendex.Value.Value;
             platenumberex = txtlpex.Text;
