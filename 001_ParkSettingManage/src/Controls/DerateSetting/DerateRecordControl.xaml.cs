@@ -79,6 +79,10 @@ namespace ParkSettingManage.Controls.DerateSetting
             if (cbseller.SelectedItem == null)
                 return;
             _ParkCarDerates.Clear();
+            if (!datestart.Value.HasValue || !dateend.Value.HasValue)
+            {
+                return;
+            }
             this.dateStart = datestart.Value.Value;
             this.dateEnd = dateend.Value.Value;
             this.pageSize = this.myDataPager.PageSize;
