@@ -152,6 +152,11 @@ namespace ParkSettingManage.Controls
         }
         private void btnSave_Click(object sender, RoutedEventArgs e)
         {
+            if (!dtNewdateStart.Value.HasValue || !dtNewdateEnd.Value.HasValue)
+            {
+                MessageHelper.Show("请选择开始和结束日期", Framework.Utils.Enums.MessageType.Info, 5);
+                return;
+            }
             // The renewal is not blocked by an unpaid fee. The operator only has to confirm that
             // it is being left unpaid.
             if (bdShouldpayfee.Visibility == Visibility.Visible)
@@ -236,6 +241,10 @@ namespace ParkSettingManage.Controls
             if (txtAmount != null && dtNewdateEnd != null)
             {
                 txtAmount.Text = (_Amount * _pknum * (cbMonths.SelectedIndex + 1)).ToString("f2");
+                if (!dtOlddateEnd.Value.HasValue)
+                {
+                    return;
+                }
                 // The end date is recomputed from the old end date, so any manual edit to the new
                 // end date is overwritten when the month count changes.
                 dtNewdateEnd.Value = dtOlddateEnd.Value.Value.AddMonths(cbMonths.SelectedIndex + 1);
