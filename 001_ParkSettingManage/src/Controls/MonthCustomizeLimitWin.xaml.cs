@@ -100,6 +100,11 @@ namespace ParkSettingManage.Controls
 
         private void btnSave_Click(object sender, RoutedEventArgs e)
         {
+            if (!dtNewdateEnd.Value.HasValue)
+            {
+                MessageHelper.Show("请选择开始和结束日期");
+                return;
+            }
             // Only an explicit Yes goes on. Any other answer leaves the grant untouched.
             if (Framework.Utils.Helpers.MessageHelper.MessageYesNo(this, "自定义有效期，没有订单信息，确定要继续吗？") != System.Windows.MessageBoxResult.Yes)
             {
@@ -138,6 +143,10 @@ namespace ParkSettingManage.Controls
         private void btnAddOne_Click(object sender, RoutedEventArgs e)
         {
             //增加一天
+            if (!dtNewdateEnd.Value.HasValue)
+            {
+                return;
+            }
             dtNewdateEnd.Value = dtNewdateEnd.Value.Value.AddDays(1);
 
         }
@@ -145,12 +154,20 @@ namespace ParkSettingManage.Controls
         private void btnAddTwo_Click(object sender, RoutedEventArgs e)
         {
             //增加二天
+            if (!dtNewdateEnd.Value.HasValue)
+            {
+                return;
+            }
             dtNewdateEnd.Value=dtNewdateEnd.Value.Value.AddDays(2);
         }
 
         private void btnAddThree_Click(object sender, RoutedEventArgs e)
         {
             //增加三天
+            if (!dtNewdateEnd.Value.HasValue)
+            {
+                return;
+            }
             dtNewdateEnd.Value = dtNewdateEnd.Value.Value.AddDays(3);
         }
     }
