@@ -36,6 +36,11 @@ namespace ParkSettingManage.Controls
         }
         private void btnSave_Click(object sender, RoutedEventArgs e)
         {
+            if (!dtNewdateEnd.Value.HasValue)
+            {
+                MessageHelper.Show("请选择开始和结束日期", MessageType.Error);
+                return;
+            }
             if (MessageHelper.MessageYesNo(ShareData.MainWindow, LanguagerManager.GetLngValue("ln_ctr_suretocontinue", "批量续期不入账,确认批量续期吗？")) != System.Windows.MessageBoxResult.Yes)
             {
                 return;
@@ -45,7 +50,7 @@ namespace ParkSettingManage.Controls
             {
                 ParkGrant model = new ParkGrant();
                 model.GID = gid;
-                // Value.Value throws if no date has been picked in the date control.
+                // The date control was checked above to hold a date.
                 model.EndDate = dtNewdateEnd.Value.Value;
                 string carbit = _GIDs[gid];
                 if (!carbit.IsEmpty())
