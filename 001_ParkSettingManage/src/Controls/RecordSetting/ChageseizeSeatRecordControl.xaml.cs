@@ -99,8 +99,11 @@ namespace ParkSettingManage.Controls.RecordSetting
             // Rows from the previous query are removed before the new page loads, and the worker
             // adds rows one at a time, so the grid fills while lookups run.
             _ChargeSeizeSeatFees.Clear();
-            // Both pickers are set in the constructor, so .Value holds a date unless a user clears
-            // one; a cleared picker throws here.
+            // A cleared date picker leaves no range to query.
+            if (!datestart.Value.HasValue || !dateend.Value.HasValue)
+            {
+                return;
+            }
             dateStart = datestart.Value.Value;
             dateEnd = dateend.Value.Value;
             pageSize = myDataPager.PageSize;
