@@ -173,7 +173,11 @@ namespace ParkSettingManage.Controls.RecordSetting
             carType = cmbcardtype.SelectedItem as ParkCarType;
             carModel = cmbcartype.SelectedItem as ParkCarModel;
             currinGate = cmbingate.SelectedItem as ParkGate;
-            // Value.Value throws if a date picker is empty.
+            // A cleared date picker leaves no range to query.
+            if (!datestart.Value.HasValue || !dateend.Value.HasValue)
+            {
+                return;
+            }
             dateStart = datestart.Value.Value;
             dateEnd = dateend.Value.Value;
             eventID = (cmbEventType.SelectedItem as EnumContext).EnumValue;
@@ -296,6 +300,10 @@ namespace ParkSettingManage.Controls.RecordSetting
         {
             pageModifySize = myModifyPlateDataPager.PageSize;
             currentModifyPage = myModifyPlateDataPager.CurrentPage;
+            if (!dateModifystart.Value.HasValue || !dateModifyend.Value.HasValue)
+            {
+                return;
+            }
             dateMofiyStart = dateModifystart.Value.Value;
             dateMofiEnd = dateModifyend.Value.Value;
             logingwaitModifyPlate.Visibility = System.Windows.Visibility.Visible;
@@ -502,6 +510,10 @@ namespace ParkSettingManage.Controls.RecordSetting
         private void btnSearchGateFlow_Click(object sender, RoutedEventArgs e)
         {
             _GateFlows.Clear();
+            if (!datetime.Value.HasValue)
+            {
+                return;
+            }
             DateTime dstart = datetime.Value.Value;
             foreach (var item in ShareData.Gates.Values)
             {
@@ -548,6 +560,10 @@ namespace ParkSettingManage.Controls.RecordSetting
         {
             
             currinGateHand = cmbhandingate.SelectedItem as ParkGate;
+            if (!datehandstart.Value.HasValue || !datehandend.Value.HasValue)
+            {
+                return;
+            }
             dateStartHand = datehandstart.Value.Value;
             dateEndHand = datehandend.Value.Value;
             pageSizeHand = myhandDataPager.PageSize;
