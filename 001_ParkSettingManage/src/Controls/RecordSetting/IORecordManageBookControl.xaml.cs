@@ -127,8 +127,11 @@ namespace ParkSettingManage.Controls.RecordSetting
             // The first gate entry "全部" carries an empty GateID, which is what the query receives
             // when no specific gate is chosen.
             currinGate = cmbingate.SelectedItem as ParkGate;
-            // Both date pickers are assumed to hold a value; Value.Value throws if either was
-            // cleared.
+            // A cleared date picker leaves no range to query.
+            if (!datestart.Value.HasValue || !dateend.Value.HasValue)
+            {
+                return;
+            }
             dateStart = datestart.Value.Value;
             dateEnd = dateend.Value.Value;
             pageSize = myDataPager.PageSize;
