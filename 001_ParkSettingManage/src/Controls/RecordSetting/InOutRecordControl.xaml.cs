@@ -271,6 +271,10 @@ namespace ParkSettingManage.Controls.RecordSetting
             stayday = cmbtimecout.SelectedIndex - 1;
             ReleaseType = cmbRelealeType.SelectedIndex - 1;
 
+            if (!datestart.Value.HasValue || !dateend.Value.HasValue)
+            {
+                return;
+            }
             dateStart = datestart.Value.Value;
             dateEnd = dateend.Value.Value;
             recordType = 1;
