@@ -107,8 +107,11 @@ namespace ParkSettingManage.Controls.RecordSetting
             // Index 0 is "all" and becomes -1. Indexes 1 and 2 map to 0 and 1 for the channel
             // filter.
             OnLineOffLine = this.cbChargeType.SelectedIndex - 1;
-            // Assumes both date pickers hold a value. An empty picker throws here, before the
-            // loading overlay is shown.
+            // A cleared date picker leaves no range to query.
+            if (!datestart.Value.HasValue || !dateend.Value.HasValue)
+            {
+                return;
+            }
             dateStart = this.datestart.Value.Value;
             dateEnd = this.dateend.Value.Value;
             pageSize = myDataPager.PageSize;
