@@ -127,8 +127,11 @@ namespace ParkSettingManage.Controls.RecordSetting
             // and index 32 ("31天") yields 31.
             int timeOut = cmbtimecout.SelectedIndex - 1;
             int totalCount = 0; string outMsg = "";
-            // Both date pickers are set in Window_Loaded, so .Value is expected to be non-null
-            // here; a query run before Loaded would throw.
+            // A cleared date picker leaves no range to query.
+            if (!datestart.Value.HasValue || !dateend.Value.HasValue)
+            {
+                return;
+            }
             DateTime inTime = datestart.Value.Value;
             DateTime outTime = dateend.Value.Value;
 
