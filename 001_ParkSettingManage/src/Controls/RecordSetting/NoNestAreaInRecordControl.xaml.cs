@@ -110,6 +110,10 @@ namespace ParkSettingManage.Controls.RecordSetting
             int pagecount = 0;
             string fsql = "";
 
+            if (!datestart.Value.HasValue || !dateend.Value.HasValue)
+            {
+                return;
+            }
             // Both bounds are cut to whole days, so any time of day in the pickers is ignored.
             DateTime minDate = datestart.Value.Value.Date;
             DateTime maxDate = dateend.Value.Value.Date;
