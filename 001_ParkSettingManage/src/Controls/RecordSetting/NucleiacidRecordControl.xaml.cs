@@ -90,8 +90,11 @@ namespace ParkSettingManage.Controls.RecordSetting
         {
             _ParkIORecordExends.Clear();
             currinGate = this.cmbingate.SelectedItem as ParkGate;
-            // Value.Value throws if a date picker is cleared, since the nullable has no value
-            // then.
+            // A cleared date picker leaves no range to query.
+            if (!datestart.Value.HasValue || !dateend.Value.HasValue)
+            {
+                return;
+            }
             dateStart = datestart.Value.Value;
             dateEnd = dateend.Value.Value;
             pageSize = myDataPager.PageSize;
