@@ -192,6 +192,10 @@ namespace ParkSettingManage.Controls.RecordSetting
             // Maps the combo index to the filter value. "全部" at index 0 becomes -1, meaning no
             // filter; 线下 becomes 0 and 线上 becomes 1.
             OnLineOffLine = cbOrderPayWay.SelectedIndex - 1;
+            if (!datestart.Value.HasValue || !dateend.Value.HasValue)
+            {
+                return;
+            }
             dateStart = datestart.Value.Value;
             dateEnd = dateend.Value.Value;
             platenumber = txtlp.Text;
@@ -501,6 +505,10 @@ namespace ParkSettingManage.Controls.RecordSetting
             _ParkOrdersex.Clear();
             pageSizeex = myDataPagerex.PageSize;
             currentPageex = myDataPagerex.CurrentPage;
+            if (!datestartex.Value.HasValue || !dateendex.Value.HasValue)
+            {
+                return;
+            }
             dateStartex = datestartex.Value.Value;
             dateEndex = dateendex.Value.Value;
             platenumberex = txtlpex.Text;
