@@ -75,6 +75,10 @@ namespace ParkSettingManage.Controls.RecordSetting
             // Filter values are copied into fields on the UI thread because DoBindData runs on a
             // worker thread and must not touch the controls.
             _StopTimeRecords.Clear();
+            if (!datestart.Value.HasValue || !dateend.Value.HasValue)
+            {
+                return;
+            }
             dateStart = datestart.Value.Value;
             dateEnd = dateend.Value.Value;
             pageSize = myDataPager.PageSize;
