@@ -151,6 +151,10 @@ namespace ParkSettingManage.Controls.RecordSetting
             // Index 0 is "全部", so subtracting one gives -1 for all, 0 for online and 1 for
             // offline.
             OnLineOffLine = this.cbOrderPayWay.SelectedIndex - 1;
+            if (!datestart.Value.HasValue || !dateend.Value.HasValue)
+            {
+                return;
+            }
             // Filter values are copied into fields here, on the UI thread, because DoBindData runs
             // on a worker thread and must not read the controls.
             dateStart = datestart.Value.Value;
