@@ -108,6 +108,10 @@ namespace ParkSettingManage.Controls.RecordSetting
             // Index 0 is the "all" item, so the selection maps to -1 for all, 0 for offline and 1
             // for online. This relies on the item order in the XAML staying the same.
             OnLineOffLine = cbChargeType.SelectedIndex-1;
+            if (!datestart.Value.HasValue || !dateend.Value.HasValue)
+            {
+                return;
+            }
              // The query values are copied into fields here, on the UI thread, because DoBindData
              // runs on a worker thread and must not read the controls.
              dateStart = datestart.Value.Value;
