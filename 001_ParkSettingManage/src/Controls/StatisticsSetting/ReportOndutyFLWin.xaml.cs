@@ -79,7 +79,11 @@ namespace ParkSettingManage.Controls.StatisticsSetting
             {
                 return;
             }
-            // Both pickers must hold a date; reading Value on an empty one throws.
+            // A cleared date picker leaves no range to query.
+            if (!datestart.Value.HasValue || !dateend.Value.HasValue)
+            {
+                return;
+            }
             var ls = ParkChangeshiftrecordServices.GetChangeShiftByUserID(user.RecordID, datestart.Value.Value, dateend.Value.Value);
 
             foreach (var item in ls)
