@@ -151,6 +151,10 @@ namespace ParkSettingManage.Controls.VideoPlayBack
                 MessageHelper.Show("请先选择设备！", MessageType.Warning);
                 return;
             }
+            if (!this.dateStart.Value.HasValue || !this.datesEnd.Value.HasValue)
+            {
+                return;
+            }
             // LoginDevice stops any running playback and logs out first, so each playback starts
             // from a fresh login to the chosen device.
             bool isLogin = LoginDevice();
@@ -165,8 +169,7 @@ namespace ParkSettingManage.Controls.VideoPlayBack
             struVODPara.hWnd = this.videoContent.Handle;
 
 
-            // Start and end are sent field by field in local time; both pickers must hold a value
-            // or Value.Value throws.
+            // Start and end are sent field by field in local time; both pickers were checked above.
             struVODPara.struBeginTime.dwYear = this.dateStart.Value.Value.Year;
             struVODPara.struBeginTime.dwMonth = this.dateStart.Value.Value.Month;
             struVODPara.struBeginTime.dwDay = this.dateStart.Value.Value.Day;
