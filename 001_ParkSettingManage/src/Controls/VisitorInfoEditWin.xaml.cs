@@ -94,6 +94,11 @@ namespace ParkSettingManage.Controls
                 MessageHelper.Show("请输入访客姓名");
                 return;
             }
+            if (!this.datestart.Value.HasValue || !this.dateend.Value.HasValue)
+            {
+                MessageHelper.Show("请选择开始和结束日期");
+                return;
+            }
 
             // Editing writes the form back into the same object shown in the grid, so its row
             // changes even before the list reloads.
@@ -127,8 +132,7 @@ namespace ParkSettingManage.Controls
         }
 
         /// <summary>
-        /// Copies every form field onto the model; both date pickers must hold a value or
-        /// Value.Value throws.
+        /// Copies every form field onto the model; btnSave_Click has checked both date pickers.
         /// </summary>
         private void Update(VisitorInfo model)
         {
