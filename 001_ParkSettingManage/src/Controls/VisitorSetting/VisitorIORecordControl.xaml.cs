@@ -44,6 +44,10 @@ namespace ParkSettingManage.Controls.VisitorSetting
         private void LoadData()
         {
             this._VisitorInfos.Clear();
+            if (!this.datestart.Value.HasValue || !this.dateend.Value.HasValue)
+            {
+                return;
+            }
 
             this.logingwait.Visibility = Visibility.Visible;
             this.VisitorMobilePhone = this.txtTelPhone.Text.Trim();
