@@ -87,6 +87,11 @@ namespace ParkSettingManage.Windows
             {
                 model = ShareData.CarModels.Values.First();
             }
+            if (!this.datestart.Value.HasValue)
+            {
+                MessageHelper.Show("请选择开始和结束日期", MessageType.Error);
+                return;
+            }
             ParkIORecord ior = new ParkIORecord
             {
                 EntranceTime = this.datestart.Value.Value,
