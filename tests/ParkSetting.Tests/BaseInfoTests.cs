@@ -14,7 +14,7 @@ using static ParkSetting.Tests.TestDb;
 namespace ParkSetting.Tests
 {
     /// <summary>
-    /// Issue 9: car park, areas, booths, gates and devices, through the service calls their screens
+    /// Car park, areas, booths, gates and devices, through the service calls their screens
     /// make. Each test works in a park of its own (a fresh PKID).
     /// </summary>
     public class BaseInfoTests
@@ -55,7 +55,7 @@ namespace ParkSetting.Tests
             return device;
         }
 
-        // J27: the car park's own fields are saved, marked for upload only when asked, and logged.
+        // The car park's own fields are saved, marked for upload only when asked, and logged.
         [Fact]
         public void CarParkInfoSavesAndMarksForUpload()
         {
@@ -80,7 +80,7 @@ namespace ParkSetting.Tests
             Assert.Equal("admin", Scalar("select Operator from OperateLog where `Describe`=@id", "id", describe));
         }
 
-        // J28: extension parameters are one record per car park; the total berths follow the top-level areas.
+        // Extension parameters are one record per car park; the total berths follow the top-level areas.
         [Fact]
         public void ExtensionParametersAreOneRecordAndCountRootAreaBits()
         {
@@ -102,7 +102,7 @@ namespace ParkSetting.Tests
             Assert.Equal(1, Convert.ToInt32(Scalar("select count(1) from BaseParkinfoExpand where PKID=@id", "id", pkid)));
         }
 
-        // J29 (and J26, whose white-list plates are the WhitePlateTask setting): one setting per dock
+        // One setting per dock (the white-list plates are the WhitePlateTask setting)
         // type: a second add of the type is refused until the first is removed.
         [Fact]
         public void ThirdpartySettingsAreOnePerDockType()
@@ -125,7 +125,7 @@ namespace ParkSetting.Tests
             Assert.Null(ParkingServices.QueryThirdpartyDockSettingByDockType(ThirdpartyDockType.Bjqj));
         }
 
-        // J30: release-remark presets of the car park, added and deleted.
+        // Release-remark presets of the car park, added and deleted.
         [Fact]
         public void PassRemarkPresetsAreAddedAndDeleted()
         {
@@ -140,7 +140,7 @@ namespace ParkSetting.Tests
             Assert.Equal(1, Convert.ToInt32(Scalar("select HaveUpdate from BasePassRemark where RecordID=@id", "id", list[0].RecordID)));
         }
 
-        // J31: areas nest one level; add, edit, list and delete; an area with sub-areas or booths is kept.
+        // Areas nest one level; add, edit, list and delete; an area with sub-areas or booths is kept.
         [Fact]
         public void AreasAreAddedEditedNestedAndDeleted()
         {
@@ -171,7 +171,7 @@ namespace ParkSetting.Tests
             Assert.False(ParkAreaServices.Delete(NewId()));
         }
 
-        // J32: a booth with its entry and exit gates, reached from the area, the car park and the gate.
+        // A booth with its entry and exit gates, reached from the area, the car park and the gate.
         [Fact]
         public void BoothHoldsItsGates()
         {
@@ -196,7 +196,7 @@ namespace ParkSetting.Tests
             Assert.True(ParkBoxServices.Update(box));
         }
 
-        // J33: a gate is edited with its expand parameters (one record per gate) and deleted.
+        // A gate is edited with its expand parameters (one record per gate) and deleted.
         [Fact]
         public void GateIsEditedWithExpandParametersAndDeleted()
         {
@@ -230,7 +230,7 @@ namespace ParkSetting.Tests
             if (custom.Count > 0) Assert.True(ParkGateServices.AddIOTime(custom));
         }
 
-        // J34: the in/out time rules of a gate are kept per car type; saving one car type leaves the others.
+        // The in/out time rules of a gate are kept per car type; saving one car type leaves the others.
         [Fact]
         public void GateInOutRulesAreSavedPerCarType()
         {
@@ -251,7 +251,7 @@ namespace ParkSetting.Tests
             Assert.Equal(new object[] { monthly, holiday.RuleDate, "09:00:00", 1 }, new object[] { custom.CarTypeID, custom.RuleDate, custom.StartTime, custom.InOutState });
         }
 
-        // J35, J36: a gate's devices are added, edited and deleted; the brand setting rewrites every device.
+        // A gate's devices are added, edited and deleted; the brand setting rewrites every device.
         [Fact]
         public void DevicesAreAddedEditedAndDeleted()
         {
@@ -284,7 +284,7 @@ namespace ParkSetting.Tests
             Assert.DoesNotContain(ParkDeviceServices.QueryParkDeviceAll(), d => d.DeviceID == device.DeviceID);
         }
 
-        // J37: the quick setup of one booth with one entry and one exit, one camera each, saved in one go.
+        // The quick setup of one booth with one entry and one exit, one camera each, saved in one go.
         [Fact]
         public void QuickSetupSavesBoothGatesAndCameras()
         {

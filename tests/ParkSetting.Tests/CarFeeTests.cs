@@ -16,7 +16,7 @@ using static ParkSetting.Tests.TestDb;
 namespace ParkSetting.Tests
 {
     /// <summary>
-    /// Issue 10: car types, car models, fee rules (old and new), holidays, fee test and car bits,
+    /// Car types, car models, fee rules (old and new), holidays, fee test and car bits,
     /// through the service calls their screens make. Each test works in a park of its own (a fresh PKID).
     /// </summary>
     public class CarFeeTests
@@ -219,7 +219,7 @@ namespace ParkSetting.Tests
             Assert.Equal(30m, plugin.GetAmount(area, false, Day.AddHours(-24 + 8), Day.AddHours(-24 + 20), true, true));
         }
 
-        /// <summary>TestFeeWin on an old-style rule: free time, day cap, then the night period (the first period and half hours: J40).</summary>
+        /// <summary>TestFeeWin on an old-style rule: free time, day cap, then the night period (the first period and half hours).</summary>
         [Fact]
         public void J44_TestFee_ClassicRule()
         {
@@ -230,7 +230,7 @@ namespace ParkSetting.Tests
             Assert.Equal(23m, fee(10, 23));
         }
 
-        /// <summary>The fee MonthChargeWin settles (J49): unknown plate, paid orders and discount coupons.</summary>
+        /// <summary>The fee MonthChargeWin settles: unknown plate, paid orders and discount coupons.</summary>
         [Fact]
         public void RateProcesser_SubtractsPaidOrdersAndUsesCoupons()
         {

@@ -22,7 +22,7 @@ using Xunit;
 
 namespace ParkSetting.Tests
 {
-    /// <summary>Issue 7: the MQTT platform link, the websocket client and server, the face/door terminal wrappers.</summary>
+    /// <summary>The MQTT platform link, the websocket client and server, the face/door terminal wrappers.</summary>
     public class DeviceLinkTests
     {
         private static string Take(BlockingCollection<string> seen, Func<string, bool> match)
@@ -35,7 +35,7 @@ namespace ParkSetting.Tests
             return null;
         }
 
-        // J103: the link announces itself ("open"), receives the platform's commands on its topic,
+        // The link announces itself ("open"), receives the platform's commands on its topic,
         // publishes replies, and the broker publishes its "close" will when the link drops.
         [Fact]
         public void MqttLinkAnnouncesReceivesPublishesAndLeavesItsWill()
@@ -86,7 +86,7 @@ namespace ParkSetting.Tests
             }
         }
 
-        // J104 + J105: a client connects to the server, text goes both ways, and the server reports
+        // A client connects to the server, text goes both ways, and the server reports
         // the paths its clients asked for in their query (checked every 10 s).
         [Fact]
         public void WebsocketClientAndServerTalkBothWays()
@@ -181,7 +181,7 @@ namespace ParkSetting.Tests
             }
         }
 
-        // J106: each wrapper sends the terminal's request and hands back its answer unchanged.
+        // Each wrapper sends the terminal's request and hands back its answer unchanged.
         [Fact]
         public void KFSDKOpensTheDoor()
         {
@@ -315,7 +315,7 @@ namespace ParkSetting.Tests
             }
         }
 
-        // J106 error paths: a terminal that fails comes back as each wrapper's own error shape,
+        // Error paths: a terminal that fails comes back as each wrapper's own error shape,
         // never as an exception.
         [Fact]
         public void FailingTerminalsComeBackAsEachWrappersErrorShape()
@@ -355,7 +355,7 @@ namespace ParkSetting.Tests
             public override float CompareFeat(byte[] source, byte[] target) { return 0; }
         }
 
-        // J108: a plate on CameraBase's open-gate list opens the gate (or leaves it to a driver that
+        // A plate on CameraBase's open-gate list opens the gate (or leaves it to a driver that
         // takes it over) and goes no further; any other plate is handed on to the listener.
         [Fact]
         public void CameraOpensForListedPlatesAndHandsOnTheRest()

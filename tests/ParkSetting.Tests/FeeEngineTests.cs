@@ -7,7 +7,7 @@ using Xunit;
 namespace ParkSetting.Tests
 {
     /// <summary>
-    /// J111/J112: fees through ParkingFeeUtil.CalcFee over a registered car-type rule.
+    /// Fees through ParkingFeeUtil.CalcFee over a registered car-type rule.
     /// </summary>
     public class FeeEngineTests : IDisposable
     {

@@ -20,9 +20,9 @@ using static ParkSetting.Tests.TestDb;
 namespace ParkSetting.Tests
 {
     /// <summary>
-    /// Issue 14: automatic and manual backup with restore (J8, J21, J22), automatic clean-up (J9,
-    /// J18) through the program's own tasks; log-in (J2), own password (J10), village and company
-    /// names (J11) and the first-run set-up (J25) through the services with the screens' arguments.
+    /// Automatic and manual backup with restore and automatic clean-up through the program's own
+    /// tasks; log-in, own password, village and company names and the first-run set-up through the
+    /// services with the screens' arguments.
     /// </summary>
     public class MaintenanceTests
     {
@@ -56,8 +56,8 @@ namespace ParkSetting.Tests
             }
         }
 
-        // J8/J21/J22 (J19 sets the folder and type): never backed up, so the timer's poll backs up
-        // at once into the folder set; the dump of a database leaves out parkevent and operatelog
+        // Never backed up, so the timer's poll backs up at once into the folder set; the dump of a
+        // database leaves out parkevent and operatelog
         // and, restored into an empty database (a failing statement skipped), gives the same tables
         // with the same rows.
         [Fact]
@@ -157,7 +157,7 @@ namespace ParkSetting.Tests
             return tables.OrderBy(t => t, StringComparer.Ordinal).ToList();
         }
 
-        // J9/J18: never cleaned, so the poll cleans at once: records, shift records, events and
+        // Never cleaned, so the poll cleans at once: records, shift records, events and
         // orders last written more than the months set ago go (exited and on-site records alike),
         // newer ones stay; of the park's dated photo folders only the old one goes.
         [Fact]
@@ -282,7 +282,7 @@ namespace ParkSetting.Tests
             return user;
         }
 
-        // J2: the account with the MD5 of its password logs in; a wrong password, an unknown or an
+        // The account with the MD5 of its password logs in; a wrong password, an unknown or an
         // empty account is refused with a reason.
         [Fact]
         public void LoginAcceptsTheRightPasswordAndRefusesOthers()
@@ -299,7 +299,7 @@ namespace ParkSetting.Tests
             Assert.Equal("请输入账号", message);
         }
 
-        // J10: ModifyUserPwdWin clones the user, stores the MD5 of the new password; the new one
+        // ModifyUserPwdWin clones the user, stores the MD5 of the new password; the new one
         // logs in afterwards, the old one no longer does.
         [Fact]
         public void ChangedPasswordReplacesTheOldOne()
@@ -314,7 +314,7 @@ namespace ParkSetting.Tests
             Assert.Null(SysUserServices.CheckLogin(user.UserAccount, "old-pw", out message));
         }
 
-        // J11: the village window finds the park's company, renames the village (with its
+        // The village window finds the park's company, renames the village (with its
         // coordinates) and the company.
         [Fact]
         public void VillageAndCompanyNamesAreSaved()
@@ -332,7 +332,7 @@ namespace ParkSetting.Tests
             Assert.Equal("新公司", CompanyServices.QueryByParkingId(pkid).CPName);
         }
 
-        // J25: on a database with the schema and no car park, the local set-up creates the
+        // On a database with the schema and no car park, the local set-up creates the
         // company, the village with its park, and the admin (account "admin" when none is typed)
         // whose role holds the default modules; the admin can then log in. A second run is refused.
         [Fact]

@@ -12,7 +12,7 @@ using static ParkSetting.Tests.TestDb;
 
 namespace ParkSetting.Tests
 {
-    /// <summary>Issue 6: the platform data sync against a local platform (PlatformServer) and the test database.</summary>
+    /// <summary>The platform data sync against a local platform (PlatformServer) and the test database.</summary>
     public class PlatformSyncTests
     {
         private static string NewId()
@@ -29,7 +29,7 @@ namespace ParkSetting.Tests
             return done();
         }
 
-        // J99: every parking type of the site is fetched, paged types page by page (400 a page), and
+        // Every parking type of the site is fetched, paged types page by page (400 a page), and
         // the rows are stored with their values as synced (HaveUpdate=0) whatever the platform sent;
         // a type the platform answers with a failure code is left out without stopping the run.
         [Fact]
@@ -64,7 +64,7 @@ namespace ParkSetting.Tests
             }
         }
 
-        // J100: changes are fetched only once the platform approves the site; stored rows are
+        // Changes are fetched only once the platform approves the site; stored rows are
         // confirmed back by their sync key. One table asked for (DownloadCurrTableData) is fetched
         // and confirmed at once, approval or not.
         [Fact]
@@ -100,7 +100,7 @@ namespace ParkSetting.Tests
             }
         }
 
-        // J101: rows changed locally (HaveUpdate=1) are posted to the platform and then marked
+        // Rows changed locally (HaveUpdate=1) are posted to the platform and then marked
         // synced; a site the platform has not approved sends only its village, company and park.
         [Fact]
         public void UploadPostsChangedRowsThenMarksThemSynced()
@@ -141,7 +141,7 @@ namespace ParkSetting.Tests
             }
         }
 
-        // J102: a record downloaded again updates its row (found by the sync key) instead of adding one.
+        // A record downloaded again updates its row (found by the sync key) instead of adding one.
         [Fact]
         public void StoringARecordAgainUpdatesItsRow()
         {

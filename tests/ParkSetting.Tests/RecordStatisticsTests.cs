@@ -18,7 +18,7 @@ using static ParkSetting.Tests.TestDb;
 namespace ParkSetting.Tests
 {
     /// <summary>
-    /// Issue 13: records and statistics, through the service calls their screens make, on rows each
+    /// Records and statistics, through the service calls their screens make, on rows each
     /// test writes in a park of its own (a fresh PKID) or with plates of its own.
     /// </summary>
     public class RecordStatisticsTests
@@ -97,7 +97,7 @@ namespace ParkSetting.Tests
             get { return global::Common.Utilities.Helpers.EnumHelper.GetEnumContextList(typeof(PlateColor)).Find(c => c.EnumValue == -1).EnumValue; }
         }
 
-        // J67: in-park and in/out records filtered by gate, car type and time, paged newest first.
+        // In-park and in/out records filtered by gate, car type and time, paged newest first.
         [Fact]
         public void InOutRecordsAreFilteredByGateCarTypeAndTimeAndPaged()
         {
@@ -115,7 +115,7 @@ namespace ParkSetting.Tests
             Assert.Equal(left.RecordID, IORecords(1, temp, gate).Single().RecordID);
         }
 
-        // J7: the record-count warning counts every in/out record, deleted ones too, and dates itself
+        // The record-count warning counts every in/out record, deleted ones too, and dates itself
         // from the record written longest ago.
         [Fact]
         public void RecordCountAndEarliestRecordForTheWarning()
@@ -136,7 +136,7 @@ namespace ParkSetting.Tests
             }
         }
 
-        // J68: an in-park record added by hand, then deleted by the admin with its order cancelled;
+        // An in-park record added by hand, then deleted by the admin with its order cancelled;
         // the deleted record is still found by GetIORecordContainsDelete and made current again by ModifyIORecord.
         [Fact]
         public void InParkRecordIsAddedThenDeletedWithItsOrderCancelled()
@@ -160,7 +160,7 @@ namespace ParkSetting.Tests
             Assert.NotNull(ParkIORecordServices.GetIORecord(record.RecordID, out msg));
         }
 
-        // J69-J71: a stay's nested-area passes and space occupation, the nested-area records by state
+        // A stay's nested-area passes and space occupation, the nested-area records by state
         // (one removed), and the cars in the park that have not entered a nested area.
         [Fact]
         public void StayTimeSeriesAndNestedAreaRecords()
@@ -188,7 +188,7 @@ insert into ParkInterim(RecordID,IORecordID,StartInterimTime) values(@C,@IO,@T3)
             Assert.Empty(nested(0));
         }
 
-        // J72: the registration ledger found by goods and car type, its quantity edited.
+        // The registration ledger found by goods and car type, its quantity edited.
         [Fact]
         public void LedgerQuantityIsEdited()
         {
@@ -210,7 +210,7 @@ insert into ParkInterim(RecordID,IORecordID,StartInterimTime) values(@C,@IO,@T3)
             Assert.Equal(1, book.HaveUpdate);
         }
 
-        // J73: how many times a plate left the other areas, or one area, and its records in the period.
+        // How many times a plate left the other areas, or one area, and its records in the period.
         [Fact]
         public void TransferCountsArePerPlateAndArea()
         {
@@ -225,7 +225,7 @@ insert into ParkInterim(RecordID,IORecordID,StartInterimTime) values(@C,@IO,@T3)
             Assert.Equal(3, ParkIORecordServices.QueryIORecordsByPlateNumberAndDateTime(pkid, plate, Day, Day.AddDays(1)).Count);
         }
 
-        // J74 and J76: health checks by result; the records a plate entered with in the period (summed into hours).
+        // Health checks by result; the records a plate entered with in the period (summed into hours).
         [Fact]
         public void HealthChecksByResultAndStaysOfAPlate()
         {
@@ -248,7 +248,7 @@ insert into ParkInterim(RecordID,IORecordID,StartInterimTime) values(@C,@IO,@T3)
             Assert.Equal(new[] { Day.AddHours(8), Day.AddHours(22) }, ParkIORecordServices.GetIORecordByPlatenumberAndTime(plate, Day, Day.AddDays(1), out fsql).Select(r => r.EntranceTime));
         }
 
-        // J75: charging-bay occupation fees by payment state and parking state.
+        // Charging-bay occupation fees by payment state and parking state.
         [Fact]
         public void OverstayFeesByPaymentState()
         {
@@ -264,7 +264,7 @@ insert into ParkInterim(RecordID,IORecordID,StartInterimTime) values(@C,@IO,@T3)
             Assert.Equal(2, fees(0, -1).Count);
         }
 
-        // J77 and J60: temporary-car payments, online ones, and the abnormal unpaid list from which a remote charge settles an order.
+        // Temporary-car payments, online ones, and the abnormal unpaid list from which a remote charge settles an order.
         [Fact]
         public void TempCarPaymentsAndAbnormalUnpaidOrders()
         {
@@ -289,7 +289,7 @@ insert into ParkInterim(RecordID,IORecordID,StartInterimTime) values(@C,@IO,@T3)
             Assert.Equal(3, StatisticsServices.Search_TempPays(Params(), 50, 1).Total);
         }
 
-        // J78-J80: stored-value car payments, monthly renewals and stored-value top-ups are listed apart.
+        // Stored-value car payments, monthly renewals and stored-value top-ups are listed apart.
         [Fact]
         public void StoredValuePaymentsRenewalsAndTopUps()
         {
@@ -317,7 +317,7 @@ insert into ParkInterim(RecordID,IORecordID,StartInterimTime) values(@C,@IO,@T3)
             Assert.Equal(60m, StatisticsServices.Search_CardRecharge(Params(), 50, 1).OrderList.Single().NewMoney);
         }
 
-        // J81: events of the park's gates by type, the daily count, a deletion; records whose plate was corrected.
+        // Events of the park's gates by type, the daily count, a deletion; records whose plate was corrected.
         [Fact]
         public void EventsByTypeAndCorrectedPlates()
         {
@@ -338,7 +338,7 @@ insert into ParkInterim(RecordID,IORecordID,StartInterimTime) values(@C,@IO,@T3)
             Assert.Equal(corrected.RecordID, ParkIORecordServices.GetModifyIORecordWhitPageTab(pkid, Day, Day.AddDays(1), "", 50, 1, ref total, ref msg).Single().RecordID);
         }
 
-        // J82: the tail-gating car found in the park by part of its plate (temporary cars only), its
+        // The tail-gating car found in the park by part of its plate (temporary cars only), its
         // fee up to the event asked for, and the arrears order BuildArrearsOrderWin writes left unpaid.
         [Fact]
         public void ArrearsOrderForATailGatingCar()
@@ -364,7 +364,7 @@ insert into ParkInterim(RecordID,IORecordID,StartInterimTime) values(@C,@IO,@T3)
             Assert.Equal(plate, StatisticsServices.Search_TempPays(Params(true), 50, 1).OrderList.Single().PlateNumber);
         }
 
-        // J83 and J84: a shift of a user at a booth, with its entries, exits, car types, release types
+        // A shift of a user at a booth, with its entries, exits, car types, release types
         // and orders, and the per-car-type breakdown of the user's orders.
         [Fact]
         public void ShiftReportSumsForAUserAndABooth()
@@ -393,8 +393,7 @@ insert into ParkInterim(RecordID,IORecordID,StartInterimTime) values(@C,@IO,@T3)
             Assert.Equal(16m, ParkChangeshiftrecordServices.GetOnDutyByUserID(user, start, DateTime.MinValue).Single().SSJE);
         }
 
-        // J85 and J86 (J5's home page reads the same figures): the daily and monthly report figures of
-        // the days filled (a deleted order left out).
+        // The daily and monthly report figures of the days filled (a deleted order left out).
         [Fact]
         public void DailyAndMonthlyReportFigures()
         {

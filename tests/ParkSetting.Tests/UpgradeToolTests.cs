@@ -8,7 +8,7 @@ using Xunit;
 namespace ParkSetting.Tests
 {
     /// <summary>
-    /// The upgrade tool's runner (J98) on a scratch database, with a script file in MainWindow's format.
+    /// The upgrade tool's runner on a scratch database, with a script file in MainWindow's format.
     /// </summary>
     public class UpgradeToolTests : IDisposable
     {

@@ -25,7 +25,7 @@ using Xunit;
 namespace ParkSetting.Tests
 {
     /// <summary>
-    /// Issue 11: registered vehicles, renewals, departments, family cars and the blacklist, through
+    /// Registered vehicles, renewals, departments, family cars and the blacklist, through
     /// the service calls their screens make. Each test works in a park of its own (a fresh PKID).
     /// </summary>
     public class VehicleTests
@@ -73,7 +73,7 @@ namespace ParkSetting.Tests
             return orders;
         }
 
-        // J46: a vehicle with a second plate on its lot (CarInfoEditWin.SaveCarbitgrantList clones
+        // A vehicle with a second plate on its lot (CarInfoEditWin.SaveCarbitgrantList clones
         // owner and grant for it) is paged back with both plates, the owner and the department; the
         // checks of CarInfoEditWin/AddPlateWin: a plate with a grant in the park is taken, and once
         // the grant is cancelled its plate record is deleted so the number can be registered again.
@@ -126,7 +126,7 @@ namespace ParkSetting.Tests
             public string Dept { get; set; }
         }
 
-        // J47, J48: the vehicle export writes an Excel file; its rows, read as CarImportWin reads them,
+        // The vehicle export writes an Excel file; its rows, read as CarImportWin reads them,
         // become owner, plate and grant; a row without a plate is refused and a plate already
         // registered is reused.
         [Fact]
@@ -176,7 +176,7 @@ namespace ParkSetting.Tests
             Assert.Equal("孙七", views[0].EmployeeName);
         }
 
-        // J49: a one-month renewal moves the validity of the grant and of the grant sharing its car
+        // A one-month renewal moves the validity of the grant and of the grant sharing its car
         // bit, and writes a paid month-extension order; the temp fee settled in MonthChargeWin is
         // added once and then modified by its number.
         [Fact]
@@ -212,7 +212,7 @@ namespace ParkSetting.Tests
             Assert.NotEqual("", msg);
         }
 
-        // J52: a stored-value top-up adds to the plate balance, a refund takes from it, each with a
+        // A stored-value top-up adds to the plate balance, a refund takes from it, each with a
         // recharge order holding the balances before and after.
         [Fact]
         public void StoredValueTopUpAndRefundChangeTheBalance()
@@ -229,7 +229,7 @@ namespace ParkSetting.Tests
             Assert.Equal(70m, Page(new ParkGrantCondition { ParkingId = pkid, RegbookType = -1 }).Single().Balance);
         }
 
-        // J50, J51: the batch and the custom renewal set end dates; the batch also reaches the
+        // The batch and the custom renewal set end dates; the batch also reaches the
         // monthly grants on the same car bit (not temporary ones); an unknown grant fails the batch.
         [Fact]
         public void BatchEndDateChangeReachesTheCarBitSharers()
@@ -249,7 +249,7 @@ namespace ParkSetting.Tests
             Assert.False(ParkGrantServices.UpdateEndTime(new List<ParkGrant> { new ParkGrant { GID = NewId(), EndDate = end } }));
         }
 
-        // J53, J46 filters: stopping and re-enabling a vehicle, seen through the status filter of the
+        // Stopping and re-enabling a vehicle, seen through the status filter of the
         // list (1 normal, 2 stopped, 3 expired, 4 not expired) and the end-date filter.
         [Fact]
         public void StopAndReEnableShowInTheStatusFilter()
@@ -273,7 +273,7 @@ namespace ParkSetting.Tests
             Assert.False(ParkGrantServices.CarStopUse(NewId()));
         }
 
-        // J54: the gate rights of every vehicle of a car type are set at once.
+        // The gate rights of every vehicle of a car type are set at once.
         [Fact]
         public void GateRightsAreSetForACarType()
         {
@@ -283,7 +283,7 @@ namespace ParkSetting.Tests
             Assert.Equal(new[] { "G1,G2", "G1,G2", null }, new[] { a, b, c }.Select(g => ParkGrantServices.QueryByGrantId(g.GID).GateID));
         }
 
-        // J58: the unpaid orders of monthly cars charged as temporary cars are listed with their
+        // The unpaid orders of monthly cars charged as temporary cars are listed with their
         // stay; once settled (ModifyOrder, status paid) they leave the list.
         [Fact]
         public void MonthTurnedTemporaryUnpaidOrdersAreListedUntilSettled()
@@ -310,7 +310,7 @@ namespace ParkSetting.Tests
             Assert.Equal(0, StatisticsServices.Search_MonthTurnTempUnPays(ins, 50, 1).Total);
         }
 
-        // J55: the online-renewal QR code the vehicle page shows and saves: a square picture of
+        // The online-renewal QR code the vehicle page shows and saves: a square picture of
         // about the size asked for.
         [Fact]
         public void RenewalQrCodeIsASquareImageOfTheAskedSize()
@@ -322,7 +322,7 @@ namespace ParkSetting.Tests
             }
         }
 
-        // J56: departments form a tree through MasterID (DeptPageControl); edits, the visitor quota
+        // Departments form a tree through MasterID (DeptPageControl); edits, the visitor quota
         // and the delete (with the departments under it), refused by the screen while the department
         // has owners.
         [Fact]
@@ -353,7 +353,7 @@ namespace ParkSetting.Tests
             Assert.False(BaseDeptServices.Delete(NewId()));
         }
 
-        // J57: the visitor accounts of a department.
+        // The visitor accounts of a department.
         [Fact]
         public void VisitorAccountsOfADepartment()
         {
@@ -371,7 +371,7 @@ namespace ParkSetting.Tests
             Assert.False(VisitorAccountServices.Delete(b.RecordID));
         }
 
-        // J59: a family-car rule on a granted plate, found by the owner's plate, name or phone, with
+        // A family-car rule on a granted plate, found by the owner's plate, name or phone, with
         // its in/out number and the family cars under it.
         [Fact]
         public void FamilyCarRuleWithItsCars()
@@ -399,7 +399,7 @@ namespace ParkSetting.Tests
             Assert.Empty(FamilyCarInOutNumServices.GetFamilyCarInOutNumByParkingId(pkid, "", "", ""));
         }
 
-        // J60: a blacklist entry, replaced as BlackListCarWin does (the old one goes to the
+        // A blacklist entry, replaced as BlackListCarWin does (the old one goes to the
         // history), updated as BlackListImportWin does, and found by part of the plate.
         [Fact]
         public void BlacklistEntryAndItsHistory()
@@ -426,7 +426,7 @@ namespace ParkSetting.Tests
             Assert.Equal("", error);
         }
 
-        // J60: a fine is charged on the card-payment service named by the YCHandChargeFee dock
+        // A fine is charged on the card-payment service named by the YCHandChargeFee dock
         // setting: the consumption is created, then confirmed with the id it got back; no setting
         // or a failing service gives false.
         [Fact]

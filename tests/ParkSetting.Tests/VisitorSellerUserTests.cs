@@ -22,8 +22,8 @@ using static ParkSetting.Tests.TestDb;
 namespace ParkSetting.Tests
 {
     /// <summary>
-    /// Issue 12: visitors (J61, J62), merchants and discounts (J63–J66), roles (J87), users (J88),
-    /// operator log (J89), through the services with the arguments the screens pass.
+    /// Visitors, merchants and discounts, roles, users,
+    /// operator log, through the services with the arguments the screens pass.
     /// </summary>
     public class VisitorSellerUserTests
     {
@@ -49,7 +49,7 @@ namespace ParkSetting.Tests
             return new VisitorInfoCondition { PlateNumber = plate, VisitorMobilePhone = "", VisitorName = "", StartTime = Today, EndTime = Today.AddDays(1), VisitorState = state };
         }
 
-        // J61: add, edit, soft delete (state 2) and the paged search with its state filter.
+        // Add, edit, soft delete (state 2) and the paged search with its state filter.
         [Fact]
         public void VisitorIsAddedEditedSoftDeletedAndPaged()
         {
@@ -75,7 +75,7 @@ namespace ParkSetting.Tests
             Assert.Empty(ParkVisitorServices.QueryPage(new VisitorInfoCondition { PlateNumber = plate, StartTime = Today.AddDays(1), EndTime = Today.AddDays(2) }, 20, 1, out count));
         }
 
-        // J62: each entry inside the visit is a row with the sums of its orders; deleted orders and
+        // Each entry inside the visit is a row with the sums of its orders; deleted orders and
         // entries outside the visit are left out.
         [Fact]
         public void VisitorEntriesCarryTheirOrderFees()
@@ -100,7 +100,7 @@ namespace ParkSetting.Tests
             Assert.Equal(4m, row.UnPayAmount);
         }
 
-        // J63 (and J6, whose warning reads QueryAll's balance and credit): merchant and discount rule
+        // Merchant and discount rule
         // added, edited, listed; a deleted one is no longer listed.
         [Fact]
         public void MerchantAndDiscountRuleAreKeptAndDeleted()
@@ -128,7 +128,7 @@ namespace ParkSetting.Tests
             Assert.NotEmpty(msg);
         }
 
-        // J64, J65: a top-up raises the balance and is listed and summed among the top-up records.
+        // A top-up raises the balance and is listed and summed among the top-up records.
         [Fact]
         public void MerchantTopUpRaisesBalanceAndIsRecorded()
         {
@@ -151,7 +151,7 @@ namespace ParkSetting.Tests
             Assert.Equal(0, StatisticsServices.Search_SellerRecharge(sp, 50, 1).Total);
         }
 
-        // J66: a used discount coupon is listed with its rule, merchant and entry, filtered by
+        // A used discount coupon is listed with its rule, merchant and entry, filtered by
         // merchant and status, and summed; the fee calculation's free time is stored.
         [Fact]
         public void UsedDiscountIsListedWithItsRuleAndSummed()
@@ -187,7 +187,7 @@ namespace ParkSetting.Tests
             }
         }
 
-        // J87 (and J3/J4, whose menus ask CheckUserAuthorize): a role's grants decide
+        // A role's grants decide
         // CheckUserAuthorize; saving replaces them, deleting the role withdraws them.
         [Fact]
         public void RolePermissionsDecideTheUsersAuthorization()
@@ -223,7 +223,7 @@ namespace ParkSetting.Tests
             return modules.Select(m => new SysRoleAuthorize { RecordID = NewId(), RoleID = roleId, ModuleID = m, ModuleName = m, IsSystemDefault = true }).ToList();
         }
 
-        // J88: a user of the park's company with roles; the password is stored as MD5; a blank
+        // A user of the park's company with roles; the password is stored as MD5; a blank
         // password on edit keeps it; deletion hides the user.
         [Fact]
         public void UserWithRolesKeepsItsMd5Password()
@@ -261,7 +261,7 @@ namespace ParkSetting.Tests
             return new List<SysUserRolesMapping> { new SysUserRolesMapping { RecordID = NewId(), UserRecordID = userId, RoleID = role.RecordID } };
         }
 
-        // J89: the log is paged newest first, by operator account and by a keyword in plate or text.
+        // The log is paged newest first, by operator account and by a keyword in plate or text.
         [Fact]
         public void OperatorLogIsPagedAndFiltered()
         {
