@@ -876,11 +876,8 @@ namespace ParkSettingManage.Controls.CarManageSetting
         {
             ObservableCollection<ParkGrantView> _lstview = new ObservableCollection<ParkGrantView>();
             int totalcount = 0;
-            // The current filter is counted first, then page size is set to that count and the
-            // page number is 1. This fetches every matching row in one page.
-            var exportCondition = GetQueryCondition();
-            ParkGrantServices.QueryPage(exportCondition, 1, 1, ref totalcount);
-            var data = ParkGrantServices.QueryPage(exportCondition, Math.Max(totalcount, 1), 1, ref totalcount);
+            // One page as large as any count, so every row matching the current filter comes back.
+            var data = ParkGrantServices.QueryPage(GetQueryCondition(), int.MaxValue, 1, ref totalcount);
             foreach (var item in data)
             {
                 var model = this._ParkCarModels.Find(c => c.CarModelID == item.CarModelID);
@@ -1129,9 +1126,7 @@ namespace ParkSettingManage.Controls.CarManageSetting
             ObservableCollection<ParkGrantView> _lstview = new ObservableCollection<ParkGrantView>();
             int totalcount = 0;
             // Same single-page fetch as btnExportAll, restricted to register type 0.
-            var exportCondition = GetQueryCondition(0);
-            ParkGrantServices.QueryPage(exportCondition, 1, 1, ref totalcount);
-            var data = ParkGrantServices.QueryPage(exportCondition, Math.Max(totalcount, 1), 1, ref totalcount);
+            var data = ParkGrantServices.QueryPage(GetQueryCondition(0), int.MaxValue, 1, ref totalcount);
             foreach (var item in data)
             {
                 var type = this._ParkCarTypes.Find(c => c.CarTypeID == item.CarTypeID);
@@ -1226,9 +1221,7 @@ namespace ParkSettingManage.Controls.CarManageSetting
             ObservableCollection<ParkGrantView> _lstview = new ObservableCollection<ParkGrantView>();
             int totalcount = 0;
             // Same single-page fetch, restricted to register type 1.
-            var exportCondition = GetQueryCondition(1);
-            ParkGrantServices.QueryPage(exportCondition, 1, 1, ref totalcount);
-            var data = ParkGrantServices.QueryPage(exportCondition, Math.Max(totalcount, 1), 1, ref totalcount);
+            var data = ParkGrantServices.QueryPage(GetQueryCondition(1), int.MaxValue, 1, ref totalcount);
             foreach (var item in data)
             {
                 var type = this._ParkCarTypes.Find(c => c.CarTypeID == item.CarTypeID);
