@@ -228,9 +228,9 @@ namespace ParkSettingManage.Controls
                 return;
             }
 
+            chkAutoConfirmrelease.Visibility = cbIoState.SelectedIndex == 0 ? Visibility.Collapsed : Visibility.Visible;
             // The name is only replaced while it is empty or still begins with the booth name, so
             // a custom name typed by the user is kept.
-            chkAutoConfirmrelease.Visibility = cbIoState.SelectedIndex == 0 ? Visibility.Collapsed : Visibility.Visible;
             if (!(this.txtGateName.Text.StartsWith(txtBoxName.Text) || txtGateName.Text.IsEmpty()))
             {
                 return;
@@ -239,12 +239,10 @@ namespace ParkSettingManage.Controls
             if (cbIoState.SelectedIndex == 0)
             {
                 txtGateName.Text = _box.BoxName + LanguagerManager.GetLngValue("ln_ctr_entergate", "进通道");
-                chkAutoConfirmrelease.Visibility = Visibility.Collapsed;
             }
             else
             {
                 txtGateName.Text = _box.BoxName + LanguagerManager.GetLngValue("ln_ctr_exitgate", "出通道");
-                chkAutoConfirmrelease.Visibility = Visibility.Visible;
             }
         }
 

@@ -234,11 +234,7 @@ namespace ParkSettingManage.Controls.RecordSetting
         private void miCopyPlateNumber_Click(object sender, RoutedEventArgs e)
         {
             ParkTimeseries item = dgincarTimes.SelectedItem as ParkTimeseries;
-            if (item == null)
-            {
-                return;
-            }
-            if (item.IORecord == null)
+            if (item == null || item.IORecord == null)
             {
                 return;
             }
