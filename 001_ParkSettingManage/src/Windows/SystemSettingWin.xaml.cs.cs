@@ -872,7 +872,7 @@ namespace ParkSettingManage.Windows
 
                 // Both UPDATE statements are sent as one command with no WHERE clause, so every
                 // row in both tables is changed.
-                sqlcmd = "UPDATE  parkiorecord  set IsUploadIn=0,IsUploadOut=0;UPDATE  parkorder  set IsUpload = 0;";
+                sqlcmd = "UPDATE  parkiorecord  set IsUploadIn=1,IsUploadOut=1;UPDATE  parkorder  set IsUpload = 1;";
 
                 int result = DoExecuteNonQuery(sqlcmd, 30);
 
@@ -910,7 +910,7 @@ namespace ParkSettingManage.Windows
 
                 }));
 
-                sqlcmd = "UPDATE  parkiorecord  set IsUploadIn=1,IsUploadOut=1;UPDATE  parkorder  set IsUpload = 1;";
+                sqlcmd = "UPDATE  parkiorecord  set IsUploadIn=0,IsUploadOut=0;UPDATE  parkorder  set IsUpload = 0;";
 
                 int result = DoExecuteNonQuery(sqlcmd, 30);
 
