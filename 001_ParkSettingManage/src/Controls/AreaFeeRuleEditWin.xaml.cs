@@ -188,12 +188,11 @@ namespace ParkSettingManage.Controls
                 }
                 //保存区域规则记录
                 UpdateModel(_model);
-                //更新前先移除所有的时段收费规则
-                this.RemoveAllTimespan(_model);
-                // Stored periods are already removed at this point, and they are re-added only
-                // when Update returns true.
+                // Stored periods are removed only once the rule itself is saved, then written
+                // again from the list.
                 if (ParkAreaFeeRuleEXServices.Update(_model))
                 {
+                    this.RemoveAllTimespan(_model);
                     if (!this.AddTimePeriod(_model.RecordID)) return;
                     DialogResult = true;
                 }
