@@ -652,7 +652,8 @@ namespace ParkSettingManage.Controls.RecordSetting
                     return;
                 }
                 // If the charge request fails, the order and the in/out record are left unchanged.
-                if (!YCHandChargeFeeTask.GetInstance().SendPay(employee.CertifNo, order.PayAmount, out err))
+                // The row shows the amount scaled for display, so the stored amount is charged.
+                if (!YCHandChargeFeeTask.GetInstance().SendPay(employee.CertifNo, Common.Services.Park.ParkOrderServices.QueryByOrderNo(order.OrderNo).PayAmount, out err))
                 {
                     MessageHelper.Show("扣费失败:" + err, Framework.Utils.Enums.MessageType.Warning);
                     return;
