@@ -225,8 +225,8 @@ namespace ParkSettingManage.Controls.RecordSetting
         {
             int pageCount = 0;
             // This reuses the filters captured by the last query, so "export all" sees nothing
-            // until a query has run, and it passes the current pageSize and currentPage.
-            var Orders = ParkEventServices.GetChargeSeizeSeatFeeWhitPageTab(dateStart, dateEnd, carBitNo, platenumber, zonedid, states, eventType, pageSize, currentPage,
+            // until a query has run, and it fetches every row that query counted as one page.
+            var Orders = ParkEventServices.GetChargeSeizeSeatFeeWhitPageTab(dateStart, dateEnd, carBitNo, platenumber, zonedid, states, eventType, myDataPager.RecordCount, 1,
                 ref pageCount);
            
             // Keys must match ChargeSeizeSeatFee property names; the pay way column in the grid
