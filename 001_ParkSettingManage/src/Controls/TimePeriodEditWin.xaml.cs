@@ -29,6 +29,10 @@ namespace ParkSettingManage.Controls
 
             if (_Model != null)
             {
+                // The combo index is cast directly to and from AvailableRange, so the item order
+                // 不限/非工作日/工作日 must match that enum's values. It is set first: its
+                // selection handler replaces the name, so the stored name is filled in after it.
+                this.cbDatType.SelectedIndex = (int) model.AvailableRange;
                 this.dtTimeStart.Value = (DateTime)model.StartTime.ToDateTime();
                 this.dtTimeEnd.Value =(DateTime) model.EndTime.ToDateTime();
                 this.txtName.Text = model.TimePeriodName;
@@ -36,9 +40,6 @@ namespace ParkSettingManage.Controls
                 this.txtMaxFee.Text = model.MaxFee.ToString();
                 this.txtUnitFee.Text = model.UnitFee.ToString();
                 this.txtUnitTime.Text = model.UnitTimePeriod.ToString();
-                // The combo index is cast directly to and from AvailableRange, so the item order
-                // 不限/非工作日/工作日 must match that enum's values.
-                this.cbDatType.SelectedIndex = (int) model.AvailableRange;
             }
 
         }
