@@ -104,8 +104,12 @@ namespace ParkSettingManage.Windows
                 ParkingID = ShareData.Parkinfo.PKID,
                 Remark = "管理端补录记录"
             };
-            // The dialog closes with true after this call regardless of the message returned.
             ior = ParkIORecordServices.AddIORecord(ior, ref message);
+            if (ior == null)
+            {
+                MessageHelper.Show(message, MessageType.Error);
+                return;
+            }
             this.DialogResult = true;
 
 
