@@ -217,14 +217,14 @@ namespace ParkSettingManage.Controls
 
         private void InitLan()
         {
-            this.lbbasecartype.Text = Common.Core.LanguagerManager.GetLngValue("ln_ctr_cartypename", lbbasecartype.Text);
-            this.lbcartypename.Text = Common.Core.LanguagerManager.GetLngValue("ln_ctr_basecartype", lbcartypename.Text);
+            this.lbbasecartype.Text = Common.Core.LanguagerManager.GetLngValue("ln_ctr_basecartype", lbbasecartype.Text);
+            this.lbcartypename.Text = Common.Core.LanguagerManager.GetLngValue("ln_ctr_cartypename", lbcartypename.Text);
             this.lbExpirepass.Text = Common.Core.LanguagerManager.GetLngValue("ln_ctr_Expirationandextension", lbExpirepass.Text);
             this.lbGreaterthan0Canuse.Text = Common.Core.LanguagerManager.GetLngValue("ln_ctr_Effectiveafter0", lbGreaterthan0Canuse.Text);
             this.lbInoutTime.Text = Common.Core.LanguagerManager.GetLngValue("ln_ctr_TimeintervalbetweenAccess", lbInoutTime.Text);
             this.lbmonthamount.Text = Common.Core.LanguagerManager.GetLngValue("ln_ctr_Renewalamount", lbmonthamount.Text);
-            this.lbNogatePurview.Text = Common.Core.LanguagerManager.GetLngValue("ln_ctr_carmodelname", lbNogatePurview.Text);
-            this.lbNorecordCharge.Text = Common.Core.LanguagerManager.GetLngValue("ln_ctr_Nogatepermission", lbNorecordCharge.Text);
+            this.lbNogatePurview.Text = Common.Core.LanguagerManager.GetLngValue("ln_ctr_Nogatepermission", lbNogatePurview.Text);
+            this.lbNorecordCharge.Text = Common.Core.LanguagerManager.GetLngValue("ln_ctr_NoIORecordCharge", lbNorecordCharge.Text);
             this.lbOverTime.Text = Common.Core.LanguagerManager.GetLngValue("ln_ctr_beoverdue", lbOverTime.Text);
             this.lbpklotturn.Text = Common.Core.LanguagerManager.GetLngValue("ln_ctr_Parkingspaceoccupation", lbpklotturn.Text);
             this.lbSecond.Text = Common.Core.LanguagerManager.GetLngValue("ln_ctr_Second", lbSecond.Text);
