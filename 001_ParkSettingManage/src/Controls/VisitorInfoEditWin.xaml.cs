@@ -105,7 +105,11 @@ namespace ParkSettingManage.Controls
             if (_model != null)
             {
                 this.Update(this._model);
-                ParkVisitorServices.Edit(this._model);
+                if (!ParkVisitorServices.Edit(this._model))
+                {
+                    MessageHelper.Show("修改访客失败");
+                    return;
+                }
             }
             else
             {
@@ -126,7 +130,11 @@ namespace ParkSettingManage.Controls
                 visit.ParkVisitors = new List<ParkVisitor>() { item };
 
                 this.Update(visit);
-                ParkVisitorServices.Add(visit);
+                if (!ParkVisitorServices.Add(visit))
+                {
+                    MessageHelper.Show("添加访客失败");
+                    return;
+                }
             }
             this.DialogResult = true;
         }
