@@ -312,6 +312,11 @@ namespace ParkSettingManage.Controls
                 resultOrder = ParkOrderServices.AddOrder(orderObj, _parkIORecord.PlateNumber, ref errorMsg);
             else if (ParkOrderServices.ModifyOrder(orderObj, ref errorMsg))
                 resultOrder = orderObj;
+            if (resultOrder == null)
+            {
+                MessageHelper.Show(LanguagerManager.GetLngValue("ln_ctr_operationfailed", "结算费用失败。") + errorMsg, Framework.Utils.Enums.MessageType.Info);
+                return;
+            }
             // Reloading refreshes the panel. If the settlement cleared the fee, the border is
             // hidden and Save no longer asks for confirmation.
             LoadPlatenumberFee(_Model.PlateNo);
