@@ -100,6 +100,26 @@ namespace ParkSetting.Tests
             }
         }
 
+        // The door-access run stores visitor device grants and door events too, and confirms
+        // them by their sync keys so the platform stops offering them.
+        [Fact]
+        public void ChannelDownloadStoresVisitorGrantsAndDoorEventsAndConfirmsThem()
+        {
+            using (var server = new PlatformServer(PlatformServer.FreePort()))
+            {
+                string grant = NewId(), doorEvent = NewId();
+                server.Offer("P1", "VisitorDevGrant", "GrantID", new { GrantID = grant, HaveUpdate = 1 });
+                server.Offer("P1", "DoorEvent", "RecordID", new { RecordID = doorEvent, HaveUpdate = 1 });
+                var task = new DownloadNeedUpdateBasedataTask();
+
+                task.Start(server.Url, "P1", 40, true);
+
+                Assert.True(WaitFor(() => server.Confirmed.Contains(grant) && server.Confirmed.Contains(doorEvent), 60));
+                Assert.Equal(0, Convert.ToInt32(Scalar("select HaveUpdate from VisitorDevGrant where GrantID=@id", "id", grant)));
+                Assert.Equal(0, Convert.ToInt32(Scalar("select HaveUpdate from DoorEvent where RecordID=@id", "id", doorEvent)));
+            }
+        }
+
         // Rows changed locally (HaveUpdate=1) are posted to the platform and then marked
         // synced; a site the platform has not approved sends only its village, company and park.
         [Fact]

@@ -468,8 +468,6 @@ namespace Framework.Common.PlatformDataSync
             
 
             ProcessChanged(errorMsg, "开始下载事件", 41);
-            // DoorEvent has no storage branch in DownloadModel, so a non-empty response only
-            // triggers the confirmation call with an empty id list.
             DownloadModel<DoorEvent>(out errorMsg);
 
             ProcessChanged(errorMsg, "开始下载时段", 44);
@@ -1100,6 +1098,28 @@ namespace Framework.Common.PlatformDataSync
                             items.Add(item);
                         }
                         sc.UpdateDoorDevGrant(items);
+                    }
+                    else if (typeof(T) == typeof(VisitorDevGrant))
+                    {
+                        List<VisitorDevGrant> items = new List<VisitorDevGrant>();
+                        foreach (T bean in PlatformBaseSite)
+                        {
+                            VisitorDevGrant item = (VisitorDevGrant)(object)bean;
+                            ids.Add(item.GrantID);
+                            items.Add(item);
+                        }
+                        sc.UpdateVisitorDevGrant(items);
+                    }
+                    else if (typeof(T) == typeof(DoorEvent))
+                    {
+                        List<DoorEvent> items = new List<DoorEvent>();
+                        foreach (T bean in PlatformBaseSite)
+                        {
+                            DoorEvent item = (DoorEvent)(object)bean;
+                            ids.Add(item.RecordID);
+                            items.Add(item);
+                        }
+                        sc.UpdateDoorEvent(items);
                     }
                     else if (typeof(T) == typeof(DoorEmployee))
                     {

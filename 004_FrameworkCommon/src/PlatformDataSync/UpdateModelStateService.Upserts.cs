@@ -33,6 +33,7 @@ namespace Framework.Common.PlatformDataSync
         public List<UploadResult> UpdateDoorEmployee(List<DoorEmployee> listmodel) { return Upsert(listmodel, "EmpID"); }
         public List<UploadResult> UpdateDoorEmployeeFollow(List<DoorEmployeeFollow> listmodel) { return Upsert(listmodel, "RecordId"); }
         public List<UploadResult> UpdateDoorEmployeePhoto(List<DoorEmployeePhoto> listmodel) { return Upsert(listmodel, "RecordID"); }
+        public List<UploadResult> UpdateDoorEvent(List<DoorEvent> listmodel) { return Upsert(listmodel, "RecordID"); }
         public List<UploadResult> UpdateDoorGate(List<DoorGate> listmodel) { return Upsert(listmodel, "RecordId"); }
         public List<UploadResult> UpdateDoorTimePeriod(List<DoorTimePeriod> listmodel) { return Upsert(listmodel, "RecordID"); }
         public List<UploadResult> UpdateDoorVisitorInfoPhoto(List<VisitorInfoPhoto> listmodel) { return Upsert(listmodel, "RecordID"); }
@@ -71,6 +72,7 @@ namespace Framework.Common.PlatformDataSync
         public List<UploadResult> UpdateSysUserRolesMapping(List<SysUserRolesMapping> listmodel) { return Upsert(listmodel, "RecordID"); }
         public List<UploadResult> UpdateSysUserScopeMapping(List<SysUserScopeMapping> listmodel) { return Upsert(listmodel, "RecordID"); }
 
+        public List<UploadResult> UpdateVisitorDevGrant(List<VisitorDevGrant> listmodel) { return Upsert(listmodel, "GrantID"); }
         public List<UploadResult> UpdateVisitorInfo(List<VisitorInfo> listmodel) { return Upsert(listmodel, "RecordID"); }
 
         /// <summary>

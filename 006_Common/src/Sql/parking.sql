@@ -1081,7 +1081,9 @@ CREATE TABLE IF NOT EXISTS `VisitorDevGrant` (
   `HaveUpdate` int NOT NULL DEFAULT 0,
   `LastUpdateTime` datetime NULL DEFAULT CURRENT_TIMESTAMP,
   `DataStatus` int NOT NULL DEFAULT 0,
-  PRIMARY KEY (`ID`)
+  `GrantID` varchar(64) NULL,
+  PRIMARY KEY (`ID`),
+  KEY `IX_VisitorDevGrant_GrantID` (`GrantID`)
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
 
 CREATE TABLE IF NOT EXISTS `DoorArea` (
@@ -1172,7 +1174,9 @@ CREATE TABLE IF NOT EXISTS `DoorEvent` (
   `HaveUpdate` int NOT NULL DEFAULT 0,
   `LastUpdateTime` datetime NULL DEFAULT CURRENT_TIMESTAMP,
   `DataStatus` int NOT NULL DEFAULT 0,
-  PRIMARY KEY (`ID`)
+  `RecordID` varchar(64) NULL,
+  PRIMARY KEY (`ID`),
+  KEY `IX_DoorEvent_RecordID` (`RecordID`)
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
 
 CREATE TABLE IF NOT EXISTS `DoorTimePeriod` (
